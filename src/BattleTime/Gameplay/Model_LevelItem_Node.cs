@@ -1,0 +1,166 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace LorvoTix.BattleTime.Gameplay
+{
+	public class Model_LevelItem_Node : Model_LevelItem
+	{
+		#region enums
+		/// <summary>
+		/// Count must stay last because Parse uses it as the number of formation sets.
+		/// </summary>
+		public enum FormationSet
+		{
+			GoEven = 0,
+			GoOdd,
+			OutEven,
+			OutOdd,
+			InEven,
+			InOdd,
+			RoundEven,
+			RoundOdd,
+			Count
+		}
+		#endregion
+
+		#region datafields
+		public List<float> edgeLengthList = new List<float>();
+		public List<float> edgeAngleList = new List<float>();
+		public List<int> edgeList = new List<int>();
+		public List<List<Vector2>> formations;
+		public int ID;
+		public bool safe;
+		public bool hidden;
+		#endregion
+		#region vars
+		[NonSerialized]
+		public bool visited;
+		[NonSerialized]
+		public Model_LevelItem_Node prevNode;
+		/// <summary>
+		/// Starts at infinity so a node counts as unreached until a shorter distance is assigned.
+		/// </summary>
+		[NonSerialized]
+		public float distance = float.PositiveInfinity;
+		[NonSerialized]
+		public Model_LevelItem_Building building;
+		#endregion
+		#region init&load
+		public Model_LevelItem_Node(Model_LevelHost level)
+		{
+			this._level = level;
+		}
+		public void Parse(ShadowJSON obj)
+		{
+			this.ID = (int)obj["ID"].f;
+			this.layer = (int)obj["Layer"].f;
+			this.safe = obj["Safe"].b;
+			this.hidden = obj["Hidden"].b;
+
+			// Mirroring negates the axis and shifts y differently per case: unflipped y gets +48,
+			// flipped y becomes -y-16. Example: raw y=100 gives 148 unflipped and -116 flipped.
+			this.position = new Vector2((!_level.mission.flipH) ? (obj["Position"][0].f) : (-obj["Position"][0].f), (!_level.mission.flipV) ? (obj["Position"][1].f + 48f) : (-obj["Position"][1].f - 16f));
+			this.size = new Vector2(obj["Size"][0].f, obj["Size"][1].f);
+
+			ShadowJSON list = obj["Edges"];
+			for (int i = 0; i < list.list.Count; i++)
+			{
+				this.edgeList.Add((int)list[i].f);
+			}
+
+			ShadowJSON b = obj["Building"];
+			// When the level data has no building, building stays null.
+			if (b)
+			{
+				this.building = new Model_LevelItem_Building(this._level);
+				this.building.nodeID = this.ID;
+				this.building.layer = this.layer;
+				// The building takes the node's already mirrored position, so this block must run
+				// after position is set.
+				this.building.position = this.position;
+				this.building.playerID = (int)b[0].f;
+				this.building.type = ShadowTools.ToEnum<Model_LevelItem_Building.Type>(b[1].str, Model_LevelItem_Building.Type.Town);
+				this.building.level = (int)b[2].f;
+				this.building.currentPopulation = (int)b[3].f;
+				this.building.UpdateSpriteset();
+			}
+
+			this.formations = new List<List<Vector2>>();
+			// The list is indexed by FormationSet value, so enum order decides which layout each
+			// index holds.
+			for (int i = 0; i < (int)FormationSet.Count; i++)
+			{
+				// Width is twice size.x, and GetFormation uses the same value as height. Example:
+				// size.x=10 gives width 20, so the first GoEven point is (-10, 10).
+				this.formations.Add(this.GetFormation((FormationSet)i, this.size.x * 2));
+			}
+		}
+		private List<Vector2> GetFormation(FormationSet type, float width)
+		{
+			List<Vector2> formation = new List<Vector2>();
+
+			float height = width;
+
+			switch (type)
+			{
+				case FormationSet.InEven:
+					formation.Add(new Vector2((-0.5f) * width, 0.5f * height));
+					formation.Add(new Vector2((0.5f) * width, 0.5f * height));
+					formation.Add(new Vector2((-0.5f) * width, 0f));
+					formation.Add(new Vector2((0.5f) * width, 0f));
+					break;
+				case FormationSet.InOdd:
+					// Odd sets put an extra point first, ahead of the even layout's points.
+					formation.Add(new Vector2((0) * width, 0f));
+					formation.Add(new Vector2((-0.5f) * width, 0.5f * height));
+					formation.Add(new Vector2((0.5f) * width, 0.5f * height));
+					formation.Add(new Vector2((-0.5f) * width, 0f));
+					formation.Add(new Vector2((0.5f) * width, 0f));
+					break;
+				case FormationSet.GoEven:
+					formation.Add(new Vector2((-0.5f) * width, 0.5f * height));
+					formation.Add(new Vector2((0.5f) * width, 0.5f * height));
+					formation.Add(new Vector2((-1f) * width, -0.5f * height));
+					formation.Add(new Vector2((1f) * width, -0.5f * height));
+					break;
+				case FormationSet.GoOdd:
+					formation.Add(new Vector2((0) * width, -0.5f * height));
+					formation.Add(new Vector2((-0.5f) * width, 0.5f * height));
+					formation.Add(new Vector2((0.5f) * width, 0.5f * height));
+					formation.Add(new Vector2((-1f) * width, -0.5f * height));
+					formation.Add(new Vector2((1f) * width, -0.5f * height));
+					break;
+				case FormationSet.OutEven:
+					formation.Add(new Vector2(24f, 8f));
+					formation.Add(new Vector2(24f, 8f));
+					formation.Add(new Vector2(24f, 8f));
+					formation.Add(new Vector2(24f, 8f));
+					break;
+				case FormationSet.OutOdd:
+					formation.Add(new Vector2(24f, 8f));
+					formation.Add(new Vector2(24f, 8f));
+					formation.Add(new Vector2(24f, 8f));
+					formation.Add(new Vector2(24f, 8f));
+					formation.Add(new Vector2(24f, 8f));
+					break;
+				case FormationSet.RoundEven:
+					formation.Add(new Vector2((-0.5f) * width, 0.5f * height));
+					formation.Add(new Vector2((0.5f) * width, 0.5f * height));
+					formation.Add(new Vector2((-1f) * width, -0.5f * height));
+					formation.Add(new Vector2((1f) * width, -0.5f * height));
+					break;
+				case FormationSet.RoundOdd:
+					formation.Add(new Vector2((-0.5f) * width, -0.5f * height));
+					formation.Add(new Vector2((-0.5f) * width, 0.5f * height));
+					formation.Add(new Vector2((0.5f) * width, 0.5f * height));
+					formation.Add(new Vector2((-1f) * width, -0.5f * height));
+					formation.Add(new Vector2((1f) * width, -0.5f * height));
+					break;
+			}
+
+			return formation;
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,37 @@
+using UnityEngine;
+using GameSparks.Core;
+
+namespace LorvoTix.Shadow
+{
+	/// <summary>
+	/// A challenge-accepted message. It keeps the generic challenge icon.
+	/// </summary>
+	public class ModelItem_Message_ChallengeAccepted : ModelItem_Message_Challenge
+	{
+		/// <summary>
+		/// When a partition is present, it fills the header format. The key includes the challenge
+		/// short code.
+		/// </summary>
+		public override string headerText { get
+		{
+			return (!string.IsNullOrEmpty(this.partition)) ? ShadowTools.TryFormat(IServiceLocalization_Local.instance.Get("Message_Header_ChallengeAccepted_" + this.challengeShortCode), new object[]
+			{
+				this.partition
+			}) : ShadowTools.TryFormat(IServiceLocalization_Local.instance.Get("Message_Header_ChallengeAccepted_" + this.challengeShortCode), new object[0x0]);
+		} }
+		/// <summary>
+		/// The arguments are the challenger name, the challenged name, and both values, in that
+		/// order.
+		/// </summary>
+		public override string descriptionText { get
+		{
+			return ShadowTools.TryFormat(IServiceLocalization_Local.instance.Get("Message_Description_ChallengeAccepted_" + this.challengeShortCode), new object[]
+			{
+				this.challengerShortName,
+				this.challengedShortName,
+				this.challengerValue,
+				this.challengedValue
+			});
+		} }
+	}
+}
