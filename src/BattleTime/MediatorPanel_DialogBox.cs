@@ -48,7 +48,7 @@ namespace LorvoTix.BattleTime
 			// Hiding first, then switching layout, then invoking the callback lets the callback
 			// open another dialog without it being hidden straight away.
 			view.Hide();
-			if (ModelHost_Dialogs.instance.nextLayout != Layout_Name.Undefined)
+			if (ModelHost_Dialogs.instance.nextLayout != Layout_Name.Undefine)
 			{
 				LorvoTix.Shadow.Command<Command_SwitchLayout>.instance.Show(ModelHost_Dialogs.instance.nextLayout);
 			}
@@ -61,7 +61,7 @@ namespace LorvoTix.BattleTime
 		private void OnClickButtonReject()
 		{
 			view.Hide();
-			if (ModelHost_Dialogs.instance.nextLayout != Layout_Name.Undefined)
+			if (ModelHost_Dialogs.instance.nextLayout != Layout_Name.Undefine)
 			{
 				LorvoTix.Shadow.Command<Command_SwitchLayout>.instance.Show(ModelHost_Dialogs.instance.nextLayout);
 			}
@@ -72,7 +72,7 @@ namespace LorvoTix.BattleTime
 		private void OnClickButtonVerify()
 		{
 			view.Hide();
-			if (ModelHost_Dialogs.instance.nextLayout != Layout_Name.Undefined)
+			if (ModelHost_Dialogs.instance.nextLayout != Layout_Name.Undefine)
 			{
 				LorvoTix.Shadow.Command<Command_SwitchLayout>.instance.Show(ModelHost_Dialogs.instance.nextLayout);
 			}
@@ -83,7 +83,7 @@ namespace LorvoTix.BattleTime
 		private void OnClickButtonClose()
 		{
 			view.Hide();
-			if (ModelHost_Dialogs.instance.nextLayout != Layout_Name.Undefined)
+			if (ModelHost_Dialogs.instance.nextLayout != Layout_Name.Undefine)
 			{
 				LorvoTix.Shadow.Command<Command_SwitchLayout>.instance.Show(ModelHost_Dialogs.instance.nextLayout);
 			}
@@ -94,7 +94,7 @@ namespace LorvoTix.BattleTime
 		private void OnClickButtonConnect()
 		{
 			view.Hide();
-			if (ModelHost_Dialogs.instance.nextLayout != Layout_Name.Undefined)
+			if (ModelHost_Dialogs.instance.nextLayout != Layout_Name.Undefine)
 			{
 				LorvoTix.Shadow.Command<Command_SwitchLayout>.instance.Show(ModelHost_Dialogs.instance.nextLayout);
 			}

@@ -187,7 +187,7 @@ namespace LorvoTix.BattleTime
             ModelHost_Dialogs.instance.iconName = "Button_Restart";
             ModelHost_Dialogs.instance.onButton = OnCallbackDialogGameReset;
             ModelHost_Dialogs.instance.nextLayout = Layout_Name.Campaign_Map;
-            Signal_ShowDialog.instance.Dispatch(true, true);
+            Signal_ShowDialog.instance.Dispatch(true, true, false);
             view.Hide();
         }
 

@@ -250,7 +250,7 @@ namespace LorvoTix.BattleTime.Gameplay
             // panel again through OnSwitchLayout.
             ModelHost_Dialogs.instance.nextLayout = Layout_Name.Gameplay_Defeat;
 
-            Signal_ShowDialog.instance.Dispatch(true, true);
+            Signal_ShowDialog.instance.Dispatch(true, true, false);
 
             // Switching to Gameplay_Navigator hides this panel through the default branch of
             // OnSwitchLayout.
@@ -286,7 +286,7 @@ namespace LorvoTix.BattleTime.Gameplay
             // UpdateLabelStatus and resets the status text.
             ModelHost_Dialogs.instance.nextLayout = Layout_Name.Gameplay_Victory;
 
-            Signal_ShowDialog.instance.Dispatch(true, true);
+            Signal_ShowDialog.instance.Dispatch(true, true, false);
 
             Command<Command_SwitchLayout>.instance.Show(Layout_Name.Gameplay_Navigator);
         }

@@ -228,7 +228,7 @@ namespace LorvoTix.BattleTime.Gameplay
 			ModelHost_Dialogs.instance.onButton = OnCallbackDialogSkipLevel;
 			ModelHost_Dialogs.instance.nextLayout = Layout_Name.Gameplay_Start;
 
-			Signal_ShowDialog.instance.Dispatch(true, true);
+			Signal_ShowDialog.instance.Dispatch(true, true, false);
 
 			Command<Command_SwitchLayout>.instance.Show(Layout_Name.Gameplay_Navigator);
 		}

@@ -1,0 +1,595 @@
+// Stand-in for the Facebook SDK for Unity (Facebook.Unity: FB, AccessToken, the results and
+// delegates). It answers on a later frame, as the SDK calls back asynchronously, through a hidden
+// object kept across scene loads. Init, login, Graph calls and sharing answer with an error while
+// the engine reports no network. Login signs in the device's Facebook account: its id and name
+// come from the environment variables FACEBOOK_USER_ID and FACEBOOK_USER_NAME, by default
+// "fb_" + a hash of the machine name and "Facebook User". The token is kept in PlayerPrefs under
+// "FacebookStandIn.AccessToken", so a login survives restarts as the SDK's token does, until LogOut.
+// Graph GET answers "/me" and "/{id}" field queries (id, name, first_name, last_name,
+// third_party_id, picture, friends; email is left out, the account has none) from that account and
+// from the friends a test adds with FB.AddTestFriend, and "/{id}/picture" with a blank texture of
+// the asked size. ShareLink is recorded (FB.SharedLinks) and answered as posted, not cancelled.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Security.Cryptography;
+using System.Text;
+using Facebook.MiniJSON;
+using UnityEngine;
+
+namespace Facebook.Unity
+{
+	public delegate void InitDelegate();
+
+	public delegate void HideUnityDelegate(bool isUnityShown);
+
+	public delegate void FacebookDelegate<T>(T result) where T : IResult;
+
+	public enum HttpMethod
+	{
+		GET,
+		POST,
+		DELETE
+	}
+
+	public interface IResult
+	{
+		string Error { get; }
+
+		bool Cancelled { get; }
+
+		string RawResult { get; }
+	}
+
+	public interface IGraphResult : IResult
+	{
+		Texture2D Texture { get; }
+	}
+
+	public interface ILoginResult : IResult
+	{
+	}
+
+	public interface IShareResult : IResult
+	{
+	}
+
+	public class AccessToken
+	{
+		internal AccessToken(string userId, string tokenString, string userName, List<string> permissions)
+		{
+			UserId = userId;
+			TokenString = tokenString;
+			UserName = userName;
+			Permissions = permissions;
+		}
+
+		/// <summary>The signed-in user's token, or null when nobody is signed in.</summary>
+		public static AccessToken CurrentAccessToken { get; internal set; }
+
+		public string UserId { get; private set; }
+
+		public string TokenString { get; private set; }
+
+		public IEnumerable<string> Permissions { get; private set; }
+
+		internal string UserName { get; private set; }
+	}
+
+	public static class FB
+	{
+		/// <summary>A link the game shared, as the share dialog received it.</summary>
+		public sealed class SharedLink
+		{
+			public Uri ContentURL { get; internal set; }
+			public string ContentTitle { get; internal set; }
+			public string ContentDescription { get; internal set; }
+			public Uri PhotoURL { get; internal set; }
+			public string PostId { get; internal set; }
+		}
+
+		const string TokenKey = "FacebookStandIn.AccessToken";
+
+		static readonly List<KeyValuePair<string, string>> _friends = new List<KeyValuePair<string, string>>();
+		static readonly List<SharedLink> _sharedLinks = new List<SharedLink>();
+		static int _nextPostId = 1;
+
+		public static bool IsInitialized { get; private set; }
+
+		public static bool IsLoggedIn
+		{
+			get { return AccessToken.CurrentAccessToken != null; }
+		}
+
+		#region Test-facing -/
+		/// <summary>Adds a friend of the device's account who also plays the game (the friends Graph edge lists them).</summary>
+		public static void AddTestFriend(string id, string name)
+		{
+			_friends.RemoveAll(f => f.Key == id);
+			_friends.Add(new KeyValuePair<string, string>(id, name));
+		}
+
+		public static void ClearTestFriends()
+		{
+			_friends.Clear();
+		}
+
+		/// <summary>Every link the game shared (its invitations), oldest first.</summary>
+		public static IReadOnlyList<SharedLink> SharedLinks
+		{
+			get { return _sharedLinks; }
+		}
+
+		/// <summary>How many times the game reported an app activation.</summary>
+		public static int ActivateAppCount { get; private set; }
+
+		/// <summary>Forgets the in-memory state, as a fresh start of the program would (the token kept in PlayerPrefs stays).</summary>
+		public static void ResetStandIn()
+		{
+			IsInitialized = false;
+			AccessToken.CurrentAccessToken = null;
+			ActivateAppCount = 0;
+			_friends.Clear();
+			_sharedLinks.Clear();
+			FacebookCallbacks.Clear();
+		}
+		#endregion
+
+		public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
+		{
+			FacebookCallbacks.Later(() =>
+			{
+				if (Offline)
+				{
+					Debug.LogWarning("Facebook: FB.Init failed: the network is not reachable");
+				}
+				else
+				{
+					IsInitialized = true;
+					AccessToken.CurrentAccessToken = LoadToken();
+				}
+				if (onInitComplete != null)
+				{
+					onInitComplete();
+				}
+			});
+		}
+
+		public static void ActivateApp()
+		{
+			if (!IsInitialized)
+			{
+				Debug.LogError("Facebook: FB.ActivateApp: FB.Init() has not been called");
+				return;
+			}
+			ActivateAppCount++;
+		}
+
+		public static void LogOut()
+		{
+			AccessToken.CurrentAccessToken = null;
+			PlayerPrefs.DeleteKey(TokenKey);
+			PlayerPrefs.Save();
+		}
+
+		public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
+		{
+			List<string> granted = new List<string> { "public_profile" };
+			if (permissions != null)
+			{
+				foreach (string permission in permissions)
+				{
+					if (!granted.Contains(permission)) granted.Add(permission);
+				}
+			}
+
+			FacebookCallbacks.Later(() =>
+			{
+				Result result;
+				if (!IsInitialized)
+				{
+					result = Result.Failed("FB.Init() has not been called");
+				}
+				else if (Offline)
+				{
+					result = Result.Failed("Network error: the network is not reachable");
+				}
+				else
+				{
+					string id = Setting("FACEBOOK_USER_ID", "fb_" + Hash(Environment.MachineName, 12));
+					string name = Setting("FACEBOOK_USER_NAME", "Facebook User");
+					string token = "EAA" + Hash(id + Guid.NewGuid().ToString("N"), 40);
+					AccessToken.CurrentAccessToken = new AccessToken(id, token, name, granted);
+					SaveToken(AccessToken.CurrentAccessToken);
+
+					Dictionary<string, object> raw = new Dictionary<string, object>
+					{
+						{ "user_id", id },
+						{ "access_token", token },
+						{ "granted_permissions", new List<object>(granted) },
+						{ "declined_permissions", new List<object>() },
+						{ "callback_id", "1" }
+					};
+					result = Result.Answered(Json.Serialize(raw));
+				}
+				if (callback != null)
+				{
+					callback(result);
+				}
+			});
+		}
+
+		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
+		{
+			FacebookCallbacks.Later(() =>
+			{
+				Result result = Graph(query ?? string.Empty, method);
+				if (callback != null)
+				{
+					callback(result);
+				}
+			});
+		}
+
+		public static void ShareLink(Uri contentURL = null, string contentTitle = "", string contentDescription = "", Uri photoURL = null, FacebookDelegate<IShareResult> callback = null)
+		{
+			FacebookCallbacks.Later(() =>
+			{
+				Result result;
+				if (!IsInitialized)
+				{
+					result = Result.Failed("FB.Init() has not been called");
+				}
+				else if (Offline)
+				{
+					result = Result.Failed("Network error: the network is not reachable");
+				}
+				else
+				{
+					string postId = (AccessToken.CurrentAccessToken != null ? AccessToken.CurrentAccessToken.UserId : "0") + "_" + (_nextPostId++).ToString(CultureInfo.InvariantCulture);
+					_sharedLinks.Add(new SharedLink
+					{
+						ContentURL = contentURL,
+						ContentTitle = contentTitle,
+						ContentDescription = contentDescription,
+						PhotoURL = photoURL,
+						PostId = postId
+					});
+					result = Result.Answered(Json.Serialize(new Dictionary<string, object> { { "postId", postId }, { "callback_id", "1" } }));
+				}
+				if (callback != null)
+				{
+					callback(result);
+				}
+			});
+		}
+
+		#region Graph -/
+		static Result Graph(string query, HttpMethod method)
+		{
+			if (!IsInitialized)
+			{
+				return Result.Failed("FB.Init() has not been called");
+			}
+			if (Offline)
+			{
+				return Result.Failed("Network error: the network is not reachable");
+			}
+			AccessToken token = AccessToken.CurrentAccessToken;
+			if (token == null)
+			{
+				return Result.Failed("(#2500) An active access token must be used to query information about the current user.");
+			}
+			if (method != HttpMethod.GET)
+			{
+				return Result.Failed("(#3) Application does not have the capability to make this API call.");
+			}
+
+			string path = query;
+			Dictionary<string, string> parameters = new Dictionary<string, string>();
+			int question = query.IndexOf('?');
+			if (question >= 0)
+			{
+				path = query.Substring(0, question);
+				foreach (string pair in query.Substring(question + 1).Split('&'))
+				{
+					if (pair.Length == 0) continue;
+					int eq = pair.IndexOf('=');
+					string key = Uri.UnescapeDataString(eq >= 0 ? pair.Substring(0, eq) : pair);
+					parameters[key] = eq >= 0 ? Uri.UnescapeDataString(pair.Substring(eq + 1)) : string.Empty;
+				}
+			}
+
+			string[] segments = path.Trim('/').Split('/');
+			string node = segments[0];
+			bool isMe = node == "me" || node == token.UserId;
+			string nodeId = isMe ? token.UserId : node;
+			string nodeName = isMe ? token.UserName : FriendName(node);
+			if (nodeName == null)
+			{
+				return Result.Failed("Unsupported get request. Object with ID '" + node + "' does not exist, cannot be loaded due to missing permissions, or does not support this operation.");
+			}
+
+			if (segments.Length == 2 && segments[1] == "picture")
+			{
+				int width = IntParameter(parameters, "width", 50);
+				int height = IntParameter(parameters, "height", width);
+				Texture2D texture = new Texture2D(width, height) { name = "picture_" + nodeId };
+				return Result.Answered(string.Empty, texture);
+			}
+			if (segments.Length != 1)
+			{
+				return Result.Failed("(#100) Unknown path components: /" + string.Join("/", segments, 1, segments.Length - 1));
+			}
+
+			List<string> fields = new List<string>();
+			if (parameters.TryGetValue("fields", out string fieldList))
+			{
+				fields.AddRange(SplitFields(fieldList));
+			}
+			else
+			{
+				fields.Add("name");
+			}
+
+			Dictionary<string, object> answer = new Dictionary<string, object>();
+			foreach (string field in fields)
+			{
+				string fieldName = field;
+				int cut = fieldName.IndexOfAny(new[] { '.', '(', '{' });
+				string options = cut >= 0 ? fieldName.Substring(cut) : string.Empty;
+				if (cut >= 0) fieldName = fieldName.Substring(0, cut);
+
+				switch (fieldName)
+				{
+					case "id":
+						break;
+					case "name":
+						answer["name"] = nodeName;
+						break;
+					case "first_name":
+						answer["first_name"] = SplitName(nodeName, true);
+						break;
+					case "last_name":
+						answer["last_name"] = SplitName(nodeName, false);
+						break;
+					case "email":
+						// The device account has no e-mail address the stand-in knows, so Graph leaves the field out.
+						break;
+					case "third_party_id":
+						answer["third_party_id"] = Hash("third_party_id:" + nodeId, 27);
+						break;
+					case "picture":
+						answer["picture"] = Picture(nodeId, options);
+						break;
+					case "friends":
+						if (!isMe)
+						{
+							return Result.Failed("(#100) Tried accessing nonexisting field (friends) on node type (User)");
+						}
+						answer["friends"] = Friends(token);
+						break;
+					default:
+						return Result.Failed("(#100) Tried accessing nonexisting field (" + fieldName + ") on node type (User)");
+				}
+			}
+			answer["id"] = nodeId;
+			return Result.Answered(Json.Serialize(answer));
+		}
+
+		static Dictionary<string, object> Friends(AccessToken token)
+		{
+			List<object> data = new List<object>();
+			bool allowed = false;
+			foreach (string permission in token.Permissions)
+			{
+				if (permission == "user_friends") allowed = true;
+			}
+			if (allowed)
+			{
+				foreach (KeyValuePair<string, string> friend in _friends)
+				{
+					data.Add(new Dictionary<string, object> { { "name", friend.Value }, { "id", friend.Key } });
+				}
+			}
+			return new Dictionary<string, object>
+			{
+				{ "data", data },
+				{ "summary", new Dictionary<string, object> { { "total_count", (long)_friends.Count } } }
+			};
+		}
+
+		static Dictionary<string, object> Picture(string id, string options)
+		{
+			string type = "small";
+			int open = options.IndexOf("type(", StringComparison.Ordinal);
+			if (open >= 0)
+			{
+				int close = options.IndexOf(')', open);
+				if (close > open) type = options.Substring(open + 5, close - open - 5);
+			}
+			long size = type == "large" ? 200 : type == "normal" ? 100 : 50;
+			return new Dictionary<string, object>
+			{
+				{
+					"data", new Dictionary<string, object>
+					{
+						{ "height", size },
+						{ "width", size },
+						{ "is_silhouette", true },
+						{ "url", "https://graph.facebook.com/" + id + "/picture?type=" + type }
+					}
+				}
+			};
+		}
+
+		static IEnumerable<string> SplitFields(string list)
+		{
+			int depth = 0;
+			int start = 0;
+			for (int i = 0; i < list.Length; i++)
+			{
+				char c = list[i];
+				if (c == '(' || c == '{') depth++;
+				else if (c == ')' || c == '}') depth--;
+				else if (c == ',' && depth == 0)
+				{
+					if (i > start) yield return list.Substring(start, i - start).Trim();
+					start = i + 1;
+				}
+			}
+			if (list.Length > start) yield return list.Substring(start).Trim();
+		}
+
+		static string SplitName(string name, bool first)
+		{
+			int space = name.IndexOf(' ');
+			if (space < 0) return first ? name : string.Empty;
+			return first ? name.Substring(0, space) : name.Substring(space + 1);
+		}
+
+		static string FriendName(string id)
+		{
+			foreach (KeyValuePair<string, string> friend in _friends)
+			{
+				if (friend.Key == id) return friend.Value;
+			}
+			return null;
+		}
+
+		static int IntParameter(Dictionary<string, string> parameters, string key, int fallback)
+		{
+			if (parameters.TryGetValue(key, out string text) && int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out int value) && value > 0)
+			{
+				return value;
+			}
+			return fallback;
+		}
+		#endregion
+
+		#region Account and token -/
+		static bool Offline
+		{
+			get { return Application.internetReachability == NetworkReachability.NotReachable; }
+		}
+
+		static string Setting(string variable, string fallback)
+		{
+			string value = Environment.GetEnvironmentVariable(variable);
+			return string.IsNullOrEmpty(value) ? fallback : value;
+		}
+
+		static string Hash(string text, int length)
+		{
+			byte[] hash = SHA256.HashData(Encoding.UTF8.GetBytes(text));
+			StringBuilder sb = new StringBuilder();
+			foreach (byte b in hash) sb.Append(b.ToString("x2", CultureInfo.InvariantCulture));
+			return sb.ToString(0, Math.Min(length, sb.Length));
+		}
+
+		static void SaveToken(AccessToken token)
+		{
+			List<object> permissions = new List<object>();
+			foreach (string permission in token.Permissions) permissions.Add(permission);
+			Dictionary<string, object> stored = new Dictionary<string, object>
+			{
+				{ "user_id", token.UserId },
+				{ "user_name", token.UserName },
+				{ "token", token.TokenString },
+				{ "permissions", permissions }
+			};
+			PlayerPrefs.SetString(TokenKey, Json.Serialize(stored));
+			PlayerPrefs.Save();
+		}
+
+		static AccessToken LoadToken()
+		{
+			if (!PlayerPrefs.HasKey(TokenKey))
+			{
+				return null;
+			}
+			Dictionary<string, object> stored = Json.Deserialize(PlayerPrefs.GetString(TokenKey)) as Dictionary<string, object>;
+			if (stored == null || !(stored.GetValueOrDefault("user_id") is string id) || !(stored.GetValueOrDefault("token") is string token))
+			{
+				return null;
+			}
+			List<string> permissions = new List<string>();
+			if (stored.GetValueOrDefault("permissions") is List<object> list)
+			{
+				foreach (object permission in list) permissions.Add(permission as string);
+			}
+			return new AccessToken(id, token, stored.GetValueOrDefault("user_name") as string ?? string.Empty, permissions);
+		}
+		#endregion
+	}
+
+	internal sealed class Result : IGraphResult, ILoginResult, IShareResult
+	{
+		public string Error { get; private set; }
+
+		public bool Cancelled { get; private set; }
+
+		public string RawResult { get; private set; }
+
+		public Texture2D Texture { get; private set; }
+
+		internal static Result Failed(string error)
+		{
+			return new Result { Error = error, RawResult = Json.Serialize(new Dictionary<string, object> { { "error", error } }) };
+		}
+
+		internal static Result Answered(string raw, Texture2D texture = null)
+		{
+			return new Result { RawResult = raw, Texture = texture };
+		}
+	}
+
+	/// <summary>Runs the SDK's answers on a later frame, from a hidden object that scene loads keep.</summary>
+	internal sealed class FacebookCallbacks : MonoBehaviour
+	{
+		static FacebookCallbacks _instance;
+		static readonly List<KeyValuePair<int, Action>> _pending = new List<KeyValuePair<int, Action>>();
+
+		internal static void Later(Action action)
+		{
+			if (_instance == null)
+			{
+				GameObject go = new GameObject("UnityFacebookSDKPlugin");
+				DontDestroyOnLoad(go);
+				_instance = go.AddComponent<FacebookCallbacks>();
+			}
+			_pending.Add(new KeyValuePair<int, Action>(Time.frameCount, action));
+		}
+
+		internal static void Clear()
+		{
+			_pending.Clear();
+		}
+
+		void Update()
+		{
+			List<Action> due = new List<Action>();
+			for (int i = 0; i < _pending.Count; i++)
+			{
+				if (_pending[i].Key < Time.frameCount)
+				{
+					due.Add(_pending[i].Value);
+					_pending.RemoveAt(i--);
+				}
+			}
+			foreach (Action action in due)
+			{
+				try
+				{
+					action();
+				}
+				catch (Exception e)
+				{
+					Debug.LogException(e);
+				}
+			}
+		}
+	}
+}
+
+namespace FacebookTest { internal static class NamespaceMarker { } }

@@ -1,0 +1,237 @@
+// Stand-in for Firebase Dynamic Links (Firebase.DynamicLinks): GetShortLinkAsync shortens a long
+// link to its own domain + "/" + a hash of it (4 characters, 17 for Unguessable) and remembers the
+// pair; it fails while the engine reports no network. Links reach the game only from a test
+// (DynamicLinks.OpenTestLink), which hands the deep link (a short link's long link's "link"
+// parameter) to DynamicLinkReceived; links opened before the game listens wait for its handler.
+using System;
+using System.Collections.Generic;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading.Tasks;
+using UnityEngine;
+
+namespace Firebase.DynamicLinks
+{
+	public sealed class AndroidParameters
+	{
+		public AndroidParameters(string packageName)
+		{
+			PackageName = packageName;
+		}
+
+		public string PackageName { get; set; }
+		public Uri FallbackUrl { get; set; }
+		public int MinimumVersion { get; set; }
+	}
+
+	public sealed class IOSParameters
+	{
+		public IOSParameters(string bundleId)
+		{
+			BundleId = bundleId;
+		}
+
+		public string BundleId { get; set; }
+		public string IPadBundleId { get; set; }
+		public Uri FallbackUrl { get; set; }
+		public Uri IPadFallbackUrl { get; set; }
+		public string CustomScheme { get; set; }
+		public string AppStoreId { get; set; }
+		public string MinimumVersion { get; set; }
+	}
+
+	public sealed class GoogleAnalyticsParameters
+	{
+		public string Source { get; set; }
+		public string Medium { get; set; }
+		public string Campaign { get; set; }
+		public string Term { get; set; }
+		public string Content { get; set; }
+	}
+
+	public sealed class SocialMetaTagParameters
+	{
+		public string Title { get; set; }
+		public string Description { get; set; }
+		public Uri ImageUrl { get; set; }
+	}
+
+	public sealed class DynamicLinkComponents
+	{
+		public DynamicLinkComponents(Uri link, string dynamicLinkDomain)
+		{
+			Link = link;
+			DynamicLinkDomain = dynamicLinkDomain;
+		}
+
+		public Uri Link { get; set; }
+		public string DynamicLinkDomain { get; set; }
+		public AndroidParameters AndroidParameters { get; set; }
+		public IOSParameters IOSParameters { get; set; }
+		public GoogleAnalyticsParameters GoogleAnalyticsParameters { get; set; }
+		public SocialMetaTagParameters SocialMetaTagParameters { get; set; }
+	}
+
+	public enum DynamicLinkPathLength
+	{
+		Default,
+		Short,
+		Unguessable
+	}
+
+	public sealed class DynamicLinkOptions
+	{
+		public DynamicLinkPathLength PathLength { get; set; }
+	}
+
+	public struct ShortDynamicLink
+	{
+		public Uri Url { get; internal set; }
+		public IEnumerable<string> Warnings { get; internal set; }
+	}
+
+	public sealed class ReceivedDynamicLink
+	{
+		internal ReceivedDynamicLink(Uri url)
+		{
+			Url = url;
+		}
+
+		public Uri Url { get; private set; }
+	}
+
+	public sealed class ReceivedDynamicLinkEventArgs : EventArgs
+	{
+		public ReceivedDynamicLinkEventArgs(ReceivedDynamicLink link)
+		{
+			ReceivedDynamicLink = link;
+		}
+
+		public ReceivedDynamicLink ReceivedDynamicLink { get; private set; }
+	}
+
+	public static class DynamicLinks
+	{
+		const string Alphabet = "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz";
+
+		static readonly object _lock = new object();
+		static EventHandler<ReceivedDynamicLinkEventArgs> _received;
+		static readonly List<Uri> _waiting = new List<Uri>();
+		static readonly Dictionary<string, Uri> _shortLinks = new Dictionary<string, Uri>();
+
+		public static event EventHandler<ReceivedDynamicLinkEventArgs> DynamicLinkReceived
+		{
+			add
+			{
+				Uri[] waiting;
+				lock (_lock)
+				{
+					_received += value;
+					waiting = _waiting.ToArray();
+					_waiting.Clear();
+				}
+				foreach (Uri url in waiting)
+				{
+					value(null, new ReceivedDynamicLinkEventArgs(new ReceivedDynamicLink(url)));
+				}
+			}
+			remove
+			{
+				lock (_lock)
+				{
+					_received -= value;
+				}
+			}
+		}
+
+		public static Task<ShortDynamicLink> GetShortLinkAsync(Uri longDynamicLink, DynamicLinkOptions options)
+		{
+			if (Application.internetReachability == NetworkReachability.NotReachable)
+			{
+				return Task.FromException<ShortDynamicLink>(new InvalidOperationException("Dynamic link shortening failed: the network is not reachable"));
+			}
+			int length = options != null && options.PathLength == DynamicLinkPathLength.Unguessable ? 17 : 4;
+			byte[] hash = SHA256.HashData(Encoding.UTF8.GetBytes(longDynamicLink.OriginalString));
+			StringBuilder suffix = new StringBuilder();
+			for (int i = 0; i < length; i++)
+			{
+				suffix.Append(Alphabet[hash[i] % Alphabet.Length]);
+			}
+			Uri shortLink = new Uri(longDynamicLink.Scheme + "://" + longDynamicLink.Authority + "/" + suffix);
+			lock (_lock)
+			{
+				_shortLinks[shortLink.OriginalString] = longDynamicLink;
+			}
+			return Task.FromResult(new ShortDynamicLink { Url = shortLink, Warnings = new string[0] });
+		}
+
+		#region Test-facing -/
+		/// <summary>The short links made so far and the long link each stands for.</summary>
+		public static IReadOnlyDictionary<string, Uri> ShortLinks
+		{
+			get
+			{
+				lock (_lock)
+				{
+					return new Dictionary<string, Uri>(_shortLinks);
+				}
+			}
+		}
+
+		/// <summary>The player opens a link that leads into the game: a short link made here, a long
+		/// dynamic link (its "link" parameter is the deep link), or a plain deep link.</summary>
+		public static void OpenTestLink(Uri url)
+		{
+			Uri target = url;
+			EventHandler<ReceivedDynamicLinkEventArgs> listeners;
+			lock (_lock)
+			{
+				if (_shortLinks.TryGetValue(url.OriginalString, out Uri longLink))
+				{
+					target = longLink;
+				}
+				Uri deep = DeepLink(target);
+				if (deep != null)
+				{
+					target = deep;
+				}
+				listeners = _received;
+				if (listeners == null)
+				{
+					_waiting.Add(target);
+					return;
+				}
+			}
+			listeners(null, new ReceivedDynamicLinkEventArgs(new ReceivedDynamicLink(target)));
+		}
+
+		/// <summary>Forgets the in-memory state, as a fresh start of the program would.</summary>
+		public static void ResetStandIn()
+		{
+			lock (_lock)
+			{
+				_received = null;
+				_waiting.Clear();
+				_shortLinks.Clear();
+			}
+		}
+		#endregion
+
+		static Uri DeepLink(Uri link)
+		{
+			string query = link.Query.TrimStart('?');
+			foreach (string pair in query.Split('&'))
+			{
+				if (pair.StartsWith("link=", StringComparison.Ordinal))
+				{
+					Uri deep;
+					if (Uri.TryCreate(Uri.UnescapeDataString(pair.Substring(5)), UriKind.Absolute, out deep))
+					{
+						return deep;
+					}
+				}
+			}
+			return null;
+		}
+	}
+}

@@ -1,0 +1,263 @@
+// Stand-in for the Google Play Games plugin for Unity (GooglePlayGames.PlayGamesPlatform). Sign-in
+// is not rebuilt: an interactive sign-in signs in the device's Google account, whose id and name
+// come from the environment variables GOOGLE_PLAY_USER_ID and GOOGLE_PLAY_USER_NAME (by default "g"
+// + 20 digits hashed from the machine name, and "Google Play User"); the plugin remembers it in
+// PlayerPrefs under "GooglePlayGames.StandIn.SignedInAccount" until SignOut, and a silent sign-in
+// succeeds only when that account is remembered. Sign-in fails while the engine reports no network.
+// Achievement progress (the highest reported) and scores are kept in memory for tests to read.
+// Callbacks come on a later frame, through a hidden object kept across scene loads.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Security.Cryptography;
+using System.Text;
+using UnityEngine;
+
+namespace GooglePlayGames
+{
+	public class PlayGamesPlatform
+	{
+		/// <summary>A score the game reported to a leaderboard.</summary>
+		public sealed class ReportedScore
+		{
+			public string LeaderboardId { get; internal set; }
+			public long Score { get; internal set; }
+			public string UserId { get; internal set; }
+		}
+
+		const string SignedInKey = "GooglePlayGames.StandIn.SignedInAccount";
+
+		static PlayGamesPlatform _instance;
+
+		readonly Dictionary<string, double> _progress = new Dictionary<string, double>();
+		readonly List<ReportedScore> _scores = new List<ReportedScore>();
+		string _userId;
+		string _userName;
+		int _signIns;
+
+		PlayGamesPlatform()
+		{
+		}
+
+		public static PlayGamesPlatform Instance
+		{
+			get
+			{
+				if (_instance == null)
+				{
+					_instance = new PlayGamesPlatform();
+				}
+				return _instance;
+			}
+		}
+
+		/// <summary>Whether Activate was called (the plugin became the social platform).</summary>
+		public static bool Activated { get; private set; }
+
+		public static PlayGamesPlatform Activate()
+		{
+			Activated = true;
+			return Instance;
+		}
+
+		public void Authenticate(Action<bool> callback, bool silent)
+		{
+			PlayGamesCallbacks.Later(() =>
+			{
+				bool result = false;
+				if (Application.internetReachability == NetworkReachability.NotReachable)
+				{
+					Debug.LogWarning("GooglePlayGames: sign-in failed: the network is not reachable");
+				}
+				else
+				{
+					string id = Setting("GOOGLE_PLAY_USER_ID", DefaultUserId());
+					string remembered = PlayerPrefs.GetString(SignedInKey, string.Empty);
+					if (!silent || remembered == id)
+					{
+						_userId = id;
+						_userName = Setting("GOOGLE_PLAY_USER_NAME", "Google Play User");
+						_signIns++;
+						PlayerPrefs.SetString(SignedInKey, id);
+						PlayerPrefs.Save();
+						result = true;
+					}
+				}
+				if (callback != null)
+				{
+					callback(result);
+				}
+			});
+		}
+
+		public bool IsAuthenticated()
+		{
+			return _userId != null;
+		}
+
+		public void SignOut()
+		{
+			_userId = null;
+			_userName = null;
+			PlayerPrefs.DeleteKey(SignedInKey);
+			PlayerPrefs.Save();
+		}
+
+		public string GetUserId()
+		{
+			return _userId ?? "0";
+		}
+
+		public string GetUserDisplayName()
+		{
+			return _userName ?? string.Empty;
+		}
+
+		/// <summary>A one-time code for the game's server, new for each sign-in; empty when signed out.</summary>
+		public string GetServerAuthCode()
+		{
+			if (_userId == null)
+			{
+				return string.Empty;
+			}
+			return "4/" + Hash(_userId + "#" + _signIns.ToString(CultureInfo.InvariantCulture), 30);
+		}
+
+		public void ReportProgress(string achievementID, double progress, Action<bool> callback)
+		{
+			bool result = IsAuthenticated() && !string.IsNullOrEmpty(achievementID);
+			if (result)
+			{
+				double before;
+				if (!_progress.TryGetValue(achievementID, out before) || progress > before)
+				{
+					_progress[achievementID] = Math.Min(progress, 100.0);
+				}
+			}
+			Answer(callback, result);
+		}
+
+		public void ReportScore(long score, string board, Action<bool> callback)
+		{
+			bool result = IsAuthenticated() && !string.IsNullOrEmpty(board);
+			if (result)
+			{
+				_scores.Add(new ReportedScore { LeaderboardId = board, Score = score, UserId = _userId });
+			}
+			Answer(callback, result);
+		}
+
+		public void ShowAchievementsUI()
+		{
+			if (!IsAuthenticated())
+			{
+				Debug.LogError("GooglePlayGames: ShowAchievementsUI can only be called after authentication");
+				return;
+			}
+			AchievementsUIShown++;
+		}
+
+		#region Test-facing -/
+		/// <summary>The highest progress reported for each achievement, in percent.</summary>
+		public IReadOnlyDictionary<string, double> ReportedProgress
+		{
+			get { return _progress; }
+		}
+
+		/// <summary>The scores reported, oldest first.</summary>
+		public IReadOnlyList<ReportedScore> ReportedScores
+		{
+			get { return _scores; }
+		}
+
+		public int AchievementsUIShown { get; private set; }
+
+		/// <summary>Forgets the in-memory state, as a fresh start of the program would (the remembered account stays in PlayerPrefs).</summary>
+		public static void ResetStandIn()
+		{
+			_instance = null;
+			Activated = false;
+			PlayGamesCallbacks.Clear();
+		}
+		#endregion
+
+		static void Answer(Action<bool> callback, bool result)
+		{
+			if (callback != null)
+			{
+				PlayGamesCallbacks.Later(() => callback(result));
+			}
+		}
+
+		static string Setting(string variable, string fallback)
+		{
+			string value = Environment.GetEnvironmentVariable(variable);
+			return string.IsNullOrEmpty(value) ? fallback : value;
+		}
+
+		static string DefaultUserId()
+		{
+			byte[] hash = SHA256.HashData(Encoding.UTF8.GetBytes(Environment.MachineName));
+			StringBuilder sb = new StringBuilder("g");
+			for (int i = 0; i < 20; i++)
+			{
+				sb.Append((char)('0' + hash[i] % 10));
+			}
+			return sb.ToString();
+		}
+
+		static string Hash(string text, int length)
+		{
+			byte[] hash = SHA256.HashData(Encoding.UTF8.GetBytes(text));
+			string base64 = Convert.ToBase64String(hash).Replace('+', '-').Replace('/', '_').TrimEnd('=');
+			return base64.Substring(0, Math.Min(length, base64.Length));
+		}
+	}
+
+	/// <summary>Runs the plugin's answers on a later frame, from a hidden object that scene loads keep.</summary>
+	internal sealed class PlayGamesCallbacks : MonoBehaviour
+	{
+		static PlayGamesCallbacks _instance;
+		static readonly List<KeyValuePair<int, Action>> _pending = new List<KeyValuePair<int, Action>>();
+
+		internal static void Later(Action action)
+		{
+			if (_instance == null)
+			{
+				GameObject go = new GameObject("PlayGames_QueueRunner");
+				DontDestroyOnLoad(go);
+				_instance = go.AddComponent<PlayGamesCallbacks>();
+			}
+			_pending.Add(new KeyValuePair<int, Action>(Time.frameCount, action));
+		}
+
+		internal static void Clear()
+		{
+			_pending.Clear();
+		}
+
+		void Update()
+		{
+			List<Action> due = new List<Action>();
+			for (int i = 0; i < _pending.Count; i++)
+			{
+				if (_pending[i].Key < Time.frameCount)
+				{
+					due.Add(_pending[i].Value);
+					_pending.RemoveAt(i--);
+				}
+			}
+			foreach (Action action in due)
+			{
+				try
+				{
+					action();
+				}
+				catch (Exception e)
+				{
+					Debug.LogException(e);
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,418 @@
+// Stand-in for the ironSource mediation SDK for Unity (global namespace: IronSource.Agent,
+// IronSourceEvents, IronSourcePlacement, IronSourceError, IronSourceAdUnits). init completes on a
+// later frame (onSdkInitializationCompletedEvent) for any non-empty app key; the ad units it was
+// given are then available while the engine reports a network, and IronSourceEvents reports each
+// change. Adverts play at once: showRewardedVideo raises onRewardedVideoAdRewardedEvent with the
+// placement's reward from the stand-in's placement table (the dashboard configuration, which is
+// not code): DefaultRewardedVideo gives "Chance" 1 (the navigator's bonus spin), and the game's
+// placements AfterDefeat_SkipLevel, AfterVictory_GetBonus and AfterRestart_SkipLevel give a reward
+// of their own name, amount 1; an unknown placement falls back to the default one. Interstitials
+// load and show at once. The offerwall only records that it was shown: credits come only from a
+// test (IronSource.Agent.AddOfferwallCredits) and getOfferwallCredits pays them out once, on a
+// later frame, through onOfferwallAdCreditedEvent. Tests read what was shown from IronSource.Agent.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class IronSourceAdUnits
+{
+	public const string REWARDED_VIDEO = "rewardedvideo";
+	public const string INTERSTITIAL = "interstitial";
+	public const string OFFERWALL = "offerwall";
+	public const string BANNER = "banner";
+}
+
+public class IronSourcePlacement
+{
+	readonly string _placementName;
+	readonly string _rewardName;
+	readonly int _rewardAmount;
+
+	public IronSourcePlacement(string placementName, string rewardName, int rewardAmount)
+	{
+		_placementName = placementName;
+		_rewardName = rewardName;
+		_rewardAmount = rewardAmount;
+	}
+
+	public string getPlacementName()
+	{
+		return _placementName;
+	}
+
+	public string getRewardName()
+	{
+		return _rewardName;
+	}
+
+	public int getRewardAmount()
+	{
+		return _rewardAmount;
+	}
+
+	public override string ToString()
+	{
+		return _placementName + " : " + _rewardName + " : " + _rewardAmount;
+	}
+}
+
+public class IronSourceError
+{
+	readonly int _code;
+	readonly string _description;
+
+	public IronSourceError(int errorCode, string errorDescription)
+	{
+		_code = errorCode;
+		_description = errorDescription;
+	}
+
+	public int getCode()
+	{
+		return _code;
+	}
+
+	public string getDescription()
+	{
+		return _description;
+	}
+
+	public override string ToString()
+	{
+		return _code + " : " + _description;
+	}
+}
+
+/// <summary>The SDK's events, raised on the main thread from the hidden "IronSourceEvents" object.</summary>
+public class IronSourceEvents : MonoBehaviour
+{
+	public static event Action onSdkInitializationCompletedEvent;
+	public static event Action<bool> onRewardedVideoAvailabilityChangedEvent;
+	public static event Action<IronSourcePlacement> onRewardedVideoAdRewardedEvent;
+	public static event Action<IronSourceError> onRewardedVideoAdShowFailedEvent;
+	public static event Action onInterstitialAdReadyEvent;
+	public static event Action<IronSourceError> onInterstitialAdLoadFailedEvent;
+	public static event Action onInterstitialAdShowSucceededEvent;
+	public static event Action<IronSourceError> onInterstitialAdShowFailedEvent;
+	public static event Action onInterstitialAdClosedEvent;
+	public static event Action<bool> onOfferwallAvailableEvent;
+	public static event Action<Dictionary<string, object>> onOfferwallAdCreditedEvent;
+	public static event Action<IronSourceError> onGetOfferwallCreditsFailedEvent;
+
+	static IronSourceEvents _instance;
+	static readonly List<KeyValuePair<int, Action>> _pending = new List<KeyValuePair<int, Action>>();
+
+	internal static void Later(Action action)
+	{
+		if (_instance == null)
+		{
+			GameObject go = new GameObject("IronSourceEvents");
+			DontDestroyOnLoad(go);
+			_instance = go.AddComponent<IronSourceEvents>();
+		}
+		_pending.Add(new KeyValuePair<int, Action>(Time.frameCount, action));
+	}
+
+	internal static void Clear()
+	{
+		_pending.Clear();
+	}
+
+	void Update()
+	{
+		List<Action> due = new List<Action>();
+		for (int i = 0; i < _pending.Count; i++)
+		{
+			if (_pending[i].Key < Time.frameCount)
+			{
+				due.Add(_pending[i].Value);
+				_pending.RemoveAt(i--);
+			}
+		}
+		foreach (Action action in due)
+		{
+			Run(action);
+		}
+		Run(IronSource.Agent.UpdateAvailability);
+	}
+
+	static void Run(Action action)
+	{
+		try
+		{
+			action();
+		}
+		catch (Exception e)
+		{
+			Debug.LogException(e);
+		}
+	}
+
+	internal static void SdkInitializationCompleted() { onSdkInitializationCompletedEvent?.Invoke(); }
+	internal static void RewardedVideoAvailabilityChanged(bool available) { onRewardedVideoAvailabilityChangedEvent?.Invoke(available); }
+	internal static void RewardedVideoAdRewarded(IronSourcePlacement placement) { onRewardedVideoAdRewardedEvent?.Invoke(placement); }
+	internal static void RewardedVideoAdShowFailed(IronSourceError error) { onRewardedVideoAdShowFailedEvent?.Invoke(error); }
+	internal static void InterstitialAdReady() { onInterstitialAdReadyEvent?.Invoke(); }
+	internal static void InterstitialAdLoadFailed(IronSourceError error) { onInterstitialAdLoadFailedEvent?.Invoke(error); }
+	internal static void InterstitialAdShowSucceeded() { onInterstitialAdShowSucceededEvent?.Invoke(); }
+	internal static void InterstitialAdShowFailed(IronSourceError error) { onInterstitialAdShowFailedEvent?.Invoke(error); }
+	internal static void InterstitialAdClosed() { onInterstitialAdClosedEvent?.Invoke(); }
+	internal static void OfferwallAvailable(bool available) { onOfferwallAvailableEvent?.Invoke(available); }
+	internal static void OfferwallAdCredited(Dictionary<string, object> credits) { onOfferwallAdCreditedEvent?.Invoke(credits); }
+	internal static void GetOfferwallCreditsFailed(IronSourceError error) { onGetOfferwallCreditsFailedEvent?.Invoke(error); }
+}
+
+public class IronSource
+{
+	const string DefaultPlacement = "DefaultRewardedVideo";
+
+	static IronSource _agent;
+
+	readonly Dictionary<string, IronSourcePlacement> _placements = new Dictionary<string, IronSourcePlacement>();
+	readonly List<string> _adUnits = new List<string>();
+	readonly List<string> _rewardedVideosShown = new List<string>();
+	string _appKey;
+	bool _initStarted;
+	bool _initialized;
+	bool _interstitialReady;
+	bool _rewardedVideoAvailable;
+	bool _offerwallAvailable;
+	int _unpaidCredits;
+	int _totalCredits;
+
+	IronSource()
+	{
+		SetPlacement(DefaultPlacement, "Chance", 1);
+		SetPlacement("AfterDefeat_SkipLevel", "AfterDefeat_SkipLevel", 1);
+		SetPlacement("AfterVictory_GetBonus", "AfterVictory_GetBonus", 1);
+		SetPlacement("AfterRestart_SkipLevel", "AfterRestart_SkipLevel", 1);
+	}
+
+	public static IronSource Agent
+	{
+		get
+		{
+			if (_agent == null)
+			{
+				_agent = new IronSource();
+			}
+			return _agent;
+		}
+	}
+
+	public void init(string appKey)
+	{
+		init(appKey, IronSourceAdUnits.REWARDED_VIDEO, IronSourceAdUnits.INTERSTITIAL, IronSourceAdUnits.OFFERWALL, IronSourceAdUnits.BANNER);
+	}
+
+	public void init(string appKey, params string[] adUnits)
+	{
+		if (string.IsNullOrEmpty(appKey))
+		{
+			Debug.LogError("IronSource: Init Fail - appKey is missing");
+			return;
+		}
+		if (_initStarted)
+		{
+			Debug.LogWarning("IronSource: init was already called");
+			return;
+		}
+		_initStarted = true;
+		_appKey = appKey;
+		_adUnits.Clear();
+		_adUnits.AddRange(adUnits);
+		IronSourceEvents.Later(() =>
+		{
+			_initialized = true;
+			IronSourceEvents.SdkInitializationCompleted();
+			UpdateAvailability();
+		});
+	}
+
+	public void validateIntegration()
+	{
+		ValidateIntegrationCount++;
+		Debug.Log("IronSource: --------------- IronSource Stand-in --------------");
+		Debug.Log("IronSource: app key: " + (_appKey ?? "(init not called)"));
+		Debug.Log("IronSource: ad units: " + (_adUnits.Count > 0 ? string.Join(", ", _adUnits) : "(none)"));
+		Debug.Log("IronSource: initialized: " + _initialized + "; network: " + !Offline);
+		Debug.Log("IronSource: placements: " + string.Join(", ", _placements.Values));
+	}
+
+	public void onApplicationPause(bool isPaused)
+	{
+		IsPaused = isPaused;
+	}
+
+	#region Rewarded video -/
+	public bool isRewardedVideoAvailable()
+	{
+		return Available(IronSourceAdUnits.REWARDED_VIDEO);
+	}
+
+	public void showRewardedVideo()
+	{
+		showRewardedVideo(DefaultPlacement);
+	}
+
+	public void showRewardedVideo(string placementName)
+	{
+		if (!isRewardedVideoAvailable())
+		{
+			IronSourceEvents.RewardedVideoAdShowFailed(Offline ? new IronSourceError(520, "Show Fail - No internet connection") : new IronSourceError(509, "Show Fail - No ads to show"));
+			return;
+		}
+		IronSourcePlacement placement = getPlacementInfo(placementName);
+		if (placement == null)
+		{
+			Debug.LogWarning("IronSource: placement '" + placementName + "' is not configured; the default placement is used");
+			placement = getPlacementInfo(DefaultPlacement);
+		}
+		_rewardedVideosShown.Add(placement.getPlacementName());
+		IronSourceEvents.RewardedVideoAdRewarded(placement);
+	}
+
+	public IronSourcePlacement getPlacementInfo(string placementName)
+	{
+		IronSourcePlacement placement;
+		return placementName != null && _placements.TryGetValue(placementName, out placement) ? placement : null;
+	}
+	#endregion
+
+	#region Interstitial -/
+	public void loadInterstitial()
+	{
+		if (!Available(IronSourceAdUnits.INTERSTITIAL))
+		{
+			IronSourceEvents.InterstitialAdLoadFailed(Offline ? new IronSourceError(520, "Load Fail - No internet connection") : new IronSourceError(510, "Load Fail - Interstitial is not initialized"));
+			return;
+		}
+		_interstitialReady = true;
+		IronSourceEvents.InterstitialAdReady();
+	}
+
+	public bool isInterstitialReady()
+	{
+		return _interstitialReady && Available(IronSourceAdUnits.INTERSTITIAL);
+	}
+
+	public void showInterstitial()
+	{
+		if (!isInterstitialReady())
+		{
+			IronSourceEvents.InterstitialAdShowFailed(new IronSourceError(509, "Show Fail - No ads to show"));
+			return;
+		}
+		_interstitialReady = false;
+		InterstitialsShown++;
+		IronSourceEvents.InterstitialAdShowSucceeded();
+		IronSourceEvents.InterstitialAdClosed();
+	}
+	#endregion
+
+	#region Offerwall -/
+	public bool isOfferwallAvailable()
+	{
+		return Available(IronSourceAdUnits.OFFERWALL);
+	}
+
+	public void showOfferwall()
+	{
+		if (!isOfferwallAvailable())
+		{
+			Debug.LogWarning("IronSource: showOfferwall: the offerwall is not available");
+			return;
+		}
+		OfferwallsShown++;
+	}
+
+	public void getOfferwallCredits()
+	{
+		if (!_initialized || !_adUnits.Contains(IronSourceAdUnits.OFFERWALL))
+		{
+			Debug.LogWarning("IronSource: getOfferwallCredits: the offerwall is not initialized");
+			return;
+		}
+		if (Offline)
+		{
+			IronSourceEvents.Later(() => IronSourceEvents.GetOfferwallCreditsFailed(new IronSourceError(520, "No internet connection")));
+			return;
+		}
+		if (_unpaidCredits <= 0)
+		{
+			return;
+		}
+		Dictionary<string, object> credits = new Dictionary<string, object>
+		{
+			{ "credits", _unpaidCredits },
+			{ "totalCredits", _totalCredits },
+			{ "totalCreditsFlag", false }
+		};
+		_unpaidCredits = 0;
+		IronSourceEvents.Later(() => IronSourceEvents.OfferwallAdCredited(credits));
+	}
+	#endregion
+
+	#region Test-facing -/
+	/// <summary>The player earns offerwall credits; the next getOfferwallCredits pays them out once.</summary>
+	public void AddOfferwallCredits(int credits)
+	{
+		_unpaidCredits += credits;
+		_totalCredits += credits;
+	}
+
+	/// <summary>Sets a placement's reward in the stand-in's placement table.</summary>
+	public void SetPlacement(string placementName, string rewardName, int rewardAmount)
+	{
+		_placements[placementName] = new IronSourcePlacement(placementName, rewardName, rewardAmount);
+	}
+
+	/// <summary>The placements of the rewarded videos watched, oldest first.</summary>
+	public IReadOnlyList<string> RewardedVideosShown
+	{
+		get { return _rewardedVideosShown; }
+	}
+
+	public int InterstitialsShown { get; private set; }
+
+	public int OfferwallsShown { get; private set; }
+
+	public int ValidateIntegrationCount { get; private set; }
+
+	public bool IsPaused { get; private set; }
+
+	/// <summary>Forgets the in-memory state, as a fresh start of the program would.</summary>
+	public static void ResetStandIn()
+	{
+		_agent = null;
+		IronSourceEvents.Clear();
+	}
+	#endregion
+
+	static bool Offline
+	{
+		get { return Application.internetReachability == NetworkReachability.NotReachable; }
+	}
+
+	bool Available(string adUnit)
+	{
+		return _initialized && _adUnits.Contains(adUnit) && !Offline;
+	}
+
+	/// <summary>Reports the availability changes (the network coming and going) once a frame.</summary>
+	internal void UpdateAvailability()
+	{
+		bool rewardedVideo = isRewardedVideoAvailable();
+		if (rewardedVideo != _rewardedVideoAvailable)
+		{
+			_rewardedVideoAvailable = rewardedVideo;
+			IronSourceEvents.RewardedVideoAvailabilityChanged(rewardedVideo);
+		}
+		bool offerwall = isOfferwallAvailable();
+		if (offerwall != _offerwallAvailable)
+		{
+			_offerwallAvailable = offerwall;
+			IronSourceEvents.OfferwallAvailable(offerwall);
+		}
+	}
+}

@@ -1,0 +1,322 @@
+// Stand-in for the app store behind Unity In-App Purchasing (the device's Google Play / App Store
+// billing). Billing is not rebuilt: every purchase fails as PaymentDeclined, unless a test called
+// StandInStore.AnswerPaidOnce(), which makes the next purchase that reaches payment paid (one only);
+// then ProcessPurchase gets the product with a receipt. Nothing else makes it pay.
+// Catalogue: the store knows every product the game configures; the title is the product id with
+// "_" read as a space, the description is empty and the price comes from this stand-in's own table
+// keyed by the id's suffix after the last "_" ("1" 0.99, "2" 4.99, "3" 9.99 USD; any other 0.99 USD).
+// Receipts of owned non-consumables are the account's purchases: kept in memory and in PlayerPrefs
+// under "UnityPurchasing.StandInStore.Receipts", so they come back as hasReceipt on the next start.
+// The store answers on a later frame; initialization waits while the engine reports no network (as
+// Unity IAP retries), and a purchase started without network fails as PurchasingUnavailable.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Text.Json;
+
+namespace UnityEngine.Purchasing
+{
+	public static class StandInStore
+	{
+		/// <summary>One purchase the game started, and how the store answered it.</summary>
+		public sealed class Purchase
+		{
+			public string ProductId { get; internal set; }
+			public string StoreSpecificId { get; internal set; }
+			public bool Paid { get; internal set; }
+			/// <summary>Why it failed; null when paid.</summary>
+			public PurchaseFailureReason? FailureReason { get; internal set; }
+		}
+
+		const string ReceiptsKey = "UnityPurchasing.StandInStore.Receipts";
+
+		static readonly Dictionary<string, decimal> _prices = new Dictionary<string, decimal>
+		{
+			{ "1", 0.99m },
+			{ "2", 4.99m },
+			{ "3", 9.99m }
+		};
+		const decimal DefaultPrice = 0.99m;
+		const string Currency = "USD";
+
+		static readonly List<Purchase> _purchases = new List<Purchase>();
+		static Dictionary<string, string> _receipts;
+		static bool _paidNext;
+		static int _nextTransaction = 1;
+
+		#region Test-facing -/
+		/// <summary>The next purchase that reaches payment is paid (only that one).</summary>
+		public static void AnswerPaidOnce()
+		{
+			_paidNext = true;
+		}
+
+		/// <summary>Every purchase the game started, oldest first.</summary>
+		public static IReadOnlyList<Purchase> Purchases
+		{
+			get { return _purchases; }
+		}
+
+		/// <summary>The store-specific ids of the non-consumables the account owns.</summary>
+		public static IReadOnlyCollection<string> OwnedProducts
+		{
+			get { return Receipts.Keys; }
+		}
+
+		/// <summary>Forgets the in-memory state, as a fresh start of the program would (owned products kept in PlayerPrefs stay).</summary>
+		public static void ResetStandIn()
+		{
+			_purchases.Clear();
+			_receipts = null;
+			_paidNext = false;
+			_controller = null;
+			StoreCallbacks.Clear();
+		}
+		#endregion
+
+		static Controller _controller;
+
+		static Dictionary<string, string> Receipts
+		{
+			get
+			{
+				if (_receipts == null)
+				{
+					_receipts = new Dictionary<string, string>();
+					string stored = PlayerPrefs.GetString(ReceiptsKey, string.Empty);
+					if (stored.Length > 0)
+					{
+						try
+						{
+							_receipts = JsonSerializer.Deserialize<Dictionary<string, string>>(stored) ?? _receipts;
+						}
+						catch (JsonException)
+						{
+						}
+					}
+				}
+				return _receipts;
+			}
+		}
+
+		internal static void Initialize(IStoreListener listener, List<ProductDefinition> definitions)
+		{
+			List<ProductDefinition> configured = new List<ProductDefinition>(definitions);
+			StoreCallbacks.Later(() => !Offline, () =>
+			{
+				if (configured.Count == 0)
+				{
+					listener.OnInitializeFailed(InitializationFailureReason.NoProductsAvailable);
+					return;
+				}
+				_receipts = null;
+				List<Product> products = new List<Product>();
+				foreach (ProductDefinition definition in configured)
+				{
+					Product product = new Product(definition, Metadata(definition));
+					if (definition.type == ProductType.NonConsumable && Receipts.TryGetValue(definition.storeSpecificId, out string receipt))
+					{
+						product.receipt = receipt;
+					}
+					products.Add(product);
+				}
+				_controller = new Controller(listener, new ProductCollection(products.ToArray()));
+				listener.OnInitialized(_controller, new Extensions());
+			});
+		}
+
+		static ProductMetadata Metadata(ProductDefinition definition)
+		{
+			string id = definition.id;
+			int cut = id.LastIndexOf('_');
+			decimal price;
+			if (cut < 0 || !_prices.TryGetValue(id.Substring(cut + 1), out price))
+			{
+				price = DefaultPrice;
+			}
+			string priceString = "$" + price.ToString("0.00", CultureInfo.InvariantCulture);
+			return new ProductMetadata(priceString, id.Replace('_', ' '), string.Empty, Currency, price);
+		}
+
+		static bool Offline
+		{
+			get { return Application.internetReachability == NetworkReachability.NotReachable; }
+		}
+
+		sealed class Extensions : IExtensionProvider
+		{
+		}
+
+		sealed class Controller : IStoreController
+		{
+			readonly IStoreListener _listener;
+			readonly List<Product> _awaitingConfirmation = new List<Product>();
+			Product _inProgress;
+
+			internal Controller(IStoreListener listener, ProductCollection products)
+			{
+				_listener = listener;
+				this.products = products;
+			}
+
+			public ProductCollection products { get; private set; }
+
+			public void InitiatePurchase(string productId)
+			{
+				Product product = products.WithID(productId);
+				if (product == null)
+				{
+					Product unknown = new Product(new ProductDefinition(productId, productId, ProductType.Consumable), new ProductMetadata(string.Empty, string.Empty, string.Empty, string.Empty, 0m));
+					Fail(unknown, PurchaseFailureReason.ProductUnavailable);
+					return;
+				}
+				InitiatePurchase(product);
+			}
+
+			public void InitiatePurchase(Product product)
+			{
+				if (product == null || products.WithID(product.definition.id) != product)
+				{
+					Fail(product, PurchaseFailureReason.ProductUnavailable);
+					return;
+				}
+				if (_inProgress != null || _awaitingConfirmation.Contains(product))
+				{
+					Fail(product, PurchaseFailureReason.ExistingPurchasePending);
+					return;
+				}
+				_inProgress = product;
+				StoreCallbacks.Later(null, () =>
+				{
+					_inProgress = null;
+					if (Offline)
+					{
+						Answer(product, PurchaseFailureReason.PurchasingUnavailable);
+						return;
+					}
+					if (product.definition.type == ProductType.NonConsumable && Receipts.ContainsKey(product.definition.storeSpecificId))
+					{
+						Answer(product, PurchaseFailureReason.DuplicateTransaction);
+						return;
+					}
+					if (!_paidNext)
+					{
+						Answer(product, PurchaseFailureReason.PaymentDeclined);
+						return;
+					}
+					_paidNext = false;
+					string transaction = "StandInStore." + (_nextTransaction++).ToString(CultureInfo.InvariantCulture);
+					product.transactionID = transaction;
+					product.receipt = JsonSerializer.Serialize(new Dictionary<string, string>
+					{
+						{ "Store", "StandInStore" },
+						{ "TransactionID", transaction },
+						{ "Payload", product.definition.storeSpecificId }
+					});
+					_purchases.Add(new Purchase { ProductId = product.definition.id, StoreSpecificId = product.definition.storeSpecificId, Paid = true });
+					_awaitingConfirmation.Add(product);
+					if (_listener.ProcessPurchase(new PurchaseEventArgs(product)) == PurchaseProcessingResult.Complete)
+					{
+						Finish(product);
+					}
+				});
+			}
+
+			public void ConfirmPendingPurchase(Product product)
+			{
+				if (product != null && _awaitingConfirmation.Contains(product))
+				{
+					Finish(product);
+				}
+			}
+
+			void Finish(Product product)
+			{
+				_awaitingConfirmation.Remove(product);
+				if (product.definition.type == ProductType.NonConsumable)
+				{
+					Receipts[product.definition.storeSpecificId] = product.receipt;
+					PlayerPrefs.SetString(ReceiptsKey, JsonSerializer.Serialize(Receipts));
+					PlayerPrefs.Save();
+				}
+				else
+				{
+					product.receipt = null;
+				}
+			}
+
+			void Fail(Product product, PurchaseFailureReason reason)
+			{
+				StoreCallbacks.Later(null, () => Answer(product, reason));
+			}
+
+			void Answer(Product product, PurchaseFailureReason reason)
+			{
+				_purchases.Add(new Purchase
+				{
+					ProductId = product != null ? product.definition.id : null,
+					StoreSpecificId = product != null ? product.definition.storeSpecificId : null,
+					Paid = false,
+					FailureReason = reason
+				});
+				_listener.OnPurchaseFailed(product, reason);
+			}
+		}
+	}
+
+	/// <summary>Runs the store's answers on a later frame (once their condition holds), from a hidden
+	/// object that scene loads keep.</summary>
+	internal sealed class StoreCallbacks : MonoBehaviour
+	{
+		sealed class Pending
+		{
+			internal int frame;
+			internal Func<bool> ready;
+			internal Action action;
+		}
+
+		static StoreCallbacks _instance;
+		static readonly List<Pending> _pending = new List<Pending>();
+
+		internal static void Later(Func<bool> ready, Action action)
+		{
+			if (_instance == null)
+			{
+				GameObject go = new GameObject("IAPUtil");
+				DontDestroyOnLoad(go);
+				_instance = go.AddComponent<StoreCallbacks>();
+			}
+			_pending.Add(new Pending { frame = Time.frameCount, ready = ready, action = action });
+		}
+
+		internal static void Clear()
+		{
+			_pending.Clear();
+		}
+
+		void Update()
+		{
+			List<Action> due = new List<Action>();
+			for (int i = 0; i < _pending.Count; i++)
+			{
+				Pending p = _pending[i];
+				if (p.frame < Time.frameCount && (p.ready == null || p.ready()))
+				{
+					due.Add(p.action);
+					_pending.RemoveAt(i--);
+				}
+			}
+			foreach (Action action in due)
+			{
+				try
+				{
+					action();
+				}
+				catch (Exception e)
+				{
+					Debug.LogException(e);
+				}
+			}
+		}
+	}
+}

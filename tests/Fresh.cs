@@ -1,0 +1,63 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Runtime.Loader;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+	/// <summary>
+	/// Runs a test's body in a fresh copy of the game, as a new start of the program would be: the
+	/// game, the engine and the stand-ins are loaded anew (their singletons empty), and the prefs
+	/// are read from the folder given.
+	/// </summary>
+	public static class Fresh
+	{
+		public static void Run(Type type, string method, string prefsFolder)
+		{
+			string dir = Path.GetDirectoryName(typeof(Fresh).Assembly.Location);
+			GameContext context = new GameContext(dir);
+			Assembly tests = context.LoadFromAssemblyPath(typeof(Fresh).Assembly.Location);
+			MethodInfo body = tests.GetType(type.FullName).GetMethod(method, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+			try
+			{
+				body.Invoke(null, new object[] { prefsFolder });
+			}
+			catch (TargetInvocationException e)
+			{
+				ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+			}
+		}
+
+		/// <summary>An empty prefs folder of its own for a test.</summary>
+		public static string NewPrefsFolder()
+		{
+			string folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(folder);
+			return folder;
+		}
+
+		class GameContext : AssemblyLoadContext
+		{
+			readonly string _dir;
+
+			public GameContext(string dir) : base(isCollectible: true)
+			{
+				_dir = dir;
+			}
+
+			protected override Assembly Load(AssemblyName name)
+			{
+				string path = Path.Combine(_dir, name.Name + ".dll");
+				if (name.Name.StartsWith("xunit") || !File.Exists(path))
+				{
+					return null;
+				}
+				return LoadFromAssemblyPath(path);
+			}
+		}
+	}
+}
