@@ -56,6 +56,17 @@ namespace Example
 			{
 				return null;
 			}
+			if (current is GameObject holder)
+			{
+				// A field of one of the object's components, e.g. the button of a list row.
+				foreach (Component c in holder.GetComponents<Component>())
+				{
+					if (c.GetType().GetField(part, flags) != null)
+					{
+						return Step(c, part);
+					}
+				}
+			}
 			int index;
 			if (int.TryParse(part, out index))
 			{

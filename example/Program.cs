@@ -74,6 +74,12 @@ namespace Example
 				case "key":
 					UnityEngine.Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
 					break;
+				case "tap":
+					Touches.Tap(Number(words[1]), Number(words[2]));
+					break;
+				case "drag":
+					Touches.Drag(Number(words[1]), Number(words[2]), Number(words[3]), Number(words[4]));
+					break;
 				case "show":
 					Console.Write(Show());
 					break;
@@ -90,6 +96,11 @@ namespace Example
 					break;
 			}
 			return true;
+		}
+
+		static float Number(string word)
+		{
+			return float.Parse(word, CultureInfo.InvariantCulture);
 		}
 
 		/// <summary>The scene, the current layout, each visible panel with its labels' text, and the wallet.</summary>

@@ -37,6 +37,21 @@ namespace Example
 				Common + "ViewPanel_Slots", Common + "ViewPanel_Messages", Common + "ViewPanel_Challenges",
 				Common + "ViewPanel_FriendsGS", Common + "ViewPanel_LeaderboardMissionScore", Common + "ViewPanel_LeaderboardCampaignScore",
 			},
+			["Gameplay"] = new[]
+			{
+				Common + "Gameplay.ContextView_Gameplay",
+				Common + "ViewPanel_DialogBox", Common + "ViewPanel_MessageBox",
+				Common + "Gameplay.ViewPanel_LevelField", Common + "Gameplay.ViewPanel_LevelStart", Common + "Gameplay.ViewPanel_LevelEnd",
+				Common + "Gameplay.ViewPanel_LevelPause", Common + "Gameplay.ViewPanel_LevelTutorial", Common + "Gameplay.ViewPanel_Navigator",
+				Common + "ViewPanel_Notes",
+			},
+			["Multiplayer"] = new[]
+			{
+				Common + "Multiplayer.ContextView_Multiplayer",
+				Common + "ViewPanel_DialogBox", Common + "ViewPanel_MessageBox",
+				Common + "Multiplayer.ViewPanel_MultiplayerControls", Common + "Multiplayer.ViewPanel_SelectBattle",
+				Common + "ViewPanel_Notes", Common + "ViewPanel_Options", Common + "Campaign.ViewPanel_Products",
+			},
 		};
 
 		/// <summary>The item component each prefab field's copies carry, by view and field.</summary>
@@ -76,7 +91,10 @@ namespace Example
 			foreach (string name in Scenes.Keys)
 			{
 				string scene = name;
-				Engine.RegisterScene(scene, () => Build(scene));
+				if (GameType(Scenes[scene][0]) != null)
+				{
+					Engine.RegisterScene(scene, () => Build(scene));
+				}
 			}
 		}
 
@@ -108,11 +126,17 @@ namespace Example
 			Fill(view, viewType.Name, 0);
 			if (viewType.FullName == Common + "Campaign.ViewPanel_Navigator")
 			{
-				// The campaign's navigator is on screen whatever the layout, and its second wallet
-				// counter shows the stars.
+				// The campaign's navigator is on screen whatever the layout.
 				viewType.GetField("activeAnytime").SetValue(view, true);
-				Component stars = (Component)viewType.GetField("itemWalletCurrencyStars").GetValue(view);
-				stars.GetType().GetField("currency").SetValue(stars, Enum.Parse(stars.GetType().GetField("currency").FieldType, "Stars"));
+			}
+			if (viewType.Name == "ViewPanel_LevelField")
+			{
+				// The field's sound channels, which its mediator finds by name.
+				GameObject sfx = Child(view, "RootSFX");
+				foreach (string channel in Enum.GetNames(viewType.GetNestedType("ChannelsSet")))
+				{
+					Child(sfx.GetComponent<Transform>(), "SFX_" + channel).AddComponent<AudioSource>();
+				}
 			}
 			if (viewType.Name == "ViewPanel_Splash")
 			{
@@ -218,6 +242,12 @@ namespace Example
 				GameObject child = Child(owner, name);
 				Component c = child.AddComponent(type);
 				Fill(c, viewName, depth + 1);
+				FieldInfo currency = type.GetField("currency");
+				if (currency != null && name.Contains("Stars"))
+				{
+					// A wallet counter named for the stars counts the stars.
+					currency.SetValue(c, Enum.Parse(currency.FieldType, "Stars"));
+				}
 				return c;
 			}
 			if (typeof(UnityEngine.Object).IsAssignableFrom(type) && !typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)

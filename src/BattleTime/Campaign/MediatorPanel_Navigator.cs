@@ -756,7 +756,7 @@ private void OnCallbackDialogAmazonGameCircleAuthenticate(ModelHost_Dialogs.Butt
 
         case ModelHost_Dialogs.Buttons.DontShow:
             {
-                ModelHost_Options.instance.dontShowConnectKongregate.SetValue(UIToggle.current.value ? 1 : 0);
+                ModelHost_Options.instance.dontShowConnectAmazonGameCircle.SetValue(UIToggle.current.value ? 1 : 0);
             }
             break;
     }

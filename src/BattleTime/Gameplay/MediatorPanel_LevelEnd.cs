@@ -327,7 +327,7 @@ namespace LorvoTix.BattleTime.Gameplay
                 ModelItem_Mission missionWarn = null;
 
                 // Every neighbor that exists and is not completed has its availability raised to
-                // at least Possible. The first such neighbor becomes the next mission. Missing
+                // at least 1 (available). The first such neighbor becomes the next mission. Missing
                 // neighbors are skipped.
                 foreach (var neighbor in missionCurr.neighbors)
                 {
@@ -336,7 +336,7 @@ namespace LorvoTix.BattleTime.Gameplay
                     if (missionWarn == null) continue;
                     if (missionWarn.completed == true) continue;
 
-                    missionWarn.sidAvailability.MaxValue((int)Model_Mission.Availability.Possible);
+                    missionWarn.sidAvailability.MaxValue(1);
 
                     if (missionNext == null) missionNext = missionWarn;
                 }
@@ -371,7 +371,7 @@ namespace LorvoTix.BattleTime.Gameplay
 
                     // This grants the base reward a second time, which doubles it. For example, a
                     // reward of 50 pays 50 more, 100 in total.
-                    Command<Command_PurchaseProduct>.instance.Execute(Model_Shop.Currencies.Coins, rewardCoins);
+                    Command<Command_PurchaseProduct>.instance.Execute(1, rewardCoins);
 
                     // The bonus line is appended to the text UpdateLabelStatus wrote. Showing the
                     // victory layout again rebuilds it without the bonus.

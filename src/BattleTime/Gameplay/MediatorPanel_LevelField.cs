@@ -330,9 +330,9 @@ namespace LorvoTix.BattleTime.Gameplay {
 			// The energy meter is stored as a boost timer. At 1 or more it pays for the boost and
 			// is reset to 0. Otherwise one star is charged. If neither is available, nothing
 			// happens and the boost panels stay open.
-			if(Model_LevelHost.instance.humanPlayer.boostTimers[(int)Enum_Boosts.EnergyFull] >= 1f) {
+			if(Model_LevelHost.instance.humanPlayer.boostTimers[(int)Enum_Boosts.WarEnergy] >= 1f) {
 				Model_LevelHost.instance.humanPlayer.boostTimers[(int)boost]	+= ModelHost_Heroes.instance.GetBoostDuration(boost);
-				Model_LevelHost.instance.humanPlayer.boostTimers[(int)Enum_Boosts.EnergyFull]	= 0f;
+				Model_LevelHost.instance.humanPlayer.boostTimers[(int)Enum_Boosts.WarEnergy]	= 0f;
 				IService_Unity.instance.CustomEvent(Event_Name.Level_Boost_UseByEnergy.ToString(), 
 					new Dictionary<string, System.Object>() {
 						{ "Name", boost.ToString() },
@@ -372,9 +372,9 @@ namespace LorvoTix.BattleTime.Gameplay {
 			bool used	= false;
 			// Same rule as the army boosts, paid from the trophy meter instead of energy. The
 			// analytics event name is shared with the army boost.
-			if(Model_LevelHost.instance.humanPlayer.boostTimers[(int)Enum_Boosts.TrophyFull] >= 1f) {
+			if(Model_LevelHost.instance.humanPlayer.boostTimers[(int)Enum_Boosts.WarTrophy] >= 1f) {
 				Model_LevelHost.instance.humanPlayer.boostTimers[(int)boost]	+= ModelHost_Heroes.instance.GetBoostDuration(boost);
-				Model_LevelHost.instance.humanPlayer.boostTimers[(int)Enum_Boosts.TrophyFull]	= 0f;
+				Model_LevelHost.instance.humanPlayer.boostTimers[(int)Enum_Boosts.WarTrophy]	= 0f;
 				IService_Unity.instance.CustomEvent(Event_Name.Level_Boost_UseByEnergy.ToString(), 
 					new Dictionary<string, System.Object>() {
 						{ "Name", boost.ToString() },
@@ -907,7 +907,7 @@ namespace LorvoTix.BattleTime.Gameplay {
 			}
 
 			if(view.widgetWarEnergy) {
-				float value		= Model_LevelHost.instance.humanPlayer.boostTimers[(int)Enum_Boosts.EnergyFull];
+				float value		= Model_LevelHost.instance.humanPlayer.boostTimers[(int)Enum_Boosts.WarEnergy];
 				view.widgetWarEnergy.progressBarValue		= value;
 				// The Use button is enabled under the same condition the click handlers accept: at
 				// least one star, or a meter at 1 or more.
@@ -915,7 +915,7 @@ namespace LorvoTix.BattleTime.Gameplay {
 			}
 
 			if(view.widgetWarTrophy) {
-				float value		= Model_LevelHost.instance.humanPlayer.boostTimers[(int)Enum_Boosts.TrophyFull];
+				float value		= Model_LevelHost.instance.humanPlayer.boostTimers[(int)Enum_Boosts.WarTrophy];
 				view.widgetWarTrophy.progressBarValue		= value;
 				view.widgetWarTrophy.buttonUseEnable		= Model_Wallet.instance.CashStars > 0 || value >= 1f;
 			}

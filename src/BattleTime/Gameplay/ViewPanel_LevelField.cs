@@ -83,7 +83,7 @@ namespace LorvoTix.BattleTime.Gameplay {
 		/// Starts a stopped channel once with the given delay, then sets its volume on every call.
 		/// A null channel is ignored.
 		/// </summary>
-		private void UpdateChannel(AudioSource channel, float volume, ulong delay) {
+		private void UpdateChannel(AudioSource channel, float volume, float delay) {
 			if(channel) {
 				if(!channel.isPlaying) {
 					channel.PlayDelayed(delay);
@@ -105,15 +105,15 @@ namespace LorvoTix.BattleTime.Gameplay {
 			float lRIGHT = Mathf.Clamp(1f - Mathf.Abs(Model_LevelHost.instance.panFactor - 350) / 350, 0f, 1f);
 			// Channel volume = volumeFactor × pan weight × depth weight, so it stays between 0 and
 			// volumeFactor.
-			UpdateChannel(listOfDynamicAS[(int)ChannelsSet.FarLeft], Model_LevelHost.instance.volumeFactor * lLEFT * fNEAR, 0ul);
-			UpdateChannel(listOfDynamicAS[(int)ChannelsSet.MiddleLeft], Model_LevelHost.instance.volumeFactor * lLEFT * fMIDDLE, 0ul);
-			UpdateChannel(listOfDynamicAS[(int)ChannelsSet.NearLeft], Model_LevelHost.instance.volumeFactor * lLEFT * fFAR, 0ul);
-			UpdateChannel(listOfDynamicAS[(int)ChannelsSet.FarCenter], Model_LevelHost.instance.volumeFactor * lCENTER * fNEAR, 500ul);
-			UpdateChannel(listOfDynamicAS[(int)ChannelsSet.MiddleCenter], Model_LevelHost.instance.volumeFactor * lCENTER * fMIDDLE, 500ul);
-			UpdateChannel(listOfDynamicAS[(int)ChannelsSet.NearCenter], Model_LevelHost.instance.volumeFactor * lCENTER * fFAR, 500ul);
-			UpdateChannel(listOfDynamicAS[(int)ChannelsSet.FarRight], Model_LevelHost.instance.volumeFactor * lRIGHT * fNEAR, 1000ul);
-			UpdateChannel(listOfDynamicAS[(int)ChannelsSet.MiddleRight], Model_LevelHost.instance.volumeFactor * lRIGHT * fMIDDLE, 1000ul);
-			UpdateChannel(listOfDynamicAS[(int)ChannelsSet.NearRight], Model_LevelHost.instance.volumeFactor * lRIGHT * fFAR, 1000ul);
+			UpdateChannel(listOfDynamicAS[(int)ChannelsSet.FarLeft], Model_LevelHost.instance.volumeFactor * lLEFT * fNEAR, 0f);
+			UpdateChannel(listOfDynamicAS[(int)ChannelsSet.MiddleLeft], Model_LevelHost.instance.volumeFactor * lLEFT * fMIDDLE, 0f);
+			UpdateChannel(listOfDynamicAS[(int)ChannelsSet.NearLeft], Model_LevelHost.instance.volumeFactor * lLEFT * fFAR, 0f);
+			UpdateChannel(listOfDynamicAS[(int)ChannelsSet.FarCenter], Model_LevelHost.instance.volumeFactor * lCENTER * fNEAR, 500f);
+			UpdateChannel(listOfDynamicAS[(int)ChannelsSet.MiddleCenter], Model_LevelHost.instance.volumeFactor * lCENTER * fMIDDLE, 500f);
+			UpdateChannel(listOfDynamicAS[(int)ChannelsSet.NearCenter], Model_LevelHost.instance.volumeFactor * lCENTER * fFAR, 500f);
+			UpdateChannel(listOfDynamicAS[(int)ChannelsSet.FarRight], Model_LevelHost.instance.volumeFactor * lRIGHT * fNEAR, 1000f);
+			UpdateChannel(listOfDynamicAS[(int)ChannelsSet.MiddleRight], Model_LevelHost.instance.volumeFactor * lRIGHT * fMIDDLE, 1000f);
+			UpdateChannel(listOfDynamicAS[(int)ChannelsSet.NearRight], Model_LevelHost.instance.volumeFactor * lRIGHT * fFAR, 1000f);
 		}
 		private void Update() {
 			UpdateSFX();

@@ -22,7 +22,7 @@ namespace LorvoTix.BattleTime.Gameplay
         /// value.
         /// </summary>
         public float progressBarValue { set { if (progressBar) { progressBar.value = value; if (value < 1f) { vfxGlow.Stop(); } else { vfxGlow.Play(); } } } }
-        public bool buttonUseEnable { set { if (buttonUse && buttonUse.enabled != value) { buttonUse.isEnabled = value; } } }
+        public bool buttonUseEnable { set { if (buttonUse && buttonUse.isEnabled != value) { buttonUse.isEnabled = value; } } }
 
 
         /// <summary>
