@@ -125,6 +125,15 @@ namespace Example
 					}
 				}
 			}
+			if (Engine.activeSceneName == "Gameplay")
+			{
+				// Where the buildings are, so that a player knows where to tap.
+				foreach (var b in LorvoTix.BattleTime.Gameplay.Model_LevelHost.instance.listOfBuildings)
+				{
+					sb.AppendLine(string.Format(CultureInfo.InvariantCulture, "building node {0}: player {1}, {2}, population {3}, at {4} {5}",
+						b.nodeID, b.playerID, b.type, (int)b.currentPopulation, (int)b.position.x, (int)b.position.y));
+				}
+			}
 			return sb.ToString();
 		}
 	}

@@ -124,10 +124,36 @@ namespace Example
 			Component view = go.AddComponent(viewType);
 			AddPanelClips(animator, viewType);
 			Fill(view, viewType.Name, 0);
+			if (viewType.GetField("audioSourceMusic") != null)
+			{
+				// A panel that plays the music plays it from its own object.
+				go.AddComponent<AudioSource>();
+			}
 			if (viewType.FullName == Common + "Campaign.ViewPanel_Navigator")
 			{
 				// The campaign's navigator is on screen whatever the layout.
 				viewType.GetField("activeAnytime").SetValue(view, true);
+				// The banner sits in a table of buttons that is laid out again when it comes or goes.
+				Component banner = (Component)viewType.GetField("buttonBanner").GetValue(view);
+				GameObject table = Child(view, "tableButtons");
+				table.AddComponent<UITable>();
+				banner.transform.SetParent(table.transform);
+			}
+			if (viewType.Name == "ViewPanel_DialogBox")
+			{
+				// The dialog's widgets sit under one root, so showing the panel leaves the buttons
+				// its mediator hid as they are.
+				GameObject root = Child(view, "Root");
+				foreach (Transform child in view.transform.Cast<Transform>().ToList())
+				{
+					if (child != root.transform) child.SetParent(root.transform);
+				}
+			}
+			if (viewType.Name == "ViewPanel_Slots")
+			{
+				// The spin button, which sends Play to the panel's object as NGUI's UIButtonMessage does.
+				UIButton play = Child(view, "buttonPlay").AddComponent<UIButton>();
+				play.onClick.Add(new EventDelegate(() => go.SendMessage("Play")));
 			}
 			if (viewType.Name == "ViewPanel_LevelField")
 			{
@@ -242,6 +268,12 @@ namespace Example
 				GameObject child = Child(owner, name);
 				Component c = child.AddComponent(type);
 				Fill(c, viewName, depth + 1);
+				FieldInfo boost = type.GetField("boost");
+				if (boost != null && name.StartsWith("buttonBoost"))
+				{
+					// A boost button uses the boost it is named for.
+					boost.SetValue(c, Enum.Parse(boost.FieldType, name.Substring("buttonBoost".Length)));
+				}
 				FieldInfo currency = type.GetField("currency");
 				if (currency != null && name.Contains("Stars"))
 				{

@@ -128,8 +128,8 @@ namespace LorvoTix.BattleTime
 			// Waits until a model is bound, since OnEnable can run before the model is set.
 			yield return new WaitUntil(() => _model != null);
 			
-			if (!string.IsNullOrEmpty(_model.ID)) {
-				WWW url = new WWW("https://graph.facebook.com/" + _model.ID + "/picture?width=200&height=200");
+			if (!string.IsNullOrEmpty(_model.socialID)) {
+				WWW url = new WWW("https://graph.facebook.com/" + _model.socialID + "/picture?width=200&height=200");
 				
 				yield return url;
 				

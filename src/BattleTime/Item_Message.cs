@@ -51,6 +51,9 @@ namespace LorvoTix.BattleTime
 			}
 
 			_model.onChange += OnChange;
+			// The service raises onRemove once the server has dismissed the message; the row goes
+			// with it.
+			_model.onRemove += OnRemove;
 			OnChange();
 		}
 
@@ -64,11 +67,22 @@ namespace LorvoTix.BattleTime
 			if (_model != null) _model.onChange -= OnChange;
 		}
 
+		private void OnDestroy()
+		{
+			if (_model != null) _model.onRemove -= OnRemove;
+		}
+
 		private void OnChange()
 		{
 			headerText = _model.headerText;
 			descriptionText = _model.descriptionText;
 			iconName = _model.iconName;
+		}
+
+		private void OnRemove()
+		{
+			Free();
+			Destroy(gameObject);
 		}
 
 		private void OnClickButtonDismiss()

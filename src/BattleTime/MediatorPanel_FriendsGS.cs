@@ -17,6 +17,8 @@ namespace LorvoTix.BattleTime
 		protected Boolean _isConnectGY;
 		protected Boolean _isConnectKO;
 
+		private Coroutine _checkItemCount;
+
 		public MediatorPanel_FriendsGS() : base()
 		{
 		}
@@ -156,7 +158,8 @@ namespace LorvoTix.BattleTime
 			if (state == 1)
 			{
 				// CheckItemCount loops forever, so it runs only while the panel is open.
-				StartCoroutine(CheckItemCount());
+				if (_checkItemCount != null) StopCoroutine(_checkItemCount);
+				_checkItemCount = StartCoroutine(CheckItemCount());
 				return;
 			}
 		}
@@ -165,7 +168,8 @@ namespace LorvoTix.BattleTime
 		{
 			if (state == 0)
 			{
-				StopCoroutine(CheckItemCount());
+				if (_checkItemCount != null) StopCoroutine(_checkItemCount);
+				_checkItemCount = null;
 				return;
 			}
 		}

@@ -23,6 +23,8 @@ namespace LorvoTix.BattleTime
 		/// </summary>
 		private Int32 _leadersCount;
 
+		private Coroutine _checkItemCount;
+
 		public MediatorPanel_LeaderboardCampaignScore() : base()
 		{
 		}
@@ -151,7 +153,8 @@ namespace LorvoTix.BattleTime
 				// The leaderboard is requested before polling starts so the first poll reflects
 				// the current count as soon as the response arrives.
 				UpdateInfo();
-				StartCoroutine(CheckItemCount());
+				if (_checkItemCount != null) StopCoroutine(_checkItemCount);
+				_checkItemCount = StartCoroutine(CheckItemCount());
 				return;
 			}
 		}
@@ -163,7 +166,8 @@ namespace LorvoTix.BattleTime
 				// Rows are cleared when the close animation ends, so reopening always rebuilds
 				// from a fresh request.
 				OnFailedItems();
-				StopCoroutine(CheckItemCount());
+				if (_checkItemCount != null) StopCoroutine(_checkItemCount);
+				_checkItemCount = null;
 				return;
 			}
 		}

@@ -30,9 +30,7 @@ namespace LorvoTix.BattleTime
             SetDelegate(view.buttonGC, "OnClickButtonGC");
             SetDelegate(view.buttonGY, "OnClickButtonGY");
             SetDelegate(view.buttonKO, "OnClickButtonKO");
-            // The Amazon button is bound to the Kongregate handler, so OnClickButtonAM is never
-            // reached through this binding.
-            SetDelegate(view.buttonAM, "OnClickButtonKO");
+            SetDelegate(view.buttonAM, "OnClickButtonAM");
 
             NGUITools.SetActiveSelf(view.buttonFB.gameObject, true);
             // Runs before any Update, so the label reflects the cached flag, which is still false

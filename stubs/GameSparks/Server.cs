@@ -2,10 +2,20 @@
 // rebuilt): GSServer keeps in memory, for the life of the process, what the game sends (players and
 // their linked accounts, leaderboards, player prefs, friends, challenges, inboxes, achievements) and
 // what a host or test puts there (gifts, properties, players, messages), and answers every request
-// from that alone. Real-time matches are not rebuilt: matchmaking finds nobody.
+// from that alone. Real-time matches are not rebuilt: matchmaking finds nobody. It keeps no display
+// names for its leaderboards, so its score messages carry the board's short code only.
+// The setting GAMESPARKS_SERVER_FILE names a JSON file of things to put on the server, read when the
+// server handles a request and read again whenever the file's write time changes; each entry is put
+// there once, after a player has signed in ("me" is that player; an edited entry counts as new):
+//   {"players":    [{"id": "rival", "name": "Rival", "friend": true, "scores": {"Player_MissionScore.Partition.1": 900, "Player_CampaignScore": 900}}],
+//    "gifts":      [{"to": "me", "coins": 100, "stars": 2}],
+//    "challenges": [{"shortCode": "Player_MissionScore", "challenger": "rival", "challenged": "me", "partition": "1"}],
+//    "messages":   [{"to": "me", "@class": ".FriendMessage", "fromId": "rival", "who": "Rival", "message": "Hi"}]}
+// ("friend": the player is a friend of "me"; a challenge's "state" is RUNNING unless given.)
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 
 namespace GameSparks.Core
@@ -46,11 +56,13 @@ namespace GameSparks.Core
 		static readonly List<(string UserId, GSData Request)> _requests = new List<(string, GSData)>();
 		static long _nextId, _seq;
 
-		static readonly Func<string, string, string> SameAsCredential = (provider, credential) => credential;
+		static readonly Func<string, string, string> ByIssuer = (provider, credential) => Issuer(provider, credential)?.Id ?? credential;
 
 		/// <summary>Turns a connect request's credential (access token, code, Game Center or Kongregate
-		/// player id) into the provider's account id. By default the credential is the id.</summary>
-		public static Func<string, string, string> ExternalIdOf = SameAsCredential;
+		/// player id) into the provider's account id. By default a Facebook token or Google Play code
+		/// that the device's sign-in stand-in issued gives its account's id, and any other credential
+		/// is the id.</summary>
+		public static Func<string, string, string> ExternalIdOf = ByIssuer;
 
 		// ---- read access for hosts and tests ----
 
@@ -85,8 +97,9 @@ namespace GameSparks.Core
 		{
 			_players.Clear(); _boards.Clear(); _challenges.Clear(); _properties.Clear(); _requests.Clear();
 			_nextId = 0; _seq = 0;
+			_fileTime = default; _fileEntries.Clear(); _fileApplied.Clear();
 			CurrentUserId = null;
-			ExternalIdOf = SameAsCredential;
+			ExternalIdOf = ByIssuer;
 			GS.Reset();
 		}
 
@@ -170,6 +183,7 @@ namespace GameSparks.Core
 		internal static GSData Handle(GSData req)
 		{
 			string cls = req.GetString("@class") ?? string.Empty;
+			ReadFile();
 			_requests.Add((CurrentUserId, req));
 			GSData res = Obj("@class", ResponseClass(cls));
 			switch (cls)
@@ -389,6 +403,86 @@ namespace GameSparks.Core
 			return Fail(res, "eventKey", "UNRECOGNISED");
 		}
 
+		// ---- the setting's file ----
+
+		static DateTime _fileTime;
+		static readonly List<(string Section, GSData Entry)> _fileEntries = new List<(string, GSData)>();
+		static readonly HashSet<string> _fileApplied = new HashSet<string>();
+
+		/// <summary>Reads the file again when its write time changed, then puts its new entries on the
+		/// server once a player is signed in.</summary>
+		static void ReadFile()
+		{
+			string path = Environment.GetEnvironmentVariable("GAMESPARKS_SERVER_FILE");
+			if (string.IsNullOrEmpty(path) || !File.Exists(path)) return;
+			DateTime time = File.GetLastWriteTimeUtc(path);
+			if (time != _fileTime)
+			{
+				_fileTime = time;
+				_fileEntries.Clear();
+				try
+				{
+					GSData file = (GSData)GSJson.From(File.ReadAllText(path));
+					foreach (string section in new[] { "players", "gifts", "challenges", "messages" })
+						foreach (GSData entry in file.GetGSDataList(section) ?? new List<GSData>())
+							if (entry != null) _fileEntries.Add((section, entry));
+				}
+				catch (Exception e)
+				{
+					UnityEngine.Debug.LogWarning("GSServer: " + path + " not read: " + e.Message);
+				}
+			}
+			if (CurrentUserId == null) return;
+			foreach ((string section, GSData entry) in _fileEntries)
+				if (_fileApplied.Add(section + entry.JSON)) Put(section, entry);
+		}
+
+		static void Put(string section, GSData e)
+		{
+			Func<string, string> who = key => e.GetString(key) == "me" ? CurrentUserId : e.GetString(key);
+			try
+			{
+				switch (section)
+				{
+					case "players":
+						string id = AddPlayer(who("id"), e.GetString("name"));
+						if (IsTrue(e, "friend")) AddFriend(CurrentUserId, id);
+						foreach (KeyValuePair<string, object> score in e.GetGSData("scores")?.BaseData ?? new Dictionary<string, object>())
+						{
+							string[] board = score.Key.Split(new[] { ".Partition." }, 2, StringSplitOptions.None);
+							PostScore(id, board[0], board.Length > 1 ? board[1] : null, Convert.ToInt64(score.Value, CultureInfo.InvariantCulture));
+						}
+						break;
+					case "gifts":
+						AddGift(who("to"), e.GetLong("coins") ?? 0, e.GetLong("stars") ?? 0);
+						break;
+					case "challenges":
+						AddChallenge(e.GetString("shortCode"), who("challenger"), who("challenged"), e.GetString("state") ?? "RUNNING", e.GetString("partition"));
+						break;
+					case "messages":
+						GSData message = GSJson.Copy(e);
+						message.BaseData.Remove("to");
+						AddMessage(who("to"), message);
+						break;
+				}
+			}
+			catch (Exception x)
+			{
+				UnityEngine.Debug.LogWarning("GSServer: " + section + " entry " + e.JSON + " not put: " + x.Message);
+			}
+		}
+
+		/// <summary>The account a sign-in stand-in issued this credential to, as the real service asks
+		/// Facebook or Google about it; null for any other credential.</summary>
+		static (string Id, string Name)? Issuer(string provider, string credential)
+		{
+			Facebook.Unity.AccessToken token = Facebook.Unity.AccessToken.CurrentAccessToken;
+			if (provider == "FB" && token != null && token.TokenString == credential) return (token.UserId, token.UserName);
+			GooglePlayGames.PlayGamesPlatform games = GooglePlayGames.PlayGamesPlatform.Instance;
+			if (provider == "GY" && games.GetServerAuthCode() == credential) return (games.GetUserId(), games.GetUserDisplayName());
+			return null;
+		}
+
 		static GSData SignIn(GSData res, Player p, bool created)
 		{
 			CurrentUserId = p.UserId;
@@ -418,7 +512,7 @@ namespace GameSparks.Core
 			{
 				return Fail(res, credentialKey, "ACCOUNT_ALREADY_LINKED");
 			}
-			string displayName = req.GetString("displayName");
+			string displayName = req.GetString("displayName") ?? Issuer(provider, credential)?.Name;
 			if (IsTrue(req, "syncDisplayName") && !string.IsNullOrEmpty(displayName)) holder.DisplayName = displayName;
 			return SignIn(res, holder, created);
 		}
@@ -440,7 +534,7 @@ namespace GameSparks.Core
 			Row mine = global.First(r => r.UserId == p.UserId);
 			Deliver(p, Obj("@class", ".NewHighScoreMessage", "messageId", NewId(), "notification", true,
 				"summary", "New high score " + value + " on " + board,
-				"leaderboardName", code, "leaderboardShortCode", board, "leaderboardData", Entry(mine),
+				"leaderboardShortCode", board, "leaderboardData", Entry(mine),
 				"rankDetails", Obj("globalCount", (long)global.Count, "globalFrom", globalFrom, "globalTo", mine.Rank,
 					"socialCount", (long)among.Count, "socialFrom", socialFrom, "socialTo", among.First(r => r.UserId == p.UserId).Rank)));
 		}

@@ -240,7 +240,7 @@ namespace LorvoTix.BattleTime.Campaign
             {
                 // The "as" cast gives null if the model type does not match messageType. The code
                 // assumes the two always agree.
-                string leaderboardName = (model as ModelItem_Message_NewHighScore).leaderboardName;
+                string leaderboardName = (model as ModelItem_Message_NewHighScore).leaderboardShortCode;
                 if (leaderboardName == "Player_MissionScore")
                 {
                     IService_GameSparks.instance.LeaderboardsAroundMe("Player_MissionScore", ModelHost_Missions.instance.currMissionNum.ToString(), OnSuccessedMissionRank, OnFailedMissionRank);
@@ -252,7 +252,7 @@ namespace LorvoTix.BattleTime.Campaign
             }
             if (model.messageType == ".SocialRankChangedMessage")
             {
-                string leaderboardName = (model as ModelItem_Message_SocialRankChanged).leaderboardName;
+                string leaderboardName = (model as ModelItem_Message_SocialRankChanged).leaderboardShortCode;
                 if (leaderboardName == "Player_MissionScore")
                 {
                     IService_GameSparks.instance.LeaderboardsAroundMe("Player_MissionScore", ModelHost_Missions.instance.currMissionNum.ToString(), OnSuccessedMissionRank, OnFailedMissionRank);

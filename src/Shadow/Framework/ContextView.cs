@@ -90,6 +90,10 @@ namespace LorvoTix.Shadow
 
 		private void OnApplicationPause(bool pause)
 		{
+			if (pause)
+			{
+				SyncPrefs();
+			}
 			Signaller<Signaller_ApplicationPause, bool>.instance.Dispatch(pause);
 		}
 
@@ -139,6 +143,8 @@ namespace LorvoTix.Shadow
 
 		protected virtual void OnFree()
 		{
+			SyncPrefs();
+
 			IService_GameSparks.instance.onInitialized -= OnInitializedGameSparks;
 			IService_GameSparks.instance.onAuthenticated -= OnAuthenticatedGameSparks;
 			IService_GameCenter.instance.onInitialized -= OnInitializedGameCenter;
@@ -161,6 +167,17 @@ namespace LorvoTix.Shadow
 		protected virtual void UpdateInputTest()
 		{
 		}
+
+		/// <summary>
+		/// Sends the synced prefs' changes collected since the last sync (the service waits for a
+		/// signed-in player) and starts collecting anew; the values the server merged come back
+		/// through onSyncedPlayerPrefs. Runs when GameSparks signs in, when the app goes to the
+		/// background and when the scene ends.
+		/// </summary>
+		private void SyncPrefs()
+		{
+			IService_GameSparks.instance.PlayerPrefsSync(ShadowPrefs.maxValueList, ShadowPrefs.minValueList, ShadowPrefs.setValueList, true);
+		}
 		#endregion
 
 		#region Service callbacks -/
@@ -170,6 +187,10 @@ namespace LorvoTix.Shadow
 
 		protected virtual void OnAuthenticatedGameSparks(bool result)
 		{
+			if (result)
+			{
+				SyncPrefs();
+			}
 		}
 
 		protected virtual void OnInitializedGameCenter(bool result, bool hasLogged)

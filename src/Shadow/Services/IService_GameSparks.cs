@@ -73,11 +73,19 @@ namespace LorvoTix.Shadow
 
 		#region Prefs -/
 		/// <summary>
-		/// The prefs the server sent back after PlayerPrefsSend, applied to the matching fields.
+		/// The prefs the server sent back after PlayerPrefsSend, applied to the matching fields. They
+		/// replace the changes still waiting for the next sync, which would otherwise bring back
+		/// what they replaced (e.g. a reset's defaults).
 		/// </summary>
 		protected void onRecvedPlayerPrefs(Dictionary<string, object> values)
 		{
 			ShadowPrefs.Apply(values);
+			foreach (string key in values.Keys)
+			{
+				ShadowPrefs.maxValueList.Remove(key);
+				ShadowPrefs.minValueList.Remove(key);
+				ShadowPrefs.setValueList.Remove(key);
+			}
 		}
 
 		/// <summary>
