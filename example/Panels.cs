@@ -72,7 +72,18 @@ namespace Example
 			{
 				return index < t.childCount ? t.GetChild(index).gameObject : null;
 			}
-			return t.Find(part)?.gameObject;
+			return Descendant(t, part)?.gameObject;
+		}
+
+		/// <summary>The first object of that name below t, nearest first.</summary>
+		static Transform Descendant(Transform t, string name)
+		{
+			Transform found = t.Find(name);
+			for (int i = 0; found == null && i < t.childCount; i++)
+			{
+				found = Descendant(t.GetChild(i), name);
+			}
+			return found;
 		}
 
 		public static T Find<T>(string path) where T : Component

@@ -129,25 +129,19 @@ namespace Example
 				// A panel that plays the music plays it from its own object.
 				go.AddComponent<AudioSource>();
 			}
+			if (viewType.Name == "ViewPanel_Navigator")
+			{
+				// A scene's navigator is on screen whatever the layout; its mediator shows and
+				// hides single buttons.
+				viewType.GetField("activeAnytime").SetValue(view, true);
+			}
 			if (viewType.FullName == Common + "Campaign.ViewPanel_Navigator")
 			{
-				// The campaign's navigator is on screen whatever the layout.
-				viewType.GetField("activeAnytime").SetValue(view, true);
 				// The banner sits in a table of buttons that is laid out again when it comes or goes.
 				Component banner = (Component)viewType.GetField("buttonBanner").GetValue(view);
 				GameObject table = Child(view, "tableButtons");
 				table.AddComponent<UITable>();
 				banner.transform.SetParent(table.transform);
-			}
-			if (viewType.Name == "ViewPanel_DialogBox")
-			{
-				// The dialog's widgets sit under one root, so showing the panel leaves the buttons
-				// its mediator hid as they are.
-				GameObject root = Child(view, "Root");
-				foreach (Transform child in view.transform.Cast<Transform>().ToList())
-				{
-					if (child != root.transform) child.SetParent(root.transform);
-				}
 			}
 			if (viewType.Name == "ViewPanel_Slots")
 			{
@@ -171,6 +165,13 @@ namespace Example
 				viewType.GetField("activeDefault").SetValue(view, true);
 				animator.clips.First(c => c.name == "Show").length = 2f;
 				animator.clips.First(c => c.name == "Show").next = "Hide";
+			}
+			// A panel's widgets sit under one root, so showing the panel leaves the widgets its
+			// mediator hid as they are; the sound channels stay where the field looks them up.
+			GameObject root = Child(view, "Root");
+			foreach (Transform child in view.transform.Cast<Transform>().ToList())
+			{
+				if (child != root.transform && child.name != "RootSFX") child.SetParent(root.transform);
 			}
 			return view;
 		}

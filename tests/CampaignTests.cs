@@ -249,7 +249,8 @@ namespace Tests
 		static void SlotsBody(string prefs)
 		{
 			Launch(prefs);
-			// The navigator's free video gives a chance at the slots.
+			// With this placement the navigator's free video gives a chance at the slots.
+			IronSource.Agent.SetPlacement("DefaultRewardedVideo", "Chance", 1);
 			Tap(Nav + "RewardedVideoAd");
 			Tap(Box + "buttonAccept");
 			Assert.Equal(L.Common_Slots, Layout);

@@ -4,9 +4,11 @@
 // given are then available while the engine reports a network, and IronSourceEvents reports each
 // change. Adverts play at once: showRewardedVideo raises onRewardedVideoAdRewardedEvent with the
 // placement's reward from the stand-in's placement table (the dashboard configuration, which is
-// not code): DefaultRewardedVideo gives "Chance" 1 (the navigator's bonus spin), and the game's
+// not code): DefaultRewardedVideo gives "Coins" 500 (the navigator's free video), and the game's
 // placements AfterDefeat_SkipLevel, AfterVictory_GetBonus and AfterRestart_SkipLevel give a reward
-// of their own name, amount 1; an unknown placement falls back to the default one. Interstitials
+// of their own name, amount 1; an unknown placement falls back to the default one. The setting
+// IRONSOURCE_PLACEMENTS changes the table, e.g. "DefaultRewardedVideo=Chance:1" (the navigator's
+// video then gives a spin of the slots). Interstitials
 // load and show at once. The offerwall only records that it was shown: credits come only from a
 // test (IronSource.Agent.AddOfferwallCredits) and getOfferwallCredits pays them out once, on a
 // later frame, through onOfferwallAdCreditedEvent. Tests read what was shown from IronSource.Agent.
@@ -182,10 +184,15 @@ public class IronSource
 
 	IronSource()
 	{
-		SetPlacement(DefaultPlacement, "Chance", 1);
+		SetPlacement(DefaultPlacement, "Coins", 500);
 		SetPlacement("AfterDefeat_SkipLevel", "AfterDefeat_SkipLevel", 1);
 		SetPlacement("AfterVictory_GetBonus", "AfterVictory_GetBonus", 1);
 		SetPlacement("AfterRestart_SkipLevel", "AfterRestart_SkipLevel", 1);
+		foreach (string entry in (Environment.GetEnvironmentVariable("IRONSOURCE_PLACEMENTS") ?? string.Empty).Split(',', StringSplitOptions.RemoveEmptyEntries))
+		{
+			string[] parts = entry.Split('=', ':');
+			SetPlacement(parts[0].Trim(), parts[1].Trim(), int.Parse(parts[2]));
+		}
 	}
 
 	public static IronSource Agent
