@@ -1,6 +1,6 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity: FB, AccessToken, the results and
-// delegates). It answers on a later frame, as the SDK calls back asynchronously, through a hidden
-// object kept across scene loads. Init, login, Graph calls and sharing answer with an error while
+// delegates). It answers on a later frame of the engine's main loop, as the SDK calls back
+// asynchronously. Init, login, Graph calls and sharing answer with an error while
 // the engine reports no network. Login signs in the device's Facebook account: its id and name
 // come from the environment variables FACEBOOK_USER_ID and FACEBOOK_USER_NAME, by default
 // "fb_" + a hash of the machine name and "Facebook User". The token is kept in PlayerPrefs under
@@ -123,21 +123,11 @@ namespace Facebook.Unity
 		/// <summary>How many times the game reported an app activation.</summary>
 		public static int ActivateAppCount { get; private set; }
 
-		/// <summary>Forgets the in-memory state, as a fresh start of the program would (the token kept in PlayerPrefs stays).</summary>
-		public static void ResetStandIn()
-		{
-			IsInitialized = false;
-			AccessToken.CurrentAccessToken = null;
-			ActivateAppCount = 0;
-			_friends.Clear();
-			_sharedLinks.Clear();
-			FacebookCallbacks.Clear();
-		}
 		#endregion
 
 		public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
 		{
-			FacebookCallbacks.Later(() =>
+			Engine.Later(() =>
 			{
 				if (Offline)
 				{
@@ -183,7 +173,7 @@ namespace Facebook.Unity
 				}
 			}
 
-			FacebookCallbacks.Later(() =>
+			Engine.Later(() =>
 			{
 				Result result;
 				if (!IsInitialized)
@@ -221,7 +211,7 @@ namespace Facebook.Unity
 
 		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
 		{
-			FacebookCallbacks.Later(() =>
+			Engine.Later(() =>
 			{
 				Result result = Graph(query ?? string.Empty, method);
 				if (callback != null)
@@ -233,7 +223,7 @@ namespace Facebook.Unity
 
 		public static void ShareLink(Uri contentURL = null, string contentTitle = "", string contentDescription = "", Uri photoURL = null, FacebookDelegate<IShareResult> callback = null)
 		{
-			FacebookCallbacks.Later(() =>
+			Engine.Later(() =>
 			{
 				Result result;
 				if (!IsInitialized)
@@ -544,52 +534,6 @@ namespace Facebook.Unity
 		}
 	}
 
-	/// <summary>Runs the SDK's answers on a later frame, from a hidden object that scene loads keep.</summary>
-	internal sealed class FacebookCallbacks : MonoBehaviour
-	{
-		static FacebookCallbacks _instance;
-		static readonly List<KeyValuePair<int, Action>> _pending = new List<KeyValuePair<int, Action>>();
-
-		internal static void Later(Action action)
-		{
-			if (_instance == null)
-			{
-				GameObject go = new GameObject("UnityFacebookSDKPlugin");
-				DontDestroyOnLoad(go);
-				_instance = go.AddComponent<FacebookCallbacks>();
-			}
-			_pending.Add(new KeyValuePair<int, Action>(Time.frameCount, action));
-		}
-
-		internal static void Clear()
-		{
-			_pending.Clear();
-		}
-
-		void Update()
-		{
-			List<Action> due = new List<Action>();
-			for (int i = 0; i < _pending.Count; i++)
-			{
-				if (_pending[i].Key < Time.frameCount)
-				{
-					due.Add(_pending[i].Value);
-					_pending.RemoveAt(i--);
-				}
-			}
-			foreach (Action action in due)
-			{
-				try
-				{
-					action();
-				}
-				catch (Exception e)
-				{
-					Debug.LogException(e);
-				}
-			}
-		}
-	}
 }
 
 namespace FacebookTest { internal static class NamespaceMarker { } }

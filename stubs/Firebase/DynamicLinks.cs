@@ -205,16 +205,6 @@ namespace Firebase.DynamicLinks
 			listeners(null, new ReceivedDynamicLinkEventArgs(new ReceivedDynamicLink(target)));
 		}
 
-		/// <summary>Forgets the in-memory state, as a fresh start of the program would.</summary>
-		public static void ResetStandIn()
-		{
-			lock (_lock)
-			{
-				_received = null;
-				_waiting.Clear();
-				_shortLinks.Clear();
-			}
-		}
 		#endregion
 
 		static Uri DeepLink(Uri link)

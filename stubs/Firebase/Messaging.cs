@@ -205,19 +205,6 @@ namespace Firebase.Messaging
 			return true;
 		}
 
-		/// <summary>Forgets the in-memory state, as a fresh start of the program would.</summary>
-		public static void ResetStandIn()
-		{
-			lock (_lock)
-			{
-				_messageReceived = null;
-				_tokenReceived = null;
-				_waiting.Clear();
-				_topics.Clear();
-				_tokenRegistration = true;
-				PermissionRequested = false;
-			}
-		}
 		#endregion
 	}
 }

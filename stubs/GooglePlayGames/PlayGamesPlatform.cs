@@ -5,7 +5,7 @@
 // PlayerPrefs under "GooglePlayGames.StandIn.SignedInAccount" until SignOut, and a silent sign-in
 // succeeds only when that account is remembered. Sign-in fails while the engine reports no network.
 // Achievement progress (the highest reported) and scores are kept in memory for tests to read.
-// Callbacks come on a later frame, through a hidden object kept across scene loads.
+// Callbacks come on a later frame, on the engine's main loop.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -62,7 +62,7 @@ namespace GooglePlayGames
 
 		public void Authenticate(Action<bool> callback, bool silent)
 		{
-			PlayGamesCallbacks.Later(() =>
+			Engine.Later(() =>
 			{
 				bool result = false;
 				if (Application.internetReachability == NetworkReachability.NotReachable)
@@ -172,20 +172,13 @@ namespace GooglePlayGames
 
 		public int AchievementsUIShown { get; private set; }
 
-		/// <summary>Forgets the in-memory state, as a fresh start of the program would (the remembered account stays in PlayerPrefs).</summary>
-		public static void ResetStandIn()
-		{
-			_instance = null;
-			Activated = false;
-			PlayGamesCallbacks.Clear();
-		}
 		#endregion
 
 		static void Answer(Action<bool> callback, bool result)
 		{
 			if (callback != null)
 			{
-				PlayGamesCallbacks.Later(() => callback(result));
+				Engine.Later(() => callback(result));
 			}
 		}
 
@@ -214,50 +207,4 @@ namespace GooglePlayGames
 		}
 	}
 
-	/// <summary>Runs the plugin's answers on a later frame, from a hidden object that scene loads keep.</summary>
-	internal sealed class PlayGamesCallbacks : MonoBehaviour
-	{
-		static PlayGamesCallbacks _instance;
-		static readonly List<KeyValuePair<int, Action>> _pending = new List<KeyValuePair<int, Action>>();
-
-		internal static void Later(Action action)
-		{
-			if (_instance == null)
-			{
-				GameObject go = new GameObject("PlayGames_QueueRunner");
-				DontDestroyOnLoad(go);
-				_instance = go.AddComponent<PlayGamesCallbacks>();
-			}
-			_pending.Add(new KeyValuePair<int, Action>(Time.frameCount, action));
-		}
-
-		internal static void Clear()
-		{
-			_pending.Clear();
-		}
-
-		void Update()
-		{
-			List<Action> due = new List<Action>();
-			for (int i = 0; i < _pending.Count; i++)
-			{
-				if (_pending[i].Key < Time.frameCount)
-				{
-					due.Add(_pending[i].Value);
-					_pending.RemoveAt(i--);
-				}
-			}
-			foreach (Action action in due)
-			{
-				try
-				{
-					action();
-				}
-				catch (Exception e)
-				{
-					Debug.LogException(e);
-				}
-			}
-		}
-	}
 }

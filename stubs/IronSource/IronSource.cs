@@ -102,8 +102,8 @@ public class IronSourceEvents : MonoBehaviour
 	public static event Action<IronSourceError> onGetOfferwallCreditsFailedEvent;
 
 	static IronSourceEvents _instance;
-	static readonly List<KeyValuePair<int, Action>> _pending = new List<KeyValuePair<int, Action>>();
 
+	/// <summary>Raises an event on a later frame; the hidden object then follows the network for the ads' availability.</summary>
 	internal static void Later(Action action)
 	{
 		if (_instance == null)
@@ -112,42 +112,12 @@ public class IronSourceEvents : MonoBehaviour
 			DontDestroyOnLoad(go);
 			_instance = go.AddComponent<IronSourceEvents>();
 		}
-		_pending.Add(new KeyValuePair<int, Action>(Time.frameCount, action));
-	}
-
-	internal static void Clear()
-	{
-		_pending.Clear();
+		Engine.Later(action);
 	}
 
 	void Update()
 	{
-		List<Action> due = new List<Action>();
-		for (int i = 0; i < _pending.Count; i++)
-		{
-			if (_pending[i].Key < Time.frameCount)
-			{
-				due.Add(_pending[i].Value);
-				_pending.RemoveAt(i--);
-			}
-		}
-		foreach (Action action in due)
-		{
-			Run(action);
-		}
-		Run(IronSource.Agent.UpdateAvailability);
-	}
-
-	static void Run(Action action)
-	{
-		try
-		{
-			action();
-		}
-		catch (Exception e)
-		{
-			Debug.LogException(e);
-		}
+		IronSource.Agent.UpdateAvailability();
 	}
 
 	internal static void SdkInitializationCompleted() { onSdkInitializationCompletedEvent?.Invoke(); }
@@ -388,12 +358,6 @@ public class IronSource
 
 	public bool IsPaused { get; private set; }
 
-	/// <summary>Forgets the in-memory state, as a fresh start of the program would.</summary>
-	public static void ResetStandIn()
-	{
-		_agent = null;
-		IronSourceEvents.Clear();
-	}
 	#endregion
 
 	static bool Offline

@@ -63,15 +63,6 @@ namespace UnityEngine.Purchasing
 			get { return Receipts.Keys; }
 		}
 
-		/// <summary>Forgets the in-memory state, as a fresh start of the program would (owned products kept in PlayerPrefs stay).</summary>
-		public static void ResetStandIn()
-		{
-			_purchases.Clear();
-			_receipts = null;
-			_paidNext = false;
-			_controller = null;
-			StoreCallbacks.Clear();
-		}
 		#endregion
 
 		static Controller _controller;
@@ -102,7 +93,8 @@ namespace UnityEngine.Purchasing
 		internal static void Initialize(IStoreListener listener, List<ProductDefinition> definitions)
 		{
 			List<ProductDefinition> configured = new List<ProductDefinition>(definitions);
-			StoreCallbacks.Later(() => !Offline, () =>
+			// The store starts once the network is up.
+			Engine.Later(() =>
 			{
 				if (configured.Count == 0)
 				{
@@ -122,7 +114,7 @@ namespace UnityEngine.Purchasing
 				}
 				_controller = new Controller(listener, new ProductCollection(products.ToArray()));
 				listener.OnInitialized(_controller, new Extensions());
-			});
+			}, () => !Offline);
 		}
 
 		static ProductMetadata Metadata(ProductDefinition definition)
@@ -186,7 +178,7 @@ namespace UnityEngine.Purchasing
 					return;
 				}
 				_inProgress = product;
-				StoreCallbacks.Later(null, () =>
+				Engine.Later(() =>
 				{
 					_inProgress = null;
 					if (Offline)
@@ -247,7 +239,7 @@ namespace UnityEngine.Purchasing
 
 			void Fail(Product product, PurchaseFailureReason reason)
 			{
-				StoreCallbacks.Later(null, () => Answer(product, reason));
+				Engine.Later(() => Answer(product, reason));
 			}
 
 			void Answer(Product product, PurchaseFailureReason reason)
@@ -264,59 +256,4 @@ namespace UnityEngine.Purchasing
 		}
 	}
 
-	/// <summary>Runs the store's answers on a later frame (once their condition holds), from a hidden
-	/// object that scene loads keep.</summary>
-	internal sealed class StoreCallbacks : MonoBehaviour
-	{
-		sealed class Pending
-		{
-			internal int frame;
-			internal Func<bool> ready;
-			internal Action action;
-		}
-
-		static StoreCallbacks _instance;
-		static readonly List<Pending> _pending = new List<Pending>();
-
-		internal static void Later(Func<bool> ready, Action action)
-		{
-			if (_instance == null)
-			{
-				GameObject go = new GameObject("IAPUtil");
-				DontDestroyOnLoad(go);
-				_instance = go.AddComponent<StoreCallbacks>();
-			}
-			_pending.Add(new Pending { frame = Time.frameCount, ready = ready, action = action });
-		}
-
-		internal static void Clear()
-		{
-			_pending.Clear();
-		}
-
-		void Update()
-		{
-			List<Action> due = new List<Action>();
-			for (int i = 0; i < _pending.Count; i++)
-			{
-				Pending p = _pending[i];
-				if (p.frame < Time.frameCount && (p.ready == null || p.ready()))
-				{
-					due.Add(p.action);
-					_pending.RemoveAt(i--);
-				}
-			}
-			foreach (Action action in due)
-			{
-				try
-				{
-					action();
-				}
-				catch (Exception e)
-				{
-					Debug.LogException(e);
-				}
-			}
-		}
-	}
 }

@@ -16,6 +16,7 @@ namespace UnityEngine
 		static readonly Dictionary<string, Action> _scenes = new Dictionary<string, Action>();
 		internal static readonly List<Object> pendingDestroy = new List<Object>();
 		internal static readonly List<Animator> animators = new List<Animator>();
+		static readonly List<(int frame, Func<bool> ready, Action action)> _later = new List<(int, Func<bool>, Action)>();
 		static string _pendingScene;
 		static AsyncOperation _pendingOperation;
 
@@ -66,6 +67,7 @@ namespace UnityEngine
 			}
 			foreach (MonoBehaviour mb in _behaviours.ToArray())
 				if (mb.started && !mb.destroyed && mb.isActiveAndEnabled) mb.Call("Update");
+			RunLater();
 
 			foreach (MonoBehaviour mb in _behaviours.ToArray())
 				if (!mb.destroyed && mb.coroutines.Count > 0 && mb.gameObject.activeInHierarchy)
@@ -78,6 +80,39 @@ namespace UnityEngine
 				if (mb.started && !mb.destroyed && mb.isActiveAndEnabled) mb.Call("LateUpdate");
 
 			EndOfFrame();
+		}
+
+		/// <summary>
+		/// For the SDK stand-ins: runs the action on the main loop from the next frame on, once
+		/// ready (if given) answers true, as an SDK hands its answers back to the game.
+		/// </summary>
+		internal static void Later(Action action, Func<bool> ready = null)
+		{
+			_later.Add((Time.frameCount, ready, action));
+		}
+
+		static void RunLater()
+		{
+			List<Action> due = new List<Action>();
+			for (int i = 0; i < _later.Count; i++)
+			{
+				if (_later[i].frame < Time.frameCount && (_later[i].ready == null || _later[i].ready()))
+				{
+					due.Add(_later[i].action);
+					_later.RemoveAt(i--);
+				}
+			}
+			foreach (Action action in due)
+			{
+				try
+				{
+					action();
+				}
+				catch (Exception e)
+				{
+					Debug.LogException(e);
+				}
+			}
 		}
 
 		static void EndOfFrame()
