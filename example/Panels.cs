@@ -122,7 +122,8 @@ namespace Example
 			List<string> names = new List<string>();
 			for (Transform p = t; p != null && p != root; p = p.parent)
 			{
-				names.Insert(0, p.name);
+				// The panel's own root object is left out of the path.
+				if (p.parent != root || p.name != "Root") names.Insert(0, p.name);
 			}
 			return string.Join(".", names);
 		}
