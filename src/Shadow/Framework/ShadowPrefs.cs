@@ -141,18 +141,86 @@ namespace LorvoTix.Shadow
 		}
 		#endregion
 
-		#region FieldInt -/
-		public class FieldInt : Field
+		#region Typed fields -/
+		/// <summary>
+		/// A field of one type: its value is read from PlayerPrefs at registration, and each change
+		/// is stored there, raised through onChange and kept for the next sync.
+		/// </summary>
+		public abstract class Field<T> : Field
 		{
-			private int _value;
-			private readonly int _default;
+			private T _value;
+			private readonly T _default;
 
-			public Action<int> onChange;
+			public Action<T> onChange;
 
-			private FieldInt(string key, int defaultValue, ChangeType changeType, bool localOnly) : base(key, changeType, localOnly)
+			protected Field(string key, T defaultValue, ChangeType changeType, bool localOnly) : base(key, changeType, localOnly)
 			{
 				_default = defaultValue;
-				_value = PlayerPrefs.GetInt(key, defaultValue);
+				_value = Load(key, defaultValue);
+			}
+
+			public T value
+			{
+				get { return _value; }
+			}
+
+			protected override object defaultObject
+			{
+				get { return _default; }
+			}
+
+			protected abstract T Load(string key, T defaultValue);
+
+			protected abstract void Save(string key, T v);
+
+			protected abstract T Convert(object value);
+
+			/// <summary>
+			/// A Max field takes only a larger value, a Min field only a smaller one.
+			/// </summary>
+			public void SetValue(T v)
+			{
+				int order = Comparer<T>.Default.Compare(v, _value);
+				if ((changeType == ChangeType.Max && order < 0) || (changeType == ChangeType.Min && order > 0))
+				{
+					return;
+				}
+				if (Store(v))
+				{
+					Track(v);
+				}
+			}
+
+			private bool Store(T v)
+			{
+				if (EqualityComparer<T>.Default.Equals(v, _value))
+				{
+					return false;
+				}
+				_value = v;
+				Save(key, v);
+				if (onChange != null)
+				{
+					onChange(v);
+				}
+				return true;
+			}
+
+			internal override void Reset()
+			{
+				Store(_default);
+			}
+
+			internal override void Force(object value)
+			{
+				Store(Convert(value));
+			}
+		}
+
+		public class FieldInt : Field<int>
+		{
+			private FieldInt(string key, int defaultValue, ChangeType changeType, bool localOnly) : base(key, defaultValue, changeType, localOnly)
+			{
 			}
 
 			public static FieldInt Register(string key, int defaultValue, ChangeType changeType, bool localOnly)
@@ -160,87 +228,37 @@ namespace LorvoTix.Shadow
 				return Register(key, () => new FieldInt(key, defaultValue, changeType, localOnly));
 			}
 
-			public int value
-			{
-				get { return _value; }
-			}
-
-			protected override object defaultObject
-			{
-				get { return _default; }
-			}
-
-			public void SetValue(int v)
-			{
-				if ((changeType == ChangeType.Max && v < _value) || (changeType == ChangeType.Min && v > _value))
-				{
-					return;
-				}
-				if (Store(v))
-				{
-					Track(v);
-				}
-			}
-
 			public void IncValue(int v = 1)
 			{
-				SetValue(_value + v);
+				SetValue(value + v);
 			}
 
 			public void DecValue(int v = 1)
 			{
-				SetValue(_value - v);
+				SetValue(value - v);
 			}
 
 			public void MaxValue(int v)
 			{
-				SetValue(Math.Max(_value, v));
+				SetValue(Math.Max(value, v));
 			}
 
 			public void MinValue(int v)
 			{
-				SetValue(Math.Min(_value, v));
+				SetValue(Math.Min(value, v));
 			}
 
-			private bool Store(int v)
-			{
-				if (v == _value)
-				{
-					return false;
-				}
-				_value = v;
-				PlayerPrefs.SetInt(key, v);
-				if (onChange != null)
-				{
-					onChange(v);
-				}
-				return true;
-			}
+			protected override int Load(string key, int defaultValue) { return PlayerPrefs.GetInt(key, defaultValue); }
 
-			internal override void Reset()
-			{
-				Store(_default);
-			}
+			protected override void Save(string key, int v) { PlayerPrefs.SetInt(key, v); }
 
-			internal override void Force(object value)
-			{
-				Store(Convert.ToInt32(value));
-			}
+			protected override int Convert(object value) { return System.Convert.ToInt32(value); }
 		}
-		#endregion
 
-		#region FieldFloat -/
-		public class FieldFloat : Field
+		public class FieldFloat : Field<float>
 		{
-			private float _value;
-			private readonly float _default;
-
-			public Action<float> onChange;
-
-			private FieldFloat(string key, float defaultValue, ChangeType changeType, bool localOnly) : base(key, changeType, localOnly)
+			private FieldFloat(string key, float defaultValue, ChangeType changeType, bool localOnly) : base(key, defaultValue, changeType, localOnly)
 			{
-				_default = defaultValue;
-				_value = PlayerPrefs.GetFloat(key, defaultValue);
 			}
 
 			public static FieldFloat Register(string key, float defaultValue, ChangeType changeType, bool localOnly)
@@ -248,65 +266,17 @@ namespace LorvoTix.Shadow
 				return Register(key, () => new FieldFloat(key, defaultValue, changeType, localOnly));
 			}
 
-			public float value
-			{
-				get { return _value; }
-			}
+			protected override float Load(string key, float defaultValue) { return PlayerPrefs.GetFloat(key, defaultValue); }
 
-			protected override object defaultObject
-			{
-				get { return _default; }
-			}
+			protected override void Save(string key, float v) { PlayerPrefs.SetFloat(key, v); }
 
-			public void SetValue(float v)
-			{
-				if ((changeType == ChangeType.Max && v < _value) || (changeType == ChangeType.Min && v > _value))
-				{
-					return;
-				}
-				if (Store(v))
-				{
-					Track(v);
-				}
-			}
-
-			private bool Store(float v)
-			{
-				if (v == _value)
-				{
-					return false;
-				}
-				_value = v;
-				PlayerPrefs.SetFloat(key, v);
-				if (onChange != null)
-				{
-					onChange(v);
-				}
-				return true;
-			}
-
-			internal override void Reset()
-			{
-				Store(_default);
-			}
-
-			internal override void Force(object value)
-			{
-				Store(Convert.ToSingle(value, System.Globalization.CultureInfo.InvariantCulture));
-			}
+			protected override float Convert(object value) { return System.Convert.ToSingle(value, System.Globalization.CultureInfo.InvariantCulture); }
 		}
-		#endregion
 
-		#region FieldString -/
-		public class FieldString : Field
+		public class FieldString : Field<string>
 		{
-			private string _value;
-			private readonly string _default;
-
-			private FieldString(string key, string defaultValue, ChangeType changeType, bool localOnly) : base(key, changeType, localOnly)
+			private FieldString(string key, string defaultValue, ChangeType changeType, bool localOnly) : base(key, defaultValue, changeType, localOnly)
 			{
-				_default = defaultValue;
-				_value = PlayerPrefs.GetString(key, defaultValue);
 			}
 
 			public static FieldString Register(string key, string defaultValue, ChangeType changeType, bool localOnly)
@@ -314,47 +284,11 @@ namespace LorvoTix.Shadow
 				return Register(key, () => new FieldString(key, defaultValue, changeType, localOnly));
 			}
 
-			public string value
-			{
-				get { return _value; }
-			}
+			protected override string Load(string key, string defaultValue) { return PlayerPrefs.GetString(key, defaultValue); }
 
-			protected override object defaultObject
-			{
-				get { return _default; }
-			}
+			protected override void Save(string key, string v) { PlayerPrefs.SetString(key, v); }
 
-			/// <summary>
-			/// Strings have no order, so every change type takes the new value.
-			/// </summary>
-			public void SetValue(string v)
-			{
-				if (Store(v))
-				{
-					Track(v);
-				}
-			}
-
-			private bool Store(string v)
-			{
-				if (v == _value)
-				{
-					return false;
-				}
-				_value = v;
-				PlayerPrefs.SetString(key, v);
-				return true;
-			}
-
-			internal override void Reset()
-			{
-				Store(_default);
-			}
-
-			internal override void Force(object value)
-			{
-				Store(Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture));
-			}
+			protected override string Convert(object value) { return System.Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture); }
 		}
 		#endregion
 	}
