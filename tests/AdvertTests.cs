@@ -28,10 +28,12 @@ namespace Tests
 			Fresh.Run(typeof(AdvertTests), body, prefs);
 		}
 
-		[Fact]
-		public void NavigatorVideoAndOfferwallCreditCoins() { Run(nameof(NavigatorBody), "{\"Player.Event_FirstLaunch\": 1}"); }
+		const string FirstLaunchDone = "{\"Player.Event_FirstLaunch\": 1}";
 
-		static void NavigatorBody(string prefs)
+		[Fact]
+		public void NavigatorVideoCreditsCoinsWithADialog() { Run(nameof(VideoBody), FirstLaunchDone); }
+
+		static void VideoBody(string prefs)
 		{
 			Play.Start(prefs);
 			Play.Seconds(3.5f);
@@ -39,13 +41,6 @@ namespace Tests
 			Tap(Accept);
 			Assert.Equal(500, Model_Wallet.instance.CashCoins);
 			Assert.Contains("+500", Play.View<ViewPanel_DialogBox>().labelMessage.text);
-			Tap("ViewPanel_DialogBox.buttonVerify");
-
-			Tap(Nav + "buttonOfferwallAd");
-			Assert.Equal(1, IronSource.Agent.OfferwallsShown);
-			IronSource.Agent.AddOfferwallCredits(30);
-			Play.Seconds(25f);
-			Assert.Equal(530, Model_Wallet.instance.CashCoins);
 
 			// With the network down the ad buttons can't be pressed.
 			Application.internetReachability = NetworkReachability.NotReachable;
@@ -56,9 +51,24 @@ namespace Tests
 		}
 
 		[Fact]
+		public void OfferwallCreditsArePaidOnce() { Run(nameof(OfferwallBody), FirstLaunchDone); }
+
+		static void OfferwallBody(string prefs)
+		{
+			Play.Start(prefs);
+			Play.Seconds(3.5f);
+			Tap(Nav + "buttonOfferwallAd");
+			Assert.Equal(1, IronSource.Agent.OfferwallsShown);
+			IronSource.Agent.AddOfferwallCredits(30);
+			Play.Seconds(25f);
+			Assert.Equal(30, Model_Wallet.instance.CashCoins);
+			Play.NoExceptions();
+		}
+
+		[Fact]
 		public void InterstitialsShowOnlyWhileAdvertsAreOn()
 		{
-			Run(nameof(InterstitialBody), "{\"Player.Event_FirstLaunch\": 1}");
+			Run(nameof(InterstitialBody), FirstLaunchDone);
 			Run(nameof(NoInterstitialBody), "{\"Player.Event_FirstLaunch\": 1, \"Wallet.AdvertsOff\": 1}");
 		}
 
