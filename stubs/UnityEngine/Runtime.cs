@@ -78,7 +78,7 @@ namespace UnityEngine
 		/// <summary>Everything the game logs, for the host to show or keep.</summary>
 		public static event LogCallback logMessageReceived;
 
-		public static string identifier { get; set; } = "com.lorvotix.battletime";
+		public static string identifier { get; set; } = "com.lorvotix.game";
 		public static string version { get; set; } = "1.0";
 		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
