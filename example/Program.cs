@@ -104,7 +104,7 @@ namespace Example
 		}
 
 		/// <summary>The scene, the current layout, each visible panel with its labels' text, and the wallet.</summary>
-		public static string Show()
+		static string Show()
 		{
 			StringBuilder sb = new StringBuilder();
 			sb.AppendLine("scene: " + Engine.activeSceneName);

@@ -19,7 +19,7 @@ namespace Example
 		const string Common = "LorvoTix.BattleTime.";
 
 		/// <summary>Each scene: its context view, then its panel views.</summary>
-		public static readonly Dictionary<string, string[]> Scenes = new Dictionary<string, string[]>
+		static readonly Dictionary<string, string[]> Scenes = new Dictionary<string, string[]>
 		{
 			["Loadscreen"] = new[]
 			{
@@ -55,7 +55,7 @@ namespace Example
 		};
 
 		/// <summary>The item component each prefab field's copies carry, by view and field.</summary>
-		public static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string>
+		static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string>
 		{
 			["ViewPanel_Navigator.itemLeaderMissionRankPrefab"] = Common + "Item_Leader",
 			["ViewPanel_Navigator.itemLeaderCampaignRankPrefab"] = Common + "Item_Leader",
@@ -78,9 +78,9 @@ namespace Example
 		static readonly HashSet<string> Carousels = new HashSet<string> { "ViewPanel_Map", "ViewPanel_Heroes", "ViewPanel_Awards" };
 
 		/// <summary>Length of a panel's show and hide clips, in seconds.</summary>
-		public const float ClipLength = 0.2f;
+		const float ClipLength = 0.2f;
 
-		public static Type GameType(string fullName)
+		static Type GameType(string fullName)
 		{
 			return typeof(LorvoTix.Shadow.Model).Assembly.GetType(fullName, false);
 		}
@@ -117,7 +117,7 @@ namespace Example
 		}
 
 		/// <summary>A panel view on its own object, with its Animator and blank references.</summary>
-		public static Component AddView(Type viewType)
+		static Component AddView(Type viewType)
 		{
 			GameObject go = new GameObject(viewType.Name);
 			Animator animator = go.AddComponent<Animator>();
@@ -155,7 +155,7 @@ namespace Example
 				GameObject sfx = Child(view, "RootSFX");
 				foreach (string channel in Enum.GetNames(viewType.GetNestedType("ChannelsSet")))
 				{
-					Child(sfx.GetComponent<Transform>(), "SFX_" + channel).AddComponent<AudioSource>();
+					Child(sfx.transform, "SFX_" + channel).AddComponent<AudioSource>();
 				}
 			}
 			if (viewType.Name == "ViewPanel_Splash")
@@ -198,7 +198,7 @@ namespace Example
 		/// Gives every empty reference field a blank object, as the scene file would: a child object
 		/// carrying the component, a placeholder asset, an empty array or list, an empty string.
 		/// </summary>
-		public static void Fill(Component owner, string viewName, int depth)
+		static void Fill(Component owner, string viewName, int depth)
 		{
 			for (Type t = owner.GetType(); t != null && !(t.Namespace ?? string.Empty).StartsWith("UnityEngine"); t = t.BaseType)
 			{
@@ -209,11 +209,7 @@ namespace Example
 						continue;
 					}
 					object value = field.GetValue(owner);
-					if (value is UnityEngine.Object o && o)
-					{
-						continue;
-					}
-					if (value != null && !(value is UnityEngine.Object))
+					if (value is UnityEngine.Object o ? (bool)o : value != null)
 					{
 						continue;
 					}
@@ -300,7 +296,7 @@ namespace Example
 		}
 
 		/// <summary>A prefab with the item component its copies are looked up by, filled like a view.</summary>
-		public static GameObject MakePrefab(string key)
+		static GameObject MakePrefab(string key)
 		{
 			string itemName;
 			Type itemType = Prefabs.TryGetValue(key, out itemName) ? GameType(itemName) : null;

@@ -26,14 +26,6 @@ namespace LorvoTix.Shadow
 			}
 		}
 
-		protected virtual void OnInst()
-		{
-		}
-
-		protected virtual void OnBind()
-		{
-		}
-
 		protected virtual void OnPrep()
 		{
 		}
@@ -46,14 +38,15 @@ namespace LorvoTix.Shadow
 		{
 		}
 
+		/// <summary>
+		/// A mediator is created by its view's binding, so it has nothing to create or bind itself.
+		/// </summary>
 		void IPlatform.OnInst()
 		{
-			OnInst();
 		}
 
 		void IPlatform.OnBind()
 		{
-			OnBind();
 		}
 
 		void IPlatform.OnPrep()
