@@ -57,7 +57,6 @@ namespace Example
 			{
 				Vector2 point = Vector2.Lerp(from, to, i / (float)DragSteps);
 				At(point);
-				UICamera.currentTouch.delta = point - last;
 				field.SendMessage("OnDrag", point - last, SendMessageOptions.DontRequireReceiver);
 				last = point;
 			}

@@ -1,19 +1,9 @@
-using UnityEngine;
-
 namespace LorvoTix.BattleTime.Gameplay
 {
 	/// <summary>
-	/// The layer the marching routes are drawn on. The stand-in engine draws nothing, so there is
-	/// nothing to build or release.
+	/// The layer the marching routes are drawn on, as bare as the objects' layers.
 	/// </summary>
-	public class GameLayer_Route : MonoBehaviour
+	public class GameLayer_Route : GameLayer_Objects
 	{
-		public void Init()
-		{
-		}
-
-		public void Free()
-		{
-		}
 	}
 }

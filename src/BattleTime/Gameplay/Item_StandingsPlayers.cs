@@ -12,7 +12,7 @@ namespace LorvoTix.BattleTime.Gameplay
 		public UILabel labelOrange;
 		public UILabel labelRed;
 		public UILabel labelBlue;
-		private int[] _values = new int[4];
+		private int[] _values;
 		private float _duration;
 		private float _time;
 		#endregion

@@ -156,8 +156,7 @@ namespace LorvoTix.BattleTime.Gameplay
 		}
 
 		/// <summary>
-		/// Edges run both ways whichever end lists them; their lengths and angles are measured
-		/// here.
+		/// Edges run both ways whichever end lists them; their lengths are measured here.
 		/// </summary>
 		private void LinkNodes()
 		{
@@ -175,9 +174,7 @@ namespace LorvoTix.BattleTime.Gameplay
 			{
 				foreach (int id in node.edgeList)
 				{
-					Vector2 delta = _nodes[id].position - node.position;
-					node.edgeLengthList.Add(delta.magnitude);
-					node.edgeAngleList.Add(Mathf.Atan2(delta.y, delta.x) * Mathf.Rad2Deg);
+					node.edgeLengthList.Add(Vector2.Distance(_nodes[id].position, node.position));
 				}
 			}
 		}

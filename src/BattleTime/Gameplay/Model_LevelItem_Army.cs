@@ -39,14 +39,8 @@ namespace LorvoTix.BattleTime.Gameplay
 
 		#region vars
 		public int playerID;
-		public Kind kind;
 		public Model_LevelItem_Building target;
-		public Model_LevelItem_Building.Route route;
 		public List<Model_LevelItem_Unit> units = new List<Model_LevelItem_Unit>();
-		/// <summary>
-		/// Index in the route of the node the army is heading for.
-		/// </summary>
-		public int leg = 1;
 		public Vector2 direction = Vector2.right;
 		/// <summary>
 		/// The army it is fighting in the field, if any.
@@ -57,6 +51,12 @@ namespace LorvoTix.BattleTime.Gameplay
 		/// Hits taken and not yet worth a whole unit.
 		/// </summary>
 		public float damage;
+		private Kind _kind;
+		private Model_LevelItem_Building.Route _route;
+		/// <summary>
+		/// Index in the route of the node the army is heading for.
+		/// </summary>
+		private int _leg = 1;
 		#endregion
 
 		#region init
@@ -64,9 +64,9 @@ namespace LorvoTix.BattleTime.Gameplay
 		{
 			this._level = level;
 			this.playerID = from.playerID;
-			this.kind = from.unitKind;
+			this._kind = from.unitKind;
 			this.target = to;
-			this.route = route;
+			this._route = route;
 			this.position = from.position;
 			for (int i = 0; i < count; i++)
 			{
@@ -76,11 +76,11 @@ namespace LorvoTix.BattleTime.Gameplay
 		#endregion
 
 		#region properties
-		public float speed { get { return SpeedBase[(int)kind] * _level.Player(playerID).Factor(Enum_Skills.ArmySpeed); } }
-		public float power { get { return PowerBase[(int)kind] * _level.Player(playerID).Factor(Enum_Skills.ArmyPower); } }
-		public float armor { get { return ArmorBase[(int)kind] * _level.Player(playerID).Factor(Enum_Skills.ArmyArmor); } }
-		public string counterName { get { return CounterName(kind); } }
-		public bool arrived { get { return leg >= route.trajectory.Count; } }
+		public float speed { get { return SpeedBase[(int)_kind] * _level.Player(playerID).Factor(Enum_Skills.ArmySpeed); } }
+		public float power { get { return PowerBase[(int)_kind] * _level.Player(playerID).Factor(Enum_Skills.ArmyPower); } }
+		public float armor { get { return ArmorBase[(int)_kind] * _level.Player(playerID).Factor(Enum_Skills.ArmyArmor); } }
+		public string counterName { get { return CounterName(_kind); } }
+		public bool arrived { get { return _leg >= _route.trajectory.Count; } }
 		#endregion
 
 		#region methods
@@ -100,13 +100,13 @@ namespace LorvoTix.BattleTime.Gameplay
 			float step = dt * speed;
 			while (step > 0f && !arrived)
 			{
-				Vector2 delta = route.trajectory[leg].position - position;
+				Vector2 delta = _route.trajectory[_leg].position - position;
 				float distance = delta.magnitude;
 				if (distance <= step)
 				{
-					position = route.trajectory[leg].position;
+					position = _route.trajectory[_leg].position;
 					step -= distance;
-					leg++;
+					_leg++;
 				}
 				else
 				{
@@ -124,7 +124,7 @@ namespace LorvoTix.BattleTime.Gameplay
 		/// </summary>
 		public void PlaceUnits()
 		{
-			Model_LevelItem_Node node = route.trajectory[Mathf.Min(leg, route.trajectory.Count - 1)];
+			Model_LevelItem_Node node = _route.trajectory[Mathf.Min(_leg, _route.trajectory.Count - 1)];
 			List<Vector2> formation = node.formations[(int)Model_LevelItem_Node.FormationSet.GoEven];
 			float angle = Mathf.Atan2(direction.y, direction.x) * Mathf.Rad2Deg - 90f;
 			for (int i = 0; i < units.Count; i++)

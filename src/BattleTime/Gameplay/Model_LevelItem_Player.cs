@@ -12,7 +12,6 @@ namespace LorvoTix.BattleTime.Gameplay
 		#region enums
 		public enum Id
 		{
-			Neutral = 0,
 			Green = 1,
 			Orange = 2,
 			Red = 3,
@@ -56,7 +55,6 @@ namespace LorvoTix.BattleTime.Gameplay
 		#endregion
 
 		#region vars
-		public int id;
 		/// <summary>
 		/// Troops in the side's buildings and armies.
 		/// </summary>
@@ -69,13 +67,14 @@ namespace LorvoTix.BattleTime.Gameplay
 		public float aiTimer;
 		private int[] _counters = new int[(int)Counters.Count];
 		private Model_LevelHost _level;
+		private int _id;
 		#endregion
 
 		#region init
 		public Model_LevelItem_Player(Model_LevelHost level, int id)
 		{
 			this._level = level;
-			this.id = id;
+			this._id = id;
 		}
 		#endregion
 
@@ -85,9 +84,9 @@ namespace LorvoTix.BattleTime.Gameplay
 			return _counters[(int)c];
 		}
 
-		public void IncCounter(Counters c, int value = 1)
+		public void IncCounter(Counters c)
 		{
-			_counters[(int)c] += value;
+			_counters[(int)c]++;
 		}
 
 		/// <summary>
@@ -112,12 +111,12 @@ namespace LorvoTix.BattleTime.Gameplay
 		public float Factor(Enum_Skills skill)
 		{
 			float factor = 1f;
-			if (id != 0 && _level.mission != null)
+			if (_id != 0 && _level.mission != null)
 			{
-				ModelItem_Mission.Handler handler = _level.IsHuman(id) ? ModelItem_Mission.Handler.Player : ModelItem_Mission.Handler.Enemy0 + (id - 2);
+				ModelItem_Mission.Handler handler = _level.IsHuman(_id) ? ModelItem_Mission.Handler.Player : ModelItem_Mission.Handler.Enemy0 + (_id - 2);
 				factor = _level.mission.GetBaseSkillValue(_level.currDifficulty, handler);
 			}
-			if (_level.IsHuman(id))
+			if (_level.IsHuman(_id))
 			{
 				factor *= NotZero(ModelHost_Heroes.instance.GetSkillValue(skill));
 			}

@@ -108,12 +108,12 @@ namespace LorvoTix.BattleTime.Gameplay {
 			UpdateChannel(listOfDynamicAS[(int)ChannelsSet.FarLeft], Model_LevelHost.instance.volumeFactor * lLEFT * fNEAR, 0f);
 			UpdateChannel(listOfDynamicAS[(int)ChannelsSet.MiddleLeft], Model_LevelHost.instance.volumeFactor * lLEFT * fMIDDLE, 0f);
 			UpdateChannel(listOfDynamicAS[(int)ChannelsSet.NearLeft], Model_LevelHost.instance.volumeFactor * lLEFT * fFAR, 0f);
-			UpdateChannel(listOfDynamicAS[(int)ChannelsSet.FarCenter], Model_LevelHost.instance.volumeFactor * lCENTER * fNEAR, 500f);
-			UpdateChannel(listOfDynamicAS[(int)ChannelsSet.MiddleCenter], Model_LevelHost.instance.volumeFactor * lCENTER * fMIDDLE, 500f);
-			UpdateChannel(listOfDynamicAS[(int)ChannelsSet.NearCenter], Model_LevelHost.instance.volumeFactor * lCENTER * fFAR, 500f);
-			UpdateChannel(listOfDynamicAS[(int)ChannelsSet.FarRight], Model_LevelHost.instance.volumeFactor * lRIGHT * fNEAR, 1000f);
-			UpdateChannel(listOfDynamicAS[(int)ChannelsSet.MiddleRight], Model_LevelHost.instance.volumeFactor * lRIGHT * fMIDDLE, 1000f);
-			UpdateChannel(listOfDynamicAS[(int)ChannelsSet.NearRight], Model_LevelHost.instance.volumeFactor * lRIGHT * fFAR, 1000f);
+			UpdateChannel(listOfDynamicAS[(int)ChannelsSet.FarCenter], Model_LevelHost.instance.volumeFactor * lCENTER * fNEAR, 0.5f);
+			UpdateChannel(listOfDynamicAS[(int)ChannelsSet.MiddleCenter], Model_LevelHost.instance.volumeFactor * lCENTER * fMIDDLE, 0.5f);
+			UpdateChannel(listOfDynamicAS[(int)ChannelsSet.NearCenter], Model_LevelHost.instance.volumeFactor * lCENTER * fFAR, 0.5f);
+			UpdateChannel(listOfDynamicAS[(int)ChannelsSet.FarRight], Model_LevelHost.instance.volumeFactor * lRIGHT * fNEAR, 1f);
+			UpdateChannel(listOfDynamicAS[(int)ChannelsSet.MiddleRight], Model_LevelHost.instance.volumeFactor * lRIGHT * fMIDDLE, 1f);
+			UpdateChannel(listOfDynamicAS[(int)ChannelsSet.NearRight], Model_LevelHost.instance.volumeFactor * lRIGHT * fFAR, 1f);
 		}
 		private void Update() {
 			UpdateSFX();
