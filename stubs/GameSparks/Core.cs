@@ -1,8 +1,8 @@
 // Stand-in for the GameSparks SDK's core (GameSparks.Core): GS (start-up, availability as the engine's
-// network reachability allows, requests handed to the in-memory GSServer with their responses and the
-// server's pushed messages delivered on the engine's main loop a frame later by a hidden component
-// kept across scene loads), GSData and GSRequestData (a dictionary, JSON as sent over the wire),
-// GSEnumerable<T>, GSJson and IGSPlatform.
+// network reachability allows, followed by a hidden component kept across scene loads; requests handed
+// to the in-memory GSServer, with their responses and the server's pushed messages delivered on the
+// engine's main loop a frame later), GSData and GSRequestData (a dictionary, JSON as sent over the
+// wire), GSEnumerable<T>, GSJson and IGSPlatform.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -31,45 +31,33 @@ namespace GameSparks.Core
 		public static IGSPlatform GSPlatform { get; private set; }
 
 		/// <summary>True while connected to the (in-memory) service.</summary>
-		public static bool Available { get; private set; }
-
-		static readonly Queue<(int frame, Action action)> _queue = new Queue<(int, Action)>();
+		static bool _available;
 		static List<GSData> _deferred;
 		static int _initFrame;
 		static bool _reportedDown;
-		static GSPump _pump;
 
 		/// <summary>Starts the SDK: it connects on a later frame and raises GameSparksAvailable(true), or
 		/// (false) while the network is unreachable, connecting when the network comes back.</summary>
 		public static void Initialise(IGSPlatform platform)
 		{
-			GSPlatform = platform ?? throw new ArgumentNullException(nameof(platform));
-			Available = false;
-			_reportedDown = false;
+			GSPlatform = platform;
 			_initFrame = Time.frameCount;
-			EnsurePump();
+			GameObject go = new GameObject("GameSparks");
+			UnityEngine.Object.DontDestroyOnLoad(go);
+			go.AddComponent<GSPump>();
 		}
 
 		static bool Reachable { get { return Application.internetReachability != NetworkReachability.NotReachable; } }
 
-		static void EnsurePump()
-		{
-			if (_pump != null) return;
-			GameObject go = new GameObject("GameSparks");
-			UnityEngine.Object.DontDestroyOnLoad(go);
-			_pump = go.AddComponent<GSPump>();
-		}
-
 		/// <summary>Hands a request to the server (or times it out when offline); the response comes a frame later.</summary>
 		internal static void Send(GSData request, Action<GSData> deliver)
 		{
-			EnsurePump();
 			GSData sent = GSJson.Copy(request);
 			GSData response;
 			List<GSData> pushed = _deferred = new List<GSData>();
 			try
 			{
-				if (Available && Reachable && GSPlatform != null)
+				if (_available && Reachable)
 				{
 					if (sent.GetString("@class") == ".DeviceAuthenticationRequest") sent.BaseData["deviceId"] = GSPlatform.DeviceId;
 					response = GSServer.Handle(sent);
@@ -88,17 +76,17 @@ namespace GameSparks.Core
 				_deferred = null;
 			}
 			response = GSJson.Copy(response);
-			Enqueue(() =>
+			Engine.Later(() =>
 			{
 				string cls = response.GetString("@class");
 				string userId = response.GetString("userId");
 				bool auth = cls == ".AuthenticationResponse" || cls == ".RegistrationResponse";
 				if (auth && !response.BaseData.ContainsKey("error") && !string.IsNullOrEmpty(userId))
 				{
-					if (GSPlatform != null) GSPlatform.UserId = userId;
+					GSPlatform.UserId = userId;
 					GameSparksAuthenticated?.Invoke(userId);
 				}
-				deliver?.Invoke(response);
+				deliver(response);
 			});
 			foreach (GSData message in pushed) Push(message);
 		}
@@ -106,51 +94,33 @@ namespace GameSparks.Core
 		/// <summary>A message the server pushes to this session: its class's Listener hears it a frame later.</summary>
 		internal static void Push(GSData message)
 		{
-			if (!Available) return;
+			if (!_available) return;
 			if (_deferred != null) { _deferred.Add(message); return; }
-			EnsurePump();
 			GSData copy = GSJson.Copy(message);
-			Enqueue(() => GameSparks.Api.Messages.GSMessage.Dispatch(copy));
-		}
-
-		static void Enqueue(Action action) { _queue.Enqueue((Time.frameCount, action)); }
-
-		internal static void Reset()
-		{
-			_queue.Clear();
-			GSPlatform = null;
-			Available = false;
-			_reportedDown = false;
+			Engine.Later(() => GameSparks.Api.Messages.GSMessage.Dispatch(copy));
 		}
 
 		internal static void Tick()
 		{
-			int frame = Time.frameCount;
-			while (_queue.Count > 0 && _queue.Peek().frame < frame)
+			if (Time.frameCount <= _initFrame) return;
+			if (_available && !Reachable)
 			{
-				Action action = _queue.Dequeue().action;
-				try { action(); }
-				catch (Exception e) { Debug.LogException(e); }
-			}
-			if (GSPlatform == null || frame <= _initFrame) return;
-			if (Available && !Reachable)
-			{
-				Available = false;
+				_available = false;
 				_reportedDown = true;
 				Debug.Log("GS: connection lost");
 				GameSparksAvailable?.Invoke(false);
 			}
-			else if (!Available && Reachable)
+			else if (!_available && Reachable)
 			{
-				Available = true;
-				_reportedDown = false;
+				_available = true;
 				string userId = GSPlatform.UserId;
-				bool resumed = !string.IsNullOrEmpty(userId) && GSServer.Resume(userId, GSPlatform.DeviceId);
+				bool resumed = !string.IsNullOrEmpty(userId);
+				if (resumed) GSServer.Resume(userId, GSPlatform.DeviceId);
 				Debug.Log("GS: available" + (resumed ? " as " + userId : string.Empty));
 				GameSparksAvailable?.Invoke(true);
-				if (resumed && Available) GameSparksAuthenticated?.Invoke(userId);
+				if (resumed) GameSparksAuthenticated?.Invoke(userId);
 			}
-			else if (!Available && !_reportedDown)
+			else if (!_available && !_reportedDown)
 			{
 				_reportedDown = true;
 				Debug.Log("GS: not available (no network)");
@@ -176,8 +146,6 @@ namespace GameSparks.Core
 		public IDictionary<string, object> BaseData { get { return _data; } }
 
 		public string JSON { get { return GSJson.To(_data); } }
-
-		public bool ContainsKey(string key) { return key != null && _data.ContainsKey(key); }
 
 		object Get(string key) { return key != null && _data.TryGetValue(key, out object v) ? v : null; }
 
@@ -213,8 +181,6 @@ namespace GameSparks.Core
 			foreach (object o in list) result.Add(o as string);
 			return result;
 		}
-
-		public override string ToString() { return JSON; }
 	}
 
 	public class GSRequestData : GSData
@@ -227,15 +193,6 @@ namespace GameSparks.Core
 
 		public GSRequestData AddNumber(string key, long value) { BaseData[key] = value; return this; }
 
-		public GSRequestData AddNumber(string key, double value) { BaseData[key] = value; return this; }
-
-		public GSRequestData AddBoolean(string key, bool value) { BaseData[key] = value; return this; }
-
-		public GSRequestData AddObject(string key, GSData value) { BaseData[key] = value; return this; }
-
-		public GSRequestData AddObjectList(string key, List<GSData> value) { BaseData[key] = value == null ? null : new List<object>(value); return this; }
-
-		public GSRequestData AddStringList(string key, List<string> value) { BaseData[key] = value == null ? null : new List<object>(value); return this; }
 	}
 
 	public class GSEnumerable<T> : IEnumerable<T>
@@ -286,18 +243,10 @@ namespace GameSparks.Core
 				case bool b: w.WriteBooleanValue(b); break;
 				case float f: Write(w, double.Parse(f.ToString("R", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture)); break;
 				case double x: if (double.IsFinite(x)) w.WriteNumberValue(x); else w.WriteNullValue(); break;
-				case decimal m: w.WriteNumberValue(m); break;
-				case ulong u: w.WriteNumberValue(u); break;
-				case Enum e: w.WriteStringValue(e.ToString()); break;
-				case sbyte or byte or short or ushort or int or uint or long: w.WriteNumberValue(Convert.ToInt64(value)); break;
+				case int or long: w.WriteNumberValue(Convert.ToInt64(value)); break;
 				case IDictionary<string, object> dict:
 					w.WriteStartObject();
 					foreach (KeyValuePair<string, object> pair in dict) { w.WritePropertyName(pair.Key); Write(w, pair.Value); }
-					w.WriteEndObject();
-					break;
-				case IDictionary dict:
-					w.WriteStartObject();
-					foreach (DictionaryEntry pair in dict) { w.WritePropertyName(Convert.ToString(pair.Key, CultureInfo.InvariantCulture)); Write(w, pair.Value); }
 					w.WriteEndObject();
 					break;
 				case IEnumerable list:

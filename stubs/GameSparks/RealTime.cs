@@ -33,31 +33,20 @@ public class GameSparksRTUnity : MonoBehaviour
 	}
 
 	FindMatchResponse _match;
-	Action<int> _onPlayerConnect;
-	Action<int> _onPlayerDisconnect;
 	Action<bool> _onReady;
-	Action<RTPacket> _onPacket;
-	int _connectFrame = -1;
 
 	public void Configure(FindMatchResponse response, Action<int> onPlayerConnect, Action<int> onPlayerDisconnect, Action<bool> onReady, Action<RTPacket> onPacket)
 	{
 		_match = response;
-		_onPlayerConnect = onPlayerConnect;
-		_onPlayerDisconnect = onPlayerDisconnect;
 		_onReady = onReady;
-		_onPacket = onPacket;
 	}
 
 	public void Connect()
 	{
-		_connectFrame = Time.frameCount;
-	}
-
-	void Update()
-	{
-		if (_connectFrame < 0 || Time.frameCount <= _connectFrame) return;
-		_connectFrame = -1;
-		Debug.Log("GameSparksRTUnity: no real-time server here; " + (_match != null ? _match.JSONString : "no match") + " not connected");
-		_onReady?.Invoke(false);
+		Engine.Later(() =>
+		{
+			Debug.Log("GameSparksRTUnity: no real-time server here; " + _match.JSONString + " not connected");
+			_onReady(false);
+		});
 	}
 }

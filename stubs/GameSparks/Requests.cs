@@ -22,15 +22,13 @@ namespace GameSparks.Api.Requests
 		}
 
 		/// <summary>Accepted; this stand-in does not queue requests across a lost connection.</summary>
-		public TRequest SetDurable(bool durable) { _durable = durable; return (TRequest)this; }
-
-		bool _durable;
+		public TRequest SetDurable(bool durable) { return (TRequest)this; }
 
 		protected TRequest Set(string key, object value) { request.BaseData[key] = value; return (TRequest)this; }
 
 		public void Send(Action<TResponse> callback)
 		{
-			GS.Send(request, data => callback?.Invoke(_response(data)));
+			GS.Send(request, data => callback(_response(data)));
 		}
 	}
 

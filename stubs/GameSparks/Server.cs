@@ -1,9 +1,10 @@
 // Stand-in for the GameSparks SDK's server side (the game's backend and its cloud-code events, not
 // rebuilt): GSServer keeps in memory, for the life of the process, what the game sends (players and
 // their linked accounts, leaderboards, player prefs, friends, challenges, inboxes, achievements) and
-// what a host or test puts there (gifts, properties, players, messages), and answers every request
-// from that alone. Real-time matches are not rebuilt: matchmaking finds nobody. It keeps no display
-// names for its leaderboards, so its score messages carry the board's short code only.
+// what a test or the setting below puts there (players, scores, gifts, challenges, messages), and
+// answers every request from that alone. Real-time matches are not rebuilt: matchmaking finds nobody.
+// It keeps no display names for its leaderboards, so its score messages carry the board's short code
+// only, and no properties, so GetPropertyRequest answers an empty one.
 // The setting GAMESPARKS_SERVER_FILE names a JSON file of things to put on the server, read when the
 // server handles a request and read again whenever the file's write time changes; each entry is put
 // there once, after a player has signed in ("me" is that player; an edited entry counts as new):
@@ -42,36 +43,26 @@ namespace GameSparks.Core
 			public Dictionary<string, long> Achievements { get; } = new Dictionary<string, long>();
 		}
 
-		sealed class Score { public long Value, Seq; public string When; }
+		sealed class Score { public long Value, Seq; }
 
 		sealed class Row
 		{
-			public string UserId; public long Value, Rank; public Score Score;
+			public string UserId; public long Value, Rank;
 		}
 
 		static readonly Dictionary<string, Player> _players = new Dictionary<string, Player>();
 		static readonly Dictionary<string, Dictionary<string, Score>> _boards = new Dictionary<string, Dictionary<string, Score>>();
 		static readonly Dictionary<string, GSData> _challenges = new Dictionary<string, GSData>();
-		static readonly Dictionary<string, GSData> _properties = new Dictionary<string, GSData>();
 		static readonly List<(string UserId, GSData Request)> _requests = new List<(string, GSData)>();
 		static long _nextId, _seq;
 
-		static readonly Func<string, string, string> ByIssuer = (provider, credential) => Issuer(provider, credential)?.Id ?? credential;
-
-		/// <summary>Turns a connect request's credential (access token, code, Game Center or Kongregate
-		/// player id) into the provider's account id. By default a Facebook token or Google Play code
-		/// that the device's sign-in stand-in issued gives its account's id, and any other credential
-		/// is the id.</summary>
-		public static Func<string, string, string> ExternalIdOf = ByIssuer;
-
-		// ---- read access for hosts and tests ----
+		// ---- read access for tests ----
 
 		/// <summary>The player signed in on this device's session, or null.</summary>
 		public static string CurrentUserId { get; private set; }
 		public static IReadOnlyDictionary<string, Player> Players { get { return _players; } }
 		/// <summary>Every request the game's session sent while online, with the user signed in at the time.</summary>
 		public static IReadOnlyList<(string UserId, GSData Request)> Requests { get { return _requests; } }
-		public static IReadOnlyDictionary<string, GSData> Challenges { get { return _challenges; } }
 
 		/// <summary>The LogEventRequests received, optionally only those with this event key.</summary>
 		public static List<GSData> Events(string eventKey = null)
@@ -85,23 +76,7 @@ namespace GameSparks.Core
 			return _boards.TryGetValue(leaderboardShortCode, out var board) && board.TryGetValue(userId, out Score s) ? s.Value : (long?)null;
 		}
 
-		/// <summary>A leaderboard (e.g. "Player_MissionScore.Partition.3") best first.</summary>
-		public static List<(string UserId, long Score, long Rank)> Leaderboard(string leaderboardShortCode)
-		{
-			return Ranked(leaderboardShortCode, null).Select(r => (r.UserId, r.Value, r.Rank)).ToList();
-		}
-
-		// ---- what a host or test puts there ----
-
-		public static void Reset()
-		{
-			_players.Clear(); _boards.Clear(); _challenges.Clear(); _properties.Clear(); _requests.Clear();
-			_nextId = 0; _seq = 0;
-			_fileTime = default; _fileEntries.Clear(); _fileApplied.Clear();
-			CurrentUserId = null;
-			ExternalIdOf = ByIssuer;
-			GS.Reset();
-		}
+		// ---- what a test or the setting's file puts there ----
 
 		/// <summary>Creates the player (a new id when userId is null) or renames it; returns the id.</summary>
 		public static string AddPlayer(string userId, string displayName)
@@ -109,12 +84,6 @@ namespace GameSparks.Core
 			Player p = Find(userId) ?? NewPlayer(userId);
 			p.DisplayName = displayName ?? string.Empty;
 			return p.UserId;
-		}
-
-		/// <summary>Links an account, e.g. SetExternalId(id, "FB", facebookId).</summary>
-		public static void SetExternalId(string userId, string provider, string externalId)
-		{
-			Require(userId).ExternalIds[provider] = externalId;
 		}
 
 		/// <summary>Posts a score as the game's Leaderboards_Update events do (best score kept; a new best
@@ -139,27 +108,27 @@ namespace GameSparks.Core
 
 		/// <summary>A challenge in the shape the game reads (e.g. shortCode "Player_MissionScore" with the
 		/// mission number as partition); an ISSUED one sends a ChallengeIssuedMessage to the challenged player.</summary>
-		public static string AddChallenge(string shortCode, string challengerId, string challengedId, string state = "RUNNING",
-			string partition = null, long? challengerValue = null, long? challengedValue = null)
+		public static string AddChallenge(string shortCode, string challengerId, string challengedId, string state, string partition)
 		{
-			return NewChallenge(shortCode, challengerId, challengedId, state, partition, challengerValue, challengedValue);
+			string id = NewId();
+			GSData script = new GSData();
+			if (!string.IsNullOrEmpty(partition)) script.BaseData["Partition"] = partition;
+			GSData c = Obj("challengeId", id, "shortCode", shortCode, "state", state,
+				"challenger", Obj("id", challengerId, "name", Find(challengerId)?.DisplayName ?? string.Empty),
+				"challenged", new List<object> { Obj("id", challengedId, "name", Find(challengedId)?.DisplayName ?? string.Empty) },
+				"scriptData", script);
+			_challenges[id] = c;
+			if (state == "ISSUED") Deliver(Find(challengedId), ChallengeMessage(".ChallengeIssuedMessage", c, Find(challengerId)?.DisplayName ?? string.Empty));
+			return id;
 		}
 
 		/// <summary>Puts a message (any "@class" the SDK knows) in the player's inbox, with a messageId if it
 		/// has none, and pushes it to its Listener when that player is signed in.</summary>
-		public static GSData AddMessage(string userId, GSData message)
+		public static void AddMessage(string userId, GSData message)
 		{
 			GSData copy = GSJson.Copy(message);
 			if (string.IsNullOrEmpty(copy.GetString("messageId"))) copy.BaseData["messageId"] = NewId();
 			Deliver(Require(userId), copy);
-			return copy;
-		}
-
-		/// <summary>What GetPropertyRequest answers for this short code (null removes it).</summary>
-		public static void SetProperty(string shortCode, GSData value)
-		{
-			if (value == null) _properties.Remove(shortCode);
-			else _properties[shortCode] = GSJson.Copy(value);
 		}
 
 		// ---- the service ----
@@ -173,11 +142,10 @@ namespace GameSparks.Core
 		}
 
 		/// <summary>A session the device kept from an earlier run: the player is known again.</summary>
-		internal static bool Resume(string userId, string deviceId)
+		internal static void Resume(string userId, string deviceId)
 		{
 			if (Find(userId) == null) NewPlayer(userId).DeviceId = deviceId;
 			CurrentUserId = userId;
-			return true;
 		}
 
 		internal static GSData Handle(GSData req)
@@ -298,11 +266,8 @@ namespace GameSparks.Core
 					return res;
 				}
 				case ".GetPropertyRequest":
-				{
-					string code = req.GetString("propertyShortCode");
-					res.BaseData["property"] = code != null && _properties.TryGetValue(code, out GSData value) ? value : new GSData();
+					res.BaseData["property"] = new GSData();
 					return res;
-				}
 				case ".MatchmakingRequest":
 				{
 					string code = req.GetString("matchShortCode");
@@ -379,7 +344,7 @@ namespace GameSparks.Core
 					script.BaseData["PlayerID"] = p.UserId;
 					script.BaseData["DisplayName"] = p.DisplayName;
 					if (key == "Friends_InviteByFacebookID")
-						script.BaseData["ChallengeID"] = NewChallenge("Friends_Invite", me.UserId, p.UserId, "ISSUED", null, null, null);
+						script.BaseData["ChallengeID"] = AddChallenge("Friends_Invite", me.UserId, p.UserId, "ISSUED", null);
 					if (key == "Friends_RemoveByFacebookID")
 					{
 						me.Friends.Remove(p.UserId);
@@ -498,7 +463,7 @@ namespace GameSparks.Core
 		{
 			string credential = req.GetString(credentialKey);
 			if (string.IsNullOrEmpty(credential)) return Fail(res, credentialKey, "REQUIRED");
-			string externalId = ExternalIdOf(provider, credential);
+			string externalId = Issuer(provider, credential)?.Id ?? credential;
 			Player me = Find(CurrentUserId);
 			Player holder = _players.Values.FirstOrDefault(x => x.ExternalIds.TryGetValue(provider, out string id) && id == externalId);
 			bool created = false;
@@ -526,17 +491,11 @@ namespace GameSparks.Core
 			if (!_boards.TryGetValue(board, out var scores)) _boards[board] = scores = new Dictionary<string, Score>();
 			scores.TryGetValue(p.UserId, out Score old);
 			if (old != null && value <= old.Value) return;
-			HashSet<string> social = Social(p);
-			long? globalFrom = old != null ? Ranked(board, null).First(r => r.UserId == p.UserId).Rank : (long?)null;
-			long? socialFrom = old != null ? Ranked(board, social).First(r => r.UserId == p.UserId).Rank : (long?)null;
-			scores[p.UserId] = new Score { Value = value, Seq = ++_seq, When = DateTime.UtcNow.ToString("yyyy-MM-dd'T'HH:mm'Z'", CultureInfo.InvariantCulture) };
-			List<Row> global = Ranked(board, null), among = Ranked(board, social);
-			Row mine = global.First(r => r.UserId == p.UserId);
+			scores[p.UserId] = new Score { Value = value, Seq = ++_seq };
 			Deliver(p, Obj("@class", ".NewHighScoreMessage", "messageId", NewId(), "notification", true,
 				"summary", "New high score " + value + " on " + board,
-				"leaderboardShortCode", board, "leaderboardData", Entry(mine),
-				"rankDetails", Obj("globalCount", (long)global.Count, "globalFrom", globalFrom, "globalTo", mine.Rank,
-					"socialCount", (long)among.Count, "socialFrom", socialFrom, "socialTo", among.First(r => r.UserId == p.UserId).Rank)));
+				"leaderboardShortCode", board, "leaderboardData", Entry(Ranked(board, null).First(r => r.UserId == p.UserId)),
+				"rankDetails", Obj("socialTo", Ranked(board, Social(p)).First(r => r.UserId == p.UserId).Rank)));
 		}
 
 		static void UpdateChallenges(Player p, string code, string partition, long value)
@@ -559,38 +518,21 @@ namespace GameSparks.Core
 		/// given players only when a set is given (a social board).</summary>
 		static List<Row> Ranked(string board, HashSet<string> among)
 		{
-			if (board == null || !_boards.TryGetValue(board, out var scores)) return new List<Row>();
+			if (!_boards.TryGetValue(board, out var scores)) return new List<Row>();
 			List<Row> rows = scores.Where(s => among == null || among.Contains(s.Key))
 				.OrderByDescending(s => s.Value.Value).ThenBy(s => s.Value.Seq)
-				.Select(s => new Row { UserId = s.Key, Value = s.Value.Value, Score = s.Value }).ToList();
+				.Select(s => new Row { UserId = s.Key, Value = s.Value.Value }).ToList();
 			foreach (Row r in rows) r.Rank = 1 + rows.Count(x => x.Value > r.Value);
 			return rows;
 		}
 
 		static GSData Entry(Row r)
 		{
-			Player p = Find(r.UserId);
-			return Obj("userId", r.UserId, "userName", p?.DisplayName ?? string.Empty, "rank", r.Rank, "Value", r.Value,
-				"when", r.Score.When, "externalIds", p != null ? ExternalIds(p) : new GSData());
+			Player p = _players[r.UserId];
+			return Obj("userId", r.UserId, "userName", p.DisplayName, "rank", r.Rank, "Value", r.Value, "externalIds", ExternalIds(p));
 		}
 
 		static HashSet<string> Social(Player p) { return new HashSet<string>(p.Friends) { p.UserId }; }
-
-		static string NewChallenge(string shortCode, string challengerId, string challengedId, string state, string partition, long? challengerValue, long? challengedValue)
-		{
-			string id = NewId();
-			GSData script = new GSData();
-			if (!string.IsNullOrEmpty(partition)) script.BaseData["Partition"] = partition;
-			if (challengerValue.HasValue) script.BaseData["ChallengerValue"] = challengerValue.Value;
-			if (challengedValue.HasValue) script.BaseData["ChallengedValue"] = challengedValue.Value;
-			GSData c = Obj("challengeId", id, "shortCode", shortCode, "state", state,
-				"challenger", Obj("id", challengerId, "name", Find(challengerId)?.DisplayName ?? string.Empty),
-				"challenged", new List<object> { Obj("id", challengedId, "name", Find(challengedId)?.DisplayName ?? string.Empty) },
-				"scriptData", script);
-			_challenges[id] = c;
-			if (state == "ISSUED") Deliver(Find(challengedId), ChallengeMessage(".ChallengeIssuedMessage", c, Find(challengerId)?.DisplayName ?? string.Empty));
-			return id;
-		}
 
 		static GSData ChallengeMessage(string cls, GSData challenge, string who)
 		{
