@@ -1,14 +1,14 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity: FB, AccessToken, the results and
 // delegates). It answers on a later frame of the engine's main loop, as the SDK calls back
-// asynchronously. Init, login, Graph calls and sharing answer with an error while
+// asynchronously. Init, login and Graph calls answer with an error, and nothing is shared, while
 // the engine reports no network. Login signs in the device's Facebook account: its id and name
 // come from the environment variables FACEBOOK_USER_ID and FACEBOOK_USER_NAME, by default
 // "fb_" + a hash of the machine name and "Facebook User". The token is kept in PlayerPrefs under
 // "FacebookStandIn.AccessToken", so a login survives restarts as the SDK's token does, until LogOut.
-// Graph GET answers "/me" and "/{id}" field queries (id, name, first_name, last_name,
-// third_party_id, picture, friends; email is left out, the account has none) from that account and
-// from the friends a test adds with FB.AddTestFriend, and "/{id}/picture" with a blank texture of
-// the asked size. ShareLink is recorded (FB.SharedLinks) and answered as posted, not cancelled.
+// Graph GET answers "/me" field queries (id, name, first_name, last_name, third_party_id, picture;
+// friends is an empty list, as no friend of the account plays the game; email is left out, the
+// account has none) from that account, and "/me/picture" with a blank texture of the asked size.
+// ShareLink records the link it posts (FB.SharedLinks); the game asks for no answer.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -27,9 +27,7 @@ namespace Facebook.Unity
 
 	public enum HttpMethod
 	{
-		GET,
-		POST,
-		DELETE
+		GET
 	}
 
 	public interface IResult
@@ -56,12 +54,11 @@ namespace Facebook.Unity
 
 	public class AccessToken
 	{
-		internal AccessToken(string userId, string tokenString, string userName, List<string> permissions)
+		internal AccessToken(string userId, string tokenString, string userName)
 		{
 			UserId = userId;
 			TokenString = tokenString;
 			UserName = userName;
-			Permissions = permissions;
 		}
 
 		/// <summary>The signed-in user's token, or null when nobody is signed in.</summary>
@@ -71,28 +68,14 @@ namespace Facebook.Unity
 
 		public string TokenString { get; private set; }
 
-		public IEnumerable<string> Permissions { get; private set; }
-
 		internal string UserName { get; private set; }
 	}
 
 	public static class FB
 	{
-		/// <summary>A link the game shared, as the share dialog received it.</summary>
-		public sealed class SharedLink
-		{
-			public Uri ContentURL { get; internal set; }
-			public string ContentTitle { get; internal set; }
-			public string ContentDescription { get; internal set; }
-			public Uri PhotoURL { get; internal set; }
-			public string PostId { get; internal set; }
-		}
-
 		const string TokenKey = "FacebookStandIn.AccessToken";
 
-		static readonly List<KeyValuePair<string, string>> _friends = new List<KeyValuePair<string, string>>();
-		static readonly List<SharedLink> _sharedLinks = new List<SharedLink>();
-		static int _nextPostId = 1;
+		static readonly List<Uri> _sharedLinks = new List<Uri>();
 
 		public static bool IsInitialized { get; private set; }
 
@@ -102,30 +85,15 @@ namespace Facebook.Unity
 		}
 
 		#region Test-facing -/
-		/// <summary>Adds a friend of the device's account who also plays the game (the friends Graph edge lists them).</summary>
-		public static void AddTestFriend(string id, string name)
-		{
-			_friends.RemoveAll(f => f.Key == id);
-			_friends.Add(new KeyValuePair<string, string>(id, name));
-		}
-
-		public static void ClearTestFriends()
-		{
-			_friends.Clear();
-		}
-
 		/// <summary>Every link the game shared (its invitations), oldest first.</summary>
-		public static IReadOnlyList<SharedLink> SharedLinks
+		public static IReadOnlyList<Uri> SharedLinks
 		{
 			get { return _sharedLinks; }
 		}
 
-		/// <summary>How many times the game reported an app activation.</summary>
-		public static int ActivateAppCount { get; private set; }
-
 		#endregion
 
-		public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
+		public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null)
 		{
 			Engine.Later(() =>
 			{
@@ -147,12 +115,6 @@ namespace Facebook.Unity
 
 		public static void ActivateApp()
 		{
-			if (!IsInitialized)
-			{
-				Debug.LogError("Facebook: FB.ActivateApp: FB.Init() has not been called");
-				return;
-			}
-			ActivateAppCount++;
 		}
 
 		public static void LogOut()
@@ -162,17 +124,8 @@ namespace Facebook.Unity
 			PlayerPrefs.Save();
 		}
 
-		public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
+		public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback = null)
 		{
-			List<string> granted = new List<string> { "public_profile" };
-			if (permissions != null)
-			{
-				foreach (string permission in permissions)
-				{
-					if (!granted.Contains(permission)) granted.Add(permission);
-				}
-			}
-
 			Engine.Later(() =>
 			{
 				Result result;
@@ -189,14 +142,14 @@ namespace Facebook.Unity
 					string id = Setting("FACEBOOK_USER_ID", "fb_" + Hash(Environment.MachineName, 12));
 					string name = Setting("FACEBOOK_USER_NAME", "Facebook User");
 					string token = "EAA" + Hash(id + Guid.NewGuid().ToString("N"), 40);
-					AccessToken.CurrentAccessToken = new AccessToken(id, token, name, granted);
+					AccessToken.CurrentAccessToken = new AccessToken(id, token, name);
 					SaveToken(AccessToken.CurrentAccessToken);
 
 					Dictionary<string, object> raw = new Dictionary<string, object>
 					{
 						{ "user_id", id },
 						{ "access_token", token },
-						{ "granted_permissions", new List<object>(granted) },
+						{ "granted_permissions", new List<object>(permissions) },
 						{ "declined_permissions", new List<object>() },
 						{ "callback_id", "1" }
 					};
@@ -209,11 +162,11 @@ namespace Facebook.Unity
 			});
 		}
 
-		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
+		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null)
 		{
 			Engine.Later(() =>
 			{
-				Result result = Graph(query ?? string.Empty, method);
+				Result result = Graph(query);
 				if (callback != null)
 				{
 					callback(result);
@@ -225,37 +178,15 @@ namespace Facebook.Unity
 		{
 			Engine.Later(() =>
 			{
-				Result result;
-				if (!IsInitialized)
+				if (IsInitialized && !Offline)
 				{
-					result = Result.Failed("FB.Init() has not been called");
-				}
-				else if (Offline)
-				{
-					result = Result.Failed("Network error: the network is not reachable");
-				}
-				else
-				{
-					string postId = (AccessToken.CurrentAccessToken != null ? AccessToken.CurrentAccessToken.UserId : "0") + "_" + (_nextPostId++).ToString(CultureInfo.InvariantCulture);
-					_sharedLinks.Add(new SharedLink
-					{
-						ContentURL = contentURL,
-						ContentTitle = contentTitle,
-						ContentDescription = contentDescription,
-						PhotoURL = photoURL,
-						PostId = postId
-					});
-					result = Result.Answered(Json.Serialize(new Dictionary<string, object> { { "postId", postId }, { "callback_id", "1" } }));
-				}
-				if (callback != null)
-				{
-					callback(result);
+					_sharedLinks.Add(contentURL);
 				}
 			});
 		}
 
 		#region Graph -/
-		static Result Graph(string query, HttpMethod method)
+		static Result Graph(string query)
 		{
 			if (!IsInitialized)
 			{
@@ -269,10 +200,6 @@ namespace Facebook.Unity
 			if (token == null)
 			{
 				return Result.Failed("(#2500) An active access token must be used to query information about the current user.");
-			}
-			if (method != HttpMethod.GET)
-			{
-				return Result.Failed("(#3) Application does not have the capability to make this API call.");
 			}
 
 			string path = query;
@@ -290,40 +217,20 @@ namespace Facebook.Unity
 				}
 			}
 
-			string[] segments = path.Trim('/').Split('/');
-			string node = segments[0];
-			bool isMe = node == "me" || node == token.UserId;
-			string nodeId = isMe ? token.UserId : node;
-			string nodeName = isMe ? token.UserName : FriendName(node);
-			if (nodeName == null)
-			{
-				return Result.Failed("Unsupported get request. Object with ID '" + node + "' does not exist, cannot be loaded due to missing permissions, or does not support this operation.");
-			}
-
-			if (segments.Length == 2 && segments[1] == "picture")
+			if (path == "/me/picture")
 			{
 				int width = IntParameter(parameters, "width", 50);
 				int height = IntParameter(parameters, "height", width);
-				Texture2D texture = new Texture2D(width, height) { name = "picture_" + nodeId };
+				Texture2D texture = new Texture2D(width, height) { name = "picture_" + token.UserId };
 				return Result.Answered(string.Empty, texture);
 			}
-			if (segments.Length != 1)
+			if (path != "/me")
 			{
-				return Result.Failed("(#100) Unknown path components: /" + string.Join("/", segments, 1, segments.Length - 1));
-			}
-
-			List<string> fields = new List<string>();
-			if (parameters.TryGetValue("fields", out string fieldList))
-			{
-				fields.AddRange(SplitFields(fieldList));
-			}
-			else
-			{
-				fields.Add("name");
+				return Result.Failed("Unsupported get request: " + path);
 			}
 
 			Dictionary<string, object> answer = new Dictionary<string, object>();
-			foreach (string field in fields)
+			foreach (string field in parameters.GetValueOrDefault("fields", "name").Split(','))
 			{
 				string fieldName = field;
 				int cut = fieldName.IndexOfAny(new[] { '.', '(', '{' });
@@ -335,58 +242,32 @@ namespace Facebook.Unity
 					case "id":
 						break;
 					case "name":
-						answer["name"] = nodeName;
+						answer["name"] = token.UserName;
 						break;
 					case "first_name":
-						answer["first_name"] = SplitName(nodeName, true);
+						answer["first_name"] = SplitName(token.UserName, true);
 						break;
 					case "last_name":
-						answer["last_name"] = SplitName(nodeName, false);
+						answer["last_name"] = SplitName(token.UserName, false);
 						break;
 					case "email":
 						// The device account has no e-mail address the stand-in knows, so Graph leaves the field out.
 						break;
 					case "third_party_id":
-						answer["third_party_id"] = Hash("third_party_id:" + nodeId, 27);
+						answer["third_party_id"] = Hash("third_party_id:" + token.UserId, 27);
 						break;
 					case "picture":
-						answer["picture"] = Picture(nodeId, options);
+						answer["picture"] = Picture(token.UserId, options);
 						break;
 					case "friends":
-						if (!isMe)
-						{
-							return Result.Failed("(#100) Tried accessing nonexisting field (friends) on node type (User)");
-						}
-						answer["friends"] = Friends(token);
+						answer["friends"] = new Dictionary<string, object> { { "data", new List<object>() } };
 						break;
 					default:
 						return Result.Failed("(#100) Tried accessing nonexisting field (" + fieldName + ") on node type (User)");
 				}
 			}
-			answer["id"] = nodeId;
+			answer["id"] = token.UserId;
 			return Result.Answered(Json.Serialize(answer));
-		}
-
-		static Dictionary<string, object> Friends(AccessToken token)
-		{
-			List<object> data = new List<object>();
-			bool allowed = false;
-			foreach (string permission in token.Permissions)
-			{
-				if (permission == "user_friends") allowed = true;
-			}
-			if (allowed)
-			{
-				foreach (KeyValuePair<string, string> friend in _friends)
-				{
-					data.Add(new Dictionary<string, object> { { "name", friend.Value }, { "id", friend.Key } });
-				}
-			}
-			return new Dictionary<string, object>
-			{
-				{ "data", data },
-				{ "summary", new Dictionary<string, object> { { "total_count", (long)_friends.Count } } }
-			};
 		}
 
 		static Dictionary<string, object> Picture(string id, string options)
@@ -413,38 +294,11 @@ namespace Facebook.Unity
 			};
 		}
 
-		static IEnumerable<string> SplitFields(string list)
-		{
-			int depth = 0;
-			int start = 0;
-			for (int i = 0; i < list.Length; i++)
-			{
-				char c = list[i];
-				if (c == '(' || c == '{') depth++;
-				else if (c == ')' || c == '}') depth--;
-				else if (c == ',' && depth == 0)
-				{
-					if (i > start) yield return list.Substring(start, i - start).Trim();
-					start = i + 1;
-				}
-			}
-			if (list.Length > start) yield return list.Substring(start).Trim();
-		}
-
 		static string SplitName(string name, bool first)
 		{
 			int space = name.IndexOf(' ');
 			if (space < 0) return first ? name : string.Empty;
 			return first ? name.Substring(0, space) : name.Substring(space + 1);
-		}
-
-		static string FriendName(string id)
-		{
-			foreach (KeyValuePair<string, string> friend in _friends)
-			{
-				if (friend.Key == id) return friend.Value;
-			}
-			return null;
 		}
 
 		static int IntParameter(Dictionary<string, string> parameters, string key, int fallback)
@@ -479,14 +333,11 @@ namespace Facebook.Unity
 
 		static void SaveToken(AccessToken token)
 		{
-			List<object> permissions = new List<object>();
-			foreach (string permission in token.Permissions) permissions.Add(permission);
 			Dictionary<string, object> stored = new Dictionary<string, object>
 			{
 				{ "user_id", token.UserId },
 				{ "user_name", token.UserName },
-				{ "token", token.TokenString },
-				{ "permissions", permissions }
+				{ "token", token.TokenString }
 			};
 			PlayerPrefs.SetString(TokenKey, Json.Serialize(stored));
 			PlayerPrefs.Save();
@@ -503,17 +354,12 @@ namespace Facebook.Unity
 			{
 				return null;
 			}
-			List<string> permissions = new List<string>();
-			if (stored.GetValueOrDefault("permissions") is List<object> list)
-			{
-				foreach (object permission in list) permissions.Add(permission as string);
-			}
-			return new AccessToken(id, token, stored.GetValueOrDefault("user_name") as string ?? string.Empty, permissions);
+			return new AccessToken(id, token, stored.GetValueOrDefault("user_name") as string ?? string.Empty);
 		}
 		#endregion
 	}
 
-	internal sealed class Result : IGraphResult, ILoginResult, IShareResult
+	internal sealed class Result : IGraphResult, ILoginResult
 	{
 		public string Error { get; private set; }
 

@@ -77,17 +77,8 @@ namespace Facebook.MiniJSON
 						sb.Append(']');
 						break;
 					}
-				case char c:
-					WriteString(sb, c.ToString());
-					break;
-				case float f:
-					sb.Append(f.ToString("R", CultureInfo.InvariantCulture));
-					break;
 				case double d:
 					sb.Append(d.ToString("R", CultureInfo.InvariantCulture));
-					break;
-				case decimal m:
-					sb.Append(m.ToString(CultureInfo.InvariantCulture));
 					break;
 				case sbyte or byte or short or ushort or int or uint or long or ulong:
 					sb.Append(Convert.ToString(value, CultureInfo.InvariantCulture));

@@ -1,8 +1,7 @@
 // Stand-in for Firebase Dynamic Links (Firebase.DynamicLinks): GetShortLinkAsync shortens a long
 // link to its own domain + "/" + a hash of it (4 characters, 17 for Unguessable) and remembers the
-// pair; it fails while the engine reports no network. Links reach the game only from a test
-// (DynamicLinks.OpenTestLink), which hands the deep link (a short link's long link's "link"
-// parameter) to DynamicLinkReceived; links opened before the game listens wait for its handler.
+// pair (DynamicLinks.ShortLinks); it fails while the engine reports no network. No link opens the
+// game here, so DynamicLinkReceived is never raised.
 using System;
 using System.Collections.Generic;
 using System.Security.Cryptography;
@@ -75,7 +74,6 @@ namespace Firebase.DynamicLinks
 	public enum DynamicLinkPathLength
 	{
 		Default,
-		Short,
 		Unguessable
 	}
 
@@ -92,21 +90,11 @@ namespace Firebase.DynamicLinks
 
 	public sealed class ReceivedDynamicLink
 	{
-		internal ReceivedDynamicLink(Uri url)
-		{
-			Url = url;
-		}
-
 		public Uri Url { get; private set; }
 	}
 
 	public sealed class ReceivedDynamicLinkEventArgs : EventArgs
 	{
-		public ReceivedDynamicLinkEventArgs(ReceivedDynamicLink link)
-		{
-			ReceivedDynamicLink = link;
-		}
-
 		public ReceivedDynamicLink ReceivedDynamicLink { get; private set; }
 	}
 
@@ -115,32 +103,15 @@ namespace Firebase.DynamicLinks
 		const string Alphabet = "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz";
 
 		static readonly object _lock = new object();
-		static EventHandler<ReceivedDynamicLinkEventArgs> _received;
-		static readonly List<Uri> _waiting = new List<Uri>();
 		static readonly Dictionary<string, Uri> _shortLinks = new Dictionary<string, Uri>();
 
 		public static event EventHandler<ReceivedDynamicLinkEventArgs> DynamicLinkReceived
 		{
 			add
 			{
-				Uri[] waiting;
-				lock (_lock)
-				{
-					_received += value;
-					waiting = _waiting.ToArray();
-					_waiting.Clear();
-				}
-				foreach (Uri url in waiting)
-				{
-					value(null, new ReceivedDynamicLinkEventArgs(new ReceivedDynamicLink(url)));
-				}
 			}
 			remove
 			{
-				lock (_lock)
-				{
-					_received -= value;
-				}
 			}
 		}
 
@@ -178,50 +149,6 @@ namespace Firebase.DynamicLinks
 			}
 		}
 
-		/// <summary>The player opens a link that leads into the game: a short link made here, a long
-		/// dynamic link (its "link" parameter is the deep link), or a plain deep link.</summary>
-		public static void OpenTestLink(Uri url)
-		{
-			Uri target = url;
-			EventHandler<ReceivedDynamicLinkEventArgs> listeners;
-			lock (_lock)
-			{
-				if (_shortLinks.TryGetValue(url.OriginalString, out Uri longLink))
-				{
-					target = longLink;
-				}
-				Uri deep = DeepLink(target);
-				if (deep != null)
-				{
-					target = deep;
-				}
-				listeners = _received;
-				if (listeners == null)
-				{
-					_waiting.Add(target);
-					return;
-				}
-			}
-			listeners(null, new ReceivedDynamicLinkEventArgs(new ReceivedDynamicLink(target)));
-		}
-
 		#endregion
-
-		static Uri DeepLink(Uri link)
-		{
-			string query = link.Query.TrimStart('?');
-			foreach (string pair in query.Split('&'))
-			{
-				if (pair.StartsWith("link=", StringComparison.Ordinal))
-				{
-					Uri deep;
-					if (Uri.TryCreate(Uri.UnescapeDataString(pair.Substring(5)), UriKind.Absolute, out deep))
-					{
-						return deep;
-					}
-				}
-			}
-			return null;
-		}
 	}
 }

@@ -10,12 +10,8 @@ namespace Firebase
 		UnavailableOther
 	}
 
-	public sealed class FirebaseApp
+	public static class FirebaseApp
 	{
-		FirebaseApp()
-		{
-		}
-
 		public static Task<DependencyStatus> CheckAndFixDependenciesAsync()
 		{
 			return Task.FromResult(DependencyStatus.Available);

@@ -2,12 +2,11 @@
 // is not rebuilt: an interactive sign-in signs in the device's Google account, whose id and name
 // come from the environment variables GOOGLE_PLAY_USER_ID and GOOGLE_PLAY_USER_NAME (by default "g"
 // + 20 digits hashed from the machine name, and "Google Play User"); the plugin remembers it in
-// PlayerPrefs under "GooglePlayGames.StandIn.SignedInAccount" until SignOut, and a silent sign-in
-// succeeds only when that account is remembered. Sign-in fails while the engine reports no network.
-// Achievement progress (the highest reported) and scores are kept in memory for tests to read.
-// Callbacks come on a later frame, on the engine's main loop.
+// PlayerPrefs under "GooglePlayGames.StandIn.SignedInAccount", and a silent sign-in succeeds only
+// when that account is remembered. Sign-in fails while the engine reports no network. Reporting
+// achievement progress or a score succeeds while signed in; the achievements screen is counted
+// (AchievementsUIShown). Callbacks come on a later frame, on the engine's main loop.
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.Security.Cryptography;
 using System.Text;
@@ -17,20 +16,10 @@ namespace GooglePlayGames
 {
 	public class PlayGamesPlatform
 	{
-		/// <summary>A score the game reported to a leaderboard.</summary>
-		public sealed class ReportedScore
-		{
-			public string LeaderboardId { get; internal set; }
-			public long Score { get; internal set; }
-			public string UserId { get; internal set; }
-		}
-
 		const string SignedInKey = "GooglePlayGames.StandIn.SignedInAccount";
 
 		static PlayGamesPlatform _instance;
 
-		readonly Dictionary<string, double> _progress = new Dictionary<string, double>();
-		readonly List<ReportedScore> _scores = new List<ReportedScore>();
 		string _userId;
 		string _userName;
 		int _signIns;
@@ -51,12 +40,8 @@ namespace GooglePlayGames
 			}
 		}
 
-		/// <summary>Whether Activate was called (the plugin became the social platform).</summary>
-		public static bool Activated { get; private set; }
-
 		public static PlayGamesPlatform Activate()
 		{
-			Activated = true;
 			return Instance;
 		}
 
@@ -95,14 +80,6 @@ namespace GooglePlayGames
 			return _userId != null;
 		}
 
-		public void SignOut()
-		{
-			_userId = null;
-			_userName = null;
-			PlayerPrefs.DeleteKey(SignedInKey);
-			PlayerPrefs.Save();
-		}
-
 		public string GetUserId()
 		{
 			return _userId ?? "0";
@@ -125,26 +102,12 @@ namespace GooglePlayGames
 
 		public void ReportProgress(string achievementID, double progress, Action<bool> callback)
 		{
-			bool result = IsAuthenticated() && !string.IsNullOrEmpty(achievementID);
-			if (result)
-			{
-				double before;
-				if (!_progress.TryGetValue(achievementID, out before) || progress > before)
-				{
-					_progress[achievementID] = Math.Min(progress, 100.0);
-				}
-			}
-			Answer(callback, result);
+			Answer(callback, IsAuthenticated() && !string.IsNullOrEmpty(achievementID));
 		}
 
 		public void ReportScore(long score, string board, Action<bool> callback)
 		{
-			bool result = IsAuthenticated() && !string.IsNullOrEmpty(board);
-			if (result)
-			{
-				_scores.Add(new ReportedScore { LeaderboardId = board, Score = score, UserId = _userId });
-			}
-			Answer(callback, result);
+			Answer(callback, IsAuthenticated() && !string.IsNullOrEmpty(board));
 		}
 
 		public void ShowAchievementsUI()
@@ -158,18 +121,6 @@ namespace GooglePlayGames
 		}
 
 		#region Test-facing -/
-		/// <summary>The highest progress reported for each achievement, in percent.</summary>
-		public IReadOnlyDictionary<string, double> ReportedProgress
-		{
-			get { return _progress; }
-		}
-
-		/// <summary>The scores reported, oldest first.</summary>
-		public IReadOnlyList<ReportedScore> ReportedScores
-		{
-			get { return _scores; }
-		}
-
 		public int AchievementsUIShown { get; private set; }
 
 		#endregion

@@ -1,5 +1,4 @@
 using GooglePlayGames;
-using System;
 using UnityEngine;
 
 namespace LorvoTix.Shadow
@@ -12,7 +11,7 @@ namespace LorvoTix.Shadow
     public class Service_GooglePlayGames : IService_GooglePlayGames
     {
         /// <summary>
-        /// Set once the player has signed in on this device, cleared by SignOut; isLogged reads it.
+        /// Set once the player has signed in on this device; isLogged reads it.
         /// </summary>
         private static string PLAYER_PREF_LOGGED_KEY = "googleplaygames.logged";
 
@@ -40,7 +39,6 @@ namespace LorvoTix.Shadow
             isInitialized = true;
             isLogged = PlayerPrefs.GetInt(PLAYER_PREF_LOGGED_KEY, 0) == 1;
             isAuthenticated = PlayGamesPlatform.Instance.IsAuthenticated();
-            _isFirstAuthentication = true;
 
             ShadowDebug.Log("Service_GooglePlayGames::Initialize isLogged:" + isLogged.ToString());
 
@@ -65,23 +63,6 @@ namespace LorvoTix.Shadow
             PlayGamesPlatform.Instance.Authenticate(OnAuthenticated, silent);
 
             ShadowDebug.Log("Service_GooglePlayGames::Authenticate silent:" + silent.ToString());
-        }
-
-        public void SignOut()
-        {
-            if (!isAuthenticated)
-            {
-                ShadowDebug.LogWarning("Service_GooglePlayGames::SignOut isAuthenticated:false");
-                return;
-            }
-
-            PlayGamesPlatform.Instance.SignOut();
-            isAuthenticated = false;
-            isLogged = false;
-            PlayerPrefs.DeleteKey(PLAYER_PREF_LOGGED_KEY);
-            PlayerPrefs.Save();
-
-            ShadowDebug.Log("Service_GooglePlayGames::SignOut");
         }
 
         public override void ReportProgress(string achievementID, double progress)
