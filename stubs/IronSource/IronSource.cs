@@ -1,17 +1,18 @@
 // Stand-in for the ironSource mediation SDK for Unity (global namespace: IronSource.Agent,
 // IronSourceEvents, IronSourcePlacement, IronSourceError, IronSourceAdUnits). init completes on a
-// later frame (onSdkInitializationCompletedEvent) for any non-empty app key; the ad units it was
-// given are then available while the engine reports a network, and IronSourceEvents reports each
-// change. Adverts play at once: showRewardedVideo raises onRewardedVideoAdRewardedEvent with the
-// placement's reward from the stand-in's placement table (the dashboard configuration, which is
-// not code): DefaultRewardedVideo gives "Coins" 500 (the navigator's free video), and the game's
-// placements AfterDefeat_SkipLevel, AfterVictory_GetBonus and AfterRestart_SkipLevel give a reward
-// of their own name, amount 1; an unknown placement falls back to the default one. The setting
+// later frame (onSdkInitializationCompletedEvent); the ad units it was given are then available
+// while the engine reports a network, and IronSourceEvents reports each change. Adverts play at
+// once: showRewardedVideo raises onRewardedVideoAdRewardedEvent with the placement's reward from
+// the stand-in's placement table (the dashboard configuration, which is not code):
+// DefaultRewardedVideo gives "Coins" 500 (the navigator's free video), and the game's placements
+// AfterDefeat_SkipLevel, AfterVictory_GetBonus and AfterRestart_SkipLevel give a reward of their
+// own name, amount 1; an unknown placement falls back to the default one. The setting
 // IRONSOURCE_PLACEMENTS changes the table, e.g. "DefaultRewardedVideo=Chance:1" (the navigator's
-// video then gives a spin of the slots). Interstitials
-// load and show at once. The offerwall only records that it was shown: credits come only from a
-// test (IronSource.Agent.AddOfferwallCredits) and getOfferwallCredits pays them out once, on a
-// later frame, through onOfferwallAdCreditedEvent. Tests read what was shown from IronSource.Agent.
+// video then gives a spin of the slots). Interstitials load and show at once. The offerwall only
+// records that it was shown: credits come only from a test (IronSource.Agent.AddOfferwallCredits)
+// and getOfferwallCredits pays them out once, on a later frame, through onOfferwallAdCreditedEvent.
+// The game checks availability before each show, so the show calls raise no failure events.
+// Tests read what was shown from IronSource.Agent.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -69,16 +70,6 @@ public class IronSourceError
 		_description = errorDescription;
 	}
 
-	public int getCode()
-	{
-		return _code;
-	}
-
-	public string getDescription()
-	{
-		return _description;
-	}
-
 	public override string ToString()
 	{
 		return _code + " : " + _description;
@@ -91,15 +82,12 @@ public class IronSourceEvents : MonoBehaviour
 	public static event Action onSdkInitializationCompletedEvent;
 	public static event Action<bool> onRewardedVideoAvailabilityChangedEvent;
 	public static event Action<IronSourcePlacement> onRewardedVideoAdRewardedEvent;
-	public static event Action<IronSourceError> onRewardedVideoAdShowFailedEvent;
 	public static event Action onInterstitialAdReadyEvent;
 	public static event Action<IronSourceError> onInterstitialAdLoadFailedEvent;
 	public static event Action onInterstitialAdShowSucceededEvent;
-	public static event Action<IronSourceError> onInterstitialAdShowFailedEvent;
 	public static event Action onInterstitialAdClosedEvent;
 	public static event Action<bool> onOfferwallAvailableEvent;
 	public static event Action<Dictionary<string, object>> onOfferwallAdCreditedEvent;
-	public static event Action<IronSourceError> onGetOfferwallCreditsFailedEvent;
 
 	static IronSourceEvents _instance;
 
@@ -123,15 +111,12 @@ public class IronSourceEvents : MonoBehaviour
 	internal static void SdkInitializationCompleted() { onSdkInitializationCompletedEvent?.Invoke(); }
 	internal static void RewardedVideoAvailabilityChanged(bool available) { onRewardedVideoAvailabilityChangedEvent?.Invoke(available); }
 	internal static void RewardedVideoAdRewarded(IronSourcePlacement placement) { onRewardedVideoAdRewardedEvent?.Invoke(placement); }
-	internal static void RewardedVideoAdShowFailed(IronSourceError error) { onRewardedVideoAdShowFailedEvent?.Invoke(error); }
 	internal static void InterstitialAdReady() { onInterstitialAdReadyEvent?.Invoke(); }
 	internal static void InterstitialAdLoadFailed(IronSourceError error) { onInterstitialAdLoadFailedEvent?.Invoke(error); }
 	internal static void InterstitialAdShowSucceeded() { onInterstitialAdShowSucceededEvent?.Invoke(); }
-	internal static void InterstitialAdShowFailed(IronSourceError error) { onInterstitialAdShowFailedEvent?.Invoke(error); }
 	internal static void InterstitialAdClosed() { onInterstitialAdClosedEvent?.Invoke(); }
 	internal static void OfferwallAvailable(bool available) { onOfferwallAvailableEvent?.Invoke(available); }
 	internal static void OfferwallAdCredited(Dictionary<string, object> credits) { onOfferwallAdCreditedEvent?.Invoke(credits); }
-	internal static void GetOfferwallCreditsFailed(IronSourceError error) { onGetOfferwallCreditsFailedEvent?.Invoke(error); }
 }
 
 public class IronSource
@@ -144,13 +129,11 @@ public class IronSource
 	readonly List<string> _adUnits = new List<string>();
 	readonly List<string> _rewardedVideosShown = new List<string>();
 	string _appKey;
-	bool _initStarted;
 	bool _initialized;
 	bool _interstitialReady;
 	bool _rewardedVideoAvailable;
 	bool _offerwallAvailable;
 	int _unpaidCredits;
-	int _totalCredits;
 
 	IronSource()
 	{
@@ -177,26 +160,9 @@ public class IronSource
 		}
 	}
 
-	public void init(string appKey)
-	{
-		init(appKey, IronSourceAdUnits.REWARDED_VIDEO, IronSourceAdUnits.INTERSTITIAL, IronSourceAdUnits.OFFERWALL, IronSourceAdUnits.BANNER);
-	}
-
 	public void init(string appKey, params string[] adUnits)
 	{
-		if (string.IsNullOrEmpty(appKey))
-		{
-			Debug.LogError("IronSource: Init Fail - appKey is missing");
-			return;
-		}
-		if (_initStarted)
-		{
-			Debug.LogWarning("IronSource: init was already called");
-			return;
-		}
-		_initStarted = true;
 		_appKey = appKey;
-		_adUnits.Clear();
 		_adUnits.AddRange(adUnits);
 		IronSourceEvents.Later(() =>
 		{
@@ -208,7 +174,6 @@ public class IronSource
 
 	public void validateIntegration()
 	{
-		ValidateIntegrationCount++;
 		Debug.Log("IronSource: --------------- IronSource Stand-in --------------");
 		Debug.Log("IronSource: app key: " + (_appKey ?? "(init not called)"));
 		Debug.Log("IronSource: ad units: " + (_adUnits.Count > 0 ? string.Join(", ", _adUnits) : "(none)"));
@@ -218,7 +183,6 @@ public class IronSource
 
 	public void onApplicationPause(bool isPaused)
 	{
-		IsPaused = isPaused;
 	}
 
 	#region Rewarded video -/
@@ -234,25 +198,14 @@ public class IronSource
 
 	public void showRewardedVideo(string placementName)
 	{
-		if (!isRewardedVideoAvailable())
-		{
-			IronSourceEvents.RewardedVideoAdShowFailed(Offline ? new IronSourceError(520, "Show Fail - No internet connection") : new IronSourceError(509, "Show Fail - No ads to show"));
-			return;
-		}
-		IronSourcePlacement placement = getPlacementInfo(placementName);
-		if (placement == null)
+		IronSourcePlacement placement;
+		if (!_placements.TryGetValue(placementName, out placement))
 		{
 			Debug.LogWarning("IronSource: placement '" + placementName + "' is not configured; the default placement is used");
-			placement = getPlacementInfo(DefaultPlacement);
+			placement = _placements[DefaultPlacement];
 		}
 		_rewardedVideosShown.Add(placement.getPlacementName());
 		IronSourceEvents.RewardedVideoAdRewarded(placement);
-	}
-
-	public IronSourcePlacement getPlacementInfo(string placementName)
-	{
-		IronSourcePlacement placement;
-		return placementName != null && _placements.TryGetValue(placementName, out placement) ? placement : null;
 	}
 	#endregion
 
@@ -275,11 +228,6 @@ public class IronSource
 
 	public void showInterstitial()
 	{
-		if (!isInterstitialReady())
-		{
-			IronSourceEvents.InterstitialAdShowFailed(new IronSourceError(509, "Show Fail - No ads to show"));
-			return;
-		}
 		_interstitialReady = false;
 		InterstitialsShown++;
 		IronSourceEvents.InterstitialAdShowSucceeded();
@@ -295,36 +243,16 @@ public class IronSource
 
 	public void showOfferwall()
 	{
-		if (!isOfferwallAvailable())
-		{
-			Debug.LogWarning("IronSource: showOfferwall: the offerwall is not available");
-			return;
-		}
 		OfferwallsShown++;
 	}
 
 	public void getOfferwallCredits()
 	{
-		if (!_initialized || !_adUnits.Contains(IronSourceAdUnits.OFFERWALL))
-		{
-			Debug.LogWarning("IronSource: getOfferwallCredits: the offerwall is not initialized");
-			return;
-		}
-		if (Offline)
-		{
-			IronSourceEvents.Later(() => IronSourceEvents.GetOfferwallCreditsFailed(new IronSourceError(520, "No internet connection")));
-			return;
-		}
 		if (_unpaidCredits <= 0)
 		{
 			return;
 		}
-		Dictionary<string, object> credits = new Dictionary<string, object>
-		{
-			{ "credits", _unpaidCredits },
-			{ "totalCredits", _totalCredits },
-			{ "totalCreditsFlag", false }
-		};
+		Dictionary<string, object> credits = new Dictionary<string, object> { { "credits", _unpaidCredits } };
 		_unpaidCredits = 0;
 		IronSourceEvents.Later(() => IronSourceEvents.OfferwallAdCredited(credits));
 	}
@@ -335,7 +263,6 @@ public class IronSource
 	public void AddOfferwallCredits(int credits)
 	{
 		_unpaidCredits += credits;
-		_totalCredits += credits;
 	}
 
 	/// <summary>Sets a placement's reward in the stand-in's placement table.</summary>
@@ -353,10 +280,6 @@ public class IronSource
 	public int InterstitialsShown { get; private set; }
 
 	public int OfferwallsShown { get; private set; }
-
-	public int ValidateIntegrationCount { get; private set; }
-
-	public bool IsPaused { get; private set; }
 
 	#endregion
 

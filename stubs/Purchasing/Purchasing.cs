@@ -3,7 +3,6 @@
 // callbacks, IStoreController with its products) and the Product data the game reads (definition
 // id, metadata). The store behind it is StandInStore (StandInStore.cs in this folder): it answers on
 // later frames and every purchase fails as not paid unless a test calls StandInStore.AnswerPaidOnce.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -12,33 +11,25 @@ namespace UnityEngine.Purchasing
 	public enum ProductType
 	{
 		Consumable,
-		NonConsumable,
-		Subscription
+		NonConsumable
 	}
 
 	public enum InitializationFailureReason
 	{
-		PurchasingUnavailable,
-		NoProductsAvailable,
-		AppNotKnown
+		NoProductsAvailable
 	}
 
 	public enum PurchaseProcessingResult
 	{
-		Complete,
-		Pending
+		Complete
 	}
 
 	public enum PurchaseFailureReason
 	{
 		PurchasingUnavailable,
 		ExistingPurchasePending,
-		ProductUnavailable,
-		SignatureInvalid,
-		UserCancelled,
 		PaymentDeclined,
-		DuplicateTransaction,
-		Unknown
+		DuplicateTransaction
 	}
 
 	public class ProductDefinition
@@ -61,16 +52,14 @@ namespace UnityEngine.Purchasing
 
 	public class ProductMetadata
 	{
-		public ProductMetadata(string priceString, string title, string description, string currencyCode, decimal localizedPrice)
+		public ProductMetadata(string title, string description, string currencyCode, decimal localizedPrice)
 		{
-			localizedPriceString = priceString;
 			localizedTitle = title;
 			localizedDescription = description;
 			isoCurrencyCode = currencyCode;
 			this.localizedPrice = localizedPrice;
 		}
 
-		public string localizedPriceString { get; private set; }
 		public string localizedTitle { get; private set; }
 		public string localizedDescription { get; private set; }
 		public string isoCurrencyCode { get; private set; }
@@ -143,10 +132,6 @@ namespace UnityEngine.Purchasing
 		ProductCollection products { get; }
 
 		void InitiatePurchase(Product product);
-
-		void InitiatePurchase(string productId);
-
-		void ConfirmPendingPurchase(Product product);
 	}
 
 	public interface IStoreListener
@@ -166,19 +151,9 @@ namespace UnityEngine.Purchasing
 
 	public class StandardPurchasingModule : IPurchasingModule
 	{
-		static StandardPurchasingModule _instance;
-
-		StandardPurchasingModule()
-		{
-		}
-
 		public static StandardPurchasingModule Instance()
 		{
-			if (_instance == null)
-			{
-				_instance = new StandardPurchasingModule();
-			}
-			return _instance;
+			return new StandardPurchasingModule();
 		}
 	}
 
@@ -224,14 +199,9 @@ namespace UnityEngine.Purchasing
 		{
 		}
 
-		public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest)
+		public static ConfigurationBuilder Instance(IPurchasingModule module)
 		{
 			return new ConfigurationBuilder();
-		}
-
-		public ConfigurationBuilder AddProduct(string id, ProductType type)
-		{
-			return AddProduct(id, type, null);
 		}
 
 		/// <summary>The stand-in store is the device's store, whichever it is: it takes the first
@@ -239,15 +209,11 @@ namespace UnityEngine.Purchasing
 		public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs)
 		{
 			string storeSpecificId = id;
-			if (storeIDs != null)
+			foreach (KeyValuePair<string, string> pair in storeIDs)
 			{
-				foreach (KeyValuePair<string, string> pair in storeIDs)
-				{
-					storeSpecificId = pair.Value;
-					break;
-				}
+				storeSpecificId = pair.Value;
+				break;
 			}
-			products.RemoveAll(p => p.id == id);
 			products.Add(new ProductDefinition(id, storeSpecificId, type));
 			return this;
 		}
@@ -257,10 +223,6 @@ namespace UnityEngine.Purchasing
 	{
 		public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
 		{
-			if (listener == null || builder == null)
-			{
-				throw new ArgumentNullException(listener == null ? "listener" : "builder");
-			}
 			StandInStore.Initialize(listener, builder.products);
 		}
 	}

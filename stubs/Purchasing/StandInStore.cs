@@ -9,7 +9,6 @@
 // under "UnityPurchasing.StandInStore.Receipts", so they come back as hasReceipt on the next start.
 // The store answers on a later frame; initialization waits while the engine reports no network (as
 // Unity IAP retries), and a purchase started without network fails as PurchasingUnavailable.
-using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text.Json;
@@ -21,9 +20,6 @@ namespace UnityEngine.Purchasing
 		/// <summary>One purchase the game started, and how the store answered it.</summary>
 		public sealed class Purchase
 		{
-			public string ProductId { get; internal set; }
-			public string StoreSpecificId { get; internal set; }
-			public bool Paid { get; internal set; }
 			/// <summary>Why it failed; null when paid.</summary>
 			public PurchaseFailureReason? FailureReason { get; internal set; }
 		}
@@ -57,15 +53,7 @@ namespace UnityEngine.Purchasing
 			get { return _purchases; }
 		}
 
-		/// <summary>The store-specific ids of the non-consumables the account owns.</summary>
-		public static IReadOnlyCollection<string> OwnedProducts
-		{
-			get { return Receipts.Keys; }
-		}
-
 		#endregion
-
-		static Controller _controller;
 
 		static Dictionary<string, string> Receipts
 		{
@@ -73,18 +61,8 @@ namespace UnityEngine.Purchasing
 			{
 				if (_receipts == null)
 				{
-					_receipts = new Dictionary<string, string>();
 					string stored = PlayerPrefs.GetString(ReceiptsKey, string.Empty);
-					if (stored.Length > 0)
-					{
-						try
-						{
-							_receipts = JsonSerializer.Deserialize<Dictionary<string, string>>(stored) ?? _receipts;
-						}
-						catch (JsonException)
-						{
-						}
-					}
+					_receipts = stored.Length > 0 ? JsonSerializer.Deserialize<Dictionary<string, string>>(stored) : new Dictionary<string, string>();
 				}
 				return _receipts;
 			}
@@ -92,18 +70,16 @@ namespace UnityEngine.Purchasing
 
 		internal static void Initialize(IStoreListener listener, List<ProductDefinition> definitions)
 		{
-			List<ProductDefinition> configured = new List<ProductDefinition>(definitions);
 			// The store starts once the network is up.
 			Engine.Later(() =>
 			{
-				if (configured.Count == 0)
+				if (definitions.Count == 0)
 				{
 					listener.OnInitializeFailed(InitializationFailureReason.NoProductsAvailable);
 					return;
 				}
-				_receipts = null;
 				List<Product> products = new List<Product>();
-				foreach (ProductDefinition definition in configured)
+				foreach (ProductDefinition definition in definitions)
 				{
 					Product product = new Product(definition, Metadata(definition));
 					if (definition.type == ProductType.NonConsumable && Receipts.TryGetValue(definition.storeSpecificId, out string receipt))
@@ -112,8 +88,7 @@ namespace UnityEngine.Purchasing
 					}
 					products.Add(product);
 				}
-				_controller = new Controller(listener, new ProductCollection(products.ToArray()));
-				listener.OnInitialized(_controller, new Extensions());
+				listener.OnInitialized(new Controller(listener, new ProductCollection(products.ToArray())), new Extensions());
 			}, () => !Offline);
 		}
 
@@ -126,8 +101,7 @@ namespace UnityEngine.Purchasing
 			{
 				price = DefaultPrice;
 			}
-			string priceString = "$" + price.ToString("0.00", CultureInfo.InvariantCulture);
-			return new ProductMetadata(priceString, id.Replace('_', ' '), string.Empty, Currency, price);
+			return new ProductMetadata(id.Replace('_', ' '), string.Empty, Currency, price);
 		}
 
 		static bool Offline
@@ -142,7 +116,6 @@ namespace UnityEngine.Purchasing
 		sealed class Controller : IStoreController
 		{
 			readonly IStoreListener _listener;
-			readonly List<Product> _awaitingConfirmation = new List<Product>();
 			Product _inProgress;
 
 			internal Controller(IStoreListener listener, ProductCollection products)
@@ -153,28 +126,11 @@ namespace UnityEngine.Purchasing
 
 			public ProductCollection products { get; private set; }
 
-			public void InitiatePurchase(string productId)
-			{
-				Product product = products.WithID(productId);
-				if (product == null)
-				{
-					Product unknown = new Product(new ProductDefinition(productId, productId, ProductType.Consumable), new ProductMetadata(string.Empty, string.Empty, string.Empty, string.Empty, 0m));
-					Fail(unknown, PurchaseFailureReason.ProductUnavailable);
-					return;
-				}
-				InitiatePurchase(product);
-			}
-
 			public void InitiatePurchase(Product product)
 			{
-				if (product == null || products.WithID(product.definition.id) != product)
+				if (_inProgress != null)
 				{
-					Fail(product, PurchaseFailureReason.ProductUnavailable);
-					return;
-				}
-				if (_inProgress != null || _awaitingConfirmation.Contains(product))
-				{
-					Fail(product, PurchaseFailureReason.ExistingPurchasePending);
+					Engine.Later(() => Answer(product, PurchaseFailureReason.ExistingPurchasePending));
 					return;
 				}
 				_inProgress = product;
@@ -197,60 +153,27 @@ namespace UnityEngine.Purchasing
 						return;
 					}
 					_paidNext = false;
-					string transaction = "StandInStore." + (_nextTransaction++).ToString(CultureInfo.InvariantCulture);
-					product.transactionID = transaction;
-					product.receipt = JsonSerializer.Serialize(new Dictionary<string, string>
+					product.transactionID = "StandInStore." + (_nextTransaction++).ToString(CultureInfo.InvariantCulture);
+					product.receipt = product.transactionID;
+					_purchases.Add(new Purchase());
+					// The game's listener always completes the purchase at once.
+					_listener.ProcessPurchase(new PurchaseEventArgs(product));
+					if (product.definition.type == ProductType.NonConsumable)
 					{
-						{ "Store", "StandInStore" },
-						{ "TransactionID", transaction },
-						{ "Payload", product.definition.storeSpecificId }
-					});
-					_purchases.Add(new Purchase { ProductId = product.definition.id, StoreSpecificId = product.definition.storeSpecificId, Paid = true });
-					_awaitingConfirmation.Add(product);
-					if (_listener.ProcessPurchase(new PurchaseEventArgs(product)) == PurchaseProcessingResult.Complete)
+						Receipts[product.definition.storeSpecificId] = product.receipt;
+						PlayerPrefs.SetString(ReceiptsKey, JsonSerializer.Serialize(Receipts));
+						PlayerPrefs.Save();
+					}
+					else
 					{
-						Finish(product);
+						product.receipt = null;
 					}
 				});
 			}
 
-			public void ConfirmPendingPurchase(Product product)
-			{
-				if (product != null && _awaitingConfirmation.Contains(product))
-				{
-					Finish(product);
-				}
-			}
-
-			void Finish(Product product)
-			{
-				_awaitingConfirmation.Remove(product);
-				if (product.definition.type == ProductType.NonConsumable)
-				{
-					Receipts[product.definition.storeSpecificId] = product.receipt;
-					PlayerPrefs.SetString(ReceiptsKey, JsonSerializer.Serialize(Receipts));
-					PlayerPrefs.Save();
-				}
-				else
-				{
-					product.receipt = null;
-				}
-			}
-
-			void Fail(Product product, PurchaseFailureReason reason)
-			{
-				Engine.Later(() => Answer(product, reason));
-			}
-
 			void Answer(Product product, PurchaseFailureReason reason)
 			{
-				_purchases.Add(new Purchase
-				{
-					ProductId = product != null ? product.definition.id : null,
-					StoreSpecificId = product != null ? product.definition.storeSpecificId : null,
-					Paid = false,
-					FailureReason = reason
-				});
+				_purchases.Add(new Purchase { FailureReason = reason });
 				_listener.OnPurchaseFailed(product, reason);
 			}
 		}

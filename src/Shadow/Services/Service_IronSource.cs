@@ -74,15 +74,12 @@ namespace LorvoTix.Shadow
             IronSourceEvents.onSdkInitializationCompletedEvent += OnSdkInitializationCompleted;
             IronSourceEvents.onRewardedVideoAvailabilityChangedEvent += OnRewardedVideoAvailabilityChanged;
             IronSourceEvents.onRewardedVideoAdRewardedEvent += OnRewardedVideoAdRewarded;
-            IronSourceEvents.onRewardedVideoAdShowFailedEvent += OnRewardedVideoAdShowFailed;
             IronSourceEvents.onInterstitialAdReadyEvent += OnInterstitialAdReady;
             IronSourceEvents.onInterstitialAdLoadFailedEvent += OnInterstitialAdLoadFailed;
             IronSourceEvents.onInterstitialAdShowSucceededEvent += OnInterstitialAdShowSucceeded;
-            IronSourceEvents.onInterstitialAdShowFailedEvent += OnInterstitialAdShowFailed;
             IronSourceEvents.onInterstitialAdClosedEvent += OnInterstitialAdClosed;
             IronSourceEvents.onOfferwallAvailableEvent += OnOfferwallAvailable;
             IronSourceEvents.onOfferwallAdCreditedEvent += OnOfferwallAdCredited;
-            IronSourceEvents.onGetOfferwallCreditsFailedEvent += OnGetOfferwallCreditsFailed;
 
             // The SDK must hear when the application is paused and resumed.
             Signaller<Signaller_ApplicationPause, bool>.instance.AddListener(OnApplicationPause);
@@ -276,11 +273,6 @@ namespace LorvoTix.Shadow
             onRewarded(placement.getRewardName(), placement.getRewardAmount());
         }
 
-        private void OnRewardedVideoAdShowFailed(IronSourceError error)
-        {
-            ShadowDebug.LogWarning("Service_IronSource::OnRewardedVideoAdShowFailed error:" + error.ToString());
-        }
-
         private void OnInterstitialAdReady()
         {
             _isInterstitialLoading = false;
@@ -298,11 +290,6 @@ namespace LorvoTix.Shadow
         private void OnInterstitialAdShowSucceeded()
         {
             ShadowDebug.Log("Service_IronSource::OnInterstitialAdShowSucceeded");
-        }
-
-        private void OnInterstitialAdShowFailed(IronSourceError error)
-        {
-            ShadowDebug.LogWarning("Service_IronSource::OnInterstitialAdShowFailed error:" + error.ToString());
         }
 
         private void OnInterstitialAdClosed()
@@ -329,11 +316,6 @@ namespace LorvoTix.Shadow
             {
                 onRewarded("Coins", credits);
             }
-        }
-
-        private void OnGetOfferwallCreditsFailed(IronSourceError error)
-        {
-            ShadowDebug.LogWarning("Service_IronSource::OnGetOfferwallCreditsFailed error:" + error.ToString());
         }
     }
 }
