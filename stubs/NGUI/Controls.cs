@@ -4,15 +4,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public class UIWidgetContainer : MonoBehaviour
-{
-}
-
-public class UIButtonColor : UIWidgetContainer
-{
-}
-
-public class UIButton : UIButtonColor
+public class UIButton : MonoBehaviour
 {
 	/// <summary>The button whose onClick list is running.</summary>
 	public static UIButton current;
@@ -40,7 +32,7 @@ public class UIButton : UIButtonColor
 	}
 }
 
-public class UIToggle : UIWidgetContainer
+public class UIToggle : MonoBehaviour
 {
 	/// <summary>The toggle whose onChange list is running.</summary>
 	public static UIToggle current;
@@ -78,7 +70,7 @@ public class UIToggle : UIWidgetContainer
 	}
 }
 
-public class UIProgressBar : UIWidgetContainer
+public class UIProgressBar : MonoBehaviour
 {
 	/// <summary>The bar whose onChange list is running.</summary>
 	public static UIProgressBar current;
@@ -120,7 +112,7 @@ public class UIScrollBar : UISlider
 {
 }
 
-public class UIPopupList : UIWidgetContainer
+public class UIPopupList : MonoBehaviour
 {
 	/// <summary>The list whose onChange list is running.</summary>
 	public static UIPopupList current;
@@ -158,7 +150,7 @@ public class UIPopupList : UIWidgetContainer
 	}
 }
 
-public class UIInput : UIWidgetContainer
+public class UIInput : MonoBehaviour
 {
 	[SerializeField] string mValue = string.Empty;
 

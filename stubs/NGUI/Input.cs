@@ -5,11 +5,10 @@ using UnityEngine;
 
 public class UICamera : MonoBehaviour
 {
-	/// <summary>A touch or the mouse: where it is on the screen and how far it moved since the last event.</summary>
+	/// <summary>A touch or the mouse: where it is on the screen.</summary>
 	public class MouseOrTouch
 	{
 		public Vector2 pos;
-		public Vector2 delta;
 	}
 
 	/// <summary>The camera that saw the current event; the host sets it.</summary>

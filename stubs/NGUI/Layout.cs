@@ -7,10 +7,8 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-public class UIGrid : UIWidgetContainer
+public class UIGrid : MonoBehaviour
 {
-	public float cellHeight = 200f;
-
 	/// <summary>Kept; nothing is clipped here.</summary>
 	public bool keepWithinPanel;
 
@@ -41,7 +39,7 @@ public class UIGrid : UIWidgetContainer
 	public void Reposition()
 	{
 		mReposition = false;
-		NGUILayout.Column(GetChildList(), cellHeight);
+		NGUILayout.Column(GetChildList(), 200f);
 	}
 
 	void Update()
@@ -50,7 +48,7 @@ public class UIGrid : UIWidgetContainer
 	}
 }
 
-public class UITable : UIWidgetContainer
+public class UITable : MonoBehaviour
 {
 	public void Reposition()
 	{
@@ -99,8 +97,6 @@ public class UIScrollView : MonoBehaviour
 {
 	public enum DragEffect
 	{
-		None,
-		Momentum,
 		MomentumAndSpring
 	}
 

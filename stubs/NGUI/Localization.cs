@@ -11,8 +11,7 @@ public static class Localization
 	static Dictionary<string, string[]> mDictionary;
 	static string mLanguage;
 	static int mLanguageIndex = -1;
-	// Where the table and the choice were read from, so a host that changes either reads them again.
-	static string mLoadedRoot;
+	// The prefs folder the choice was read from, so a host that changes it reads both again.
 	static string mLoadedPrefs;
 
 	public static string[] knownLanguages
@@ -63,16 +62,9 @@ public static class Localization
 		return values.Length > 0 && values[0].Length > 0 ? values[0] : key;
 	}
 
-	public static bool Exists(string key)
-	{
-		Load();
-		return key != null && mDictionary.ContainsKey(key);
-	}
-
 	static void Load()
 	{
-		if (mDictionary != null && mLoadedRoot == Resources.root && mLoadedPrefs == PlayerPrefs.folder) return;
-		mLoadedRoot = Resources.root;
+		if (mDictionary != null && mLoadedPrefs == PlayerPrefs.folder) return;
 		mLoadedPrefs = PlayerPrefs.folder;
 		mDictionary = new Dictionary<string, string[]>();
 		mLanguages = new string[0];

@@ -12,9 +12,8 @@ public static class NGUITools
 		if (parent != null)
 		{
 			Transform t = go.transform;
-			t.SetParent(parent.transform, false);
+			t.SetParent(parent.transform);
 			t.localPosition = Vector3.zero;
-			t.localRotation = Quaternion.identity;
 			t.localScale = Vector3.one;
 		}
 		return go;

@@ -17,46 +17,31 @@ public class UIRect : MonoBehaviour
 
 	[SerializeField] float mAlpha = 1f;
 
-	public virtual float alpha { get { return mAlpha; } set { mAlpha = value; } }
+	public float alpha { get { return mAlpha; } set { mAlpha = value; } }
 }
 
 public class UIWidget : UIRect
 {
 	[SerializeField] Color mColor = Color.white;
-	[SerializeField] int mWidth = 100;
-	[SerializeField] int mHeight = 100;
 
 	public Color color { get { return mColor; } set { mColor = value; } }
-
-	public override float alpha { get { return mColor.a; } set { mColor.a = value; } }
-
-	public int width { get { return mWidth; } set { mWidth = value; } }
-
-	public int height { get { return mHeight; } set { mHeight = value; } }
 }
 
-public class UIBasicSprite : UIWidget
+public class UISprite : UIWidget
 {
-}
-
-public class UISprite : UIBasicSprite
-{
-	[SerializeField] UIAtlas mAtlas;
 	[SerializeField] string mSpriteName;
-
-	public UIAtlas atlas { get { return mAtlas; } set { mAtlas = value; } }
 
 	public string spriteName { get { return mSpriteName; } set { mSpriteName = value; } }
 }
 
-public class UI2DSprite : UIBasicSprite
+public class UI2DSprite : UIWidget
 {
 	[SerializeField] Sprite mSprite;
 
 	public Sprite sprite2D { get { return mSprite; } set { mSprite = value; } }
 }
 
-public class UITexture : UIBasicSprite
+public class UITexture : UIWidget
 {
 	[SerializeField] Texture mTexture;
 	[SerializeField] Rect mRect = new Rect(0f, 0f, 1f, 1f);
@@ -82,10 +67,6 @@ public class UIPanel : UIRect
 public class UISpriteData
 {
 	public string name = string.Empty;
-	public int x;
-	public int y;
-	public int width;
-	public int height;
 }
 
 /// <summary>Atlases are art, so every sprite asked for is a placeholder of that name.</summary>

@@ -41,15 +41,12 @@ namespace UnityEngine
 
 	public class Animator : Behaviour
 	{
-		readonly Dictionary<string, int> _ints = new Dictionary<string, int>();
 		AnimationClip _current;
 		float _time;
 		bool _fresh;
 
 		/// <summary>The clips of the controller.</summary>
 		public readonly List<AnimationClip> clips = new List<AnimationClip>();
-
-		public string currentClip { get { return _current?.name; } }
 
 		internal override void OnBecameActive()
 		{
@@ -62,11 +59,8 @@ namespace UnityEngine
 			base.SendDestroy();
 		}
 
-		public int GetInteger(string name) { return _ints.TryGetValue(name, out int v) ? v : 0; }
-
 		public void SetInteger(string name, int value)
 		{
-			_ints[name] = value;
 			if (_current != null && _current.parameter == name && _current.value == value) return;
 			foreach (AnimationClip clip in clips)
 			{

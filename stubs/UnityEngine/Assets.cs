@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's assets: Resources.Load reads the text files under Resources/ next
 // to the program (TextAsset) and gives blank placeholders for other asset types; textures, sprites
-// and audio clips keep their size and name and hold no pixels or samples; WWW reaches no network.
+// and audio clips hold no pixels or samples (a texture keeps its size); WWW reaches no network.
 using System;
 using System.IO;
 
@@ -8,24 +8,20 @@ namespace UnityEngine
 {
 	public class TextAsset : Object
 	{
-		public TextAsset() { }
-
 		public TextAsset(string text) { this.text = text; }
 
-		public string text { get; private set; } = string.Empty;
+		public string text { get; }
 	}
 
 	public class Texture : Object
 	{
-		public virtual int width { get; protected set; }
-		public virtual int height { get; protected set; }
+		public int width { get; protected set; }
+		public int height { get; protected set; }
 	}
 
 	public enum TextureFormat
 	{
-		Alpha8 = 1,
-		RGB24 = 3,
-		RGBA32 = 4
+		RGB24 = 3
 	}
 
 	public class Texture2D : Texture
@@ -52,26 +48,19 @@ namespace UnityEngine
 
 	public class Sprite : Object
 	{
-		public Texture2D texture { get; private set; }
-		public Rect rect { get; private set; }
-
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
 		{
-			return new Sprite { texture = texture, rect = rect, name = texture != null ? texture.name : string.Empty };
+			return new Sprite { name = texture != null ? texture.name : string.Empty };
 		}
 	}
 
 	public class AudioClip : Object
 	{
-		public float length { get; set; } = 1f;
+		public float length { get; } = 1f;
 	}
 
 	public class ScriptableObject : Object
 	{
-		public static T CreateInstance<T>() where T : ScriptableObject, new()
-		{
-			return new T();
-		}
 	}
 
 	public interface ISerializationCallbackReceiver
@@ -84,7 +73,7 @@ namespace UnityEngine
 	public static class Resources
 	{
 		/// <summary>The folder the assets are read from: Resources/ next to the program.</summary>
-		public static string root { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
+		static readonly string _root = Path.Combine(AppContext.BaseDirectory, "Resources");
 
 		public static T Load<T>(string path) where T : Object
 		{
@@ -102,7 +91,7 @@ namespace UnityEngine
 
 		static string FindFile(string path)
 		{
-			string full = Path.Combine(root, path.Replace('/', Path.DirectorySeparatorChar));
+			string full = Path.Combine(_root, path.Replace('/', Path.DirectorySeparatorChar));
 			string dir = Path.GetDirectoryName(full);
 			if (!Directory.Exists(dir)) return null;
 			foreach (string candidate in Directory.GetFiles(dir, Path.GetFileName(full) + ".*"))
@@ -113,25 +102,13 @@ namespace UnityEngine
 		public static void UnloadAsset(Object asset) { }
 	}
 
-	/// <summary>No network is reached: the request ends at once with an error and an empty texture.</summary>
-	public class WWW : CustomYieldInstruction, IDisposable
+	/// <summary>No network is reached: the request ends at once and loads no image.</summary>
+	public class WWW : CustomYieldInstruction
 	{
-		public WWW(string url)
-		{
-			this.url = url;
-			error = "Cannot connect to destination host";
-		}
-
-		public string url { get; private set; }
-		public string error { get; private set; }
-		public bool isDone { get { return true; } }
-		public string text { get { return string.Empty; } }
-		public Texture2D texture { get { return new Texture2D(); } }
+		public WWW(string url) { }
 
 		public override bool keepWaiting { get { return false; } }
 
 		public void LoadImageIntoTexture(Texture2D texture) { }
-
-		public void Dispose() { }
 	}
 }

@@ -21,15 +21,9 @@ namespace UnityEngine
 
 		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
 
-		public T[] GetComponents<T>() where T : class { return gameObject.GetComponents<T>(); }
-
-		public T GetComponentInChildren<T>(bool includeInactive = false) where T : class { return gameObject.GetComponentInChildren<T>(includeInactive); }
-
 		public T[] GetComponentsInChildren<T>() where T : class { return gameObject.GetComponentsInChildren<T>(false); }
 
 		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : class { return gameObject.GetComponentsInChildren<T>(includeInactive); }
-
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { gameObject.SendMessage(methodName, value, options); }
 
 		internal virtual void OnBecameActive() { }
 
@@ -60,8 +54,6 @@ namespace UnityEngine
 
 		public Vector3 localPosition { get; set; }
 		public Vector3 localScale { get; set; } = Vector3.one;
-		public Quaternion localRotation { get; set; } = Quaternion.identity;
-		public Vector3 localEulerAngles { get; set; }
 
 		public Vector3 position
 		{
@@ -69,11 +61,7 @@ namespace UnityEngine
 			set { localPosition = _parent == null ? value : value - _parent.position; }
 		}
 
-		public Transform parent
-		{
-			get { return _parent; }
-			set { SetParent(value); }
-		}
+		public Transform parent { get { return _parent; } }
 
 		public Transform root { get { return _parent == null ? this : _parent.root; } }
 
@@ -95,9 +83,7 @@ namespace UnityEngine
 			return current;
 		}
 
-		public void SetParent(Transform p) { SetParent(p, true); }
-
-		public void SetParent(Transform p, bool worldPositionStays)
+		public void SetParent(Transform p)
 		{
 			bool wasActive = gameObject.activeInHierarchy;
 			SetParentSilently(p);
@@ -187,9 +173,9 @@ namespace UnityEngine
 			Engine.Unregister(this);
 		}
 
-		internal void Call(string message, object value = null)
+		internal void Call(string message)
 		{
-			Messages.Invoke(this, message, value, false);
+			Messages.Invoke(this, message, null);
 		}
 
 		public Coroutine StartCoroutine(IEnumerator routine)
@@ -215,18 +201,5 @@ namespace UnityEngine
 		{
 			foreach (Coroutine c in coroutines.ToArray()) c.Stop();
 		}
-
-		public void Invoke(string methodName, float time)
-		{
-			StartCoroutine(InvokeLater(methodName, time));
-		}
-
-		IEnumerator InvokeLater(string methodName, float time)
-		{
-			yield return new WaitForSeconds(time);
-			Call(methodName);
-		}
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 }

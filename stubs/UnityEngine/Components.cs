@@ -17,14 +17,11 @@ namespace UnityEngine
 
 		public AudioClip clip { get; set; }
 		public float volume { get; set; } = 1f;
-		public float pitch { get; set; } = 1f;
-		public float panStereo { get; set; }
-		public bool loop { get; set; }
 		public bool ignoreListenerVolume { get; set; }
 
 		public bool isPlaying
 		{
-			get { return _playing && clip != null && (loop || Time.time < _startTime + clip.length); }
+			get { return _playing && clip != null && Time.time < _startTime + clip.length; }
 		}
 
 		public void Play()
@@ -47,9 +44,6 @@ namespace UnityEngine
 	public enum CameraClearFlags
 	{
 		Skybox = 1,
-		Color = 2,
-		SolidColor = 2,
-		Depth = 3,
 		Nothing = 4
 	}
 
@@ -78,12 +72,10 @@ namespace UnityEngine
 
 	public class ParticleSystem : Component
 	{
-		int _count;
+		bool _playing;
 
 		public struct MainModule
 		{
-			internal ParticleSystem system;
-
 			public int maxParticles { get { return 1000; } }
 		}
 
@@ -101,19 +93,17 @@ namespace UnityEngine
 			public float startLifetime { get; set; }
 		}
 
-		public MainModule main { get { return new MainModule { system = this }; } }
+		public MainModule main { get { return new MainModule(); } }
 
-		public bool isPlaying { get; private set; }
+		public void Play() { _playing = true; }
 
-		public void Play() { isPlaying = true; }
+		public void Stop() { _playing = false; }
 
-		public void Stop() { isPlaying = false; }
+		public bool IsAlive() { return _playing; }
 
-		public bool IsAlive() { return isPlaying; }
+		public void Emit(int count) { }
 
-		public void Emit(int count) { _count += count; }
-
-		public void Emit(EmitParams emitParams, int count) { _count += count; }
+		public void Emit(EmitParams emitParams, int count) { }
 
 		/// <summary>Nothing is simulated, so no particle is alive to read.</summary>
 		public int GetParticles(Particle[] particles) { return 0; }
@@ -130,16 +120,10 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None = 0,
 		Backspace = 8,
-		Tab = 9,
-		Return = 13,
 		Escape = 27,
 		Space = 32,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		Delete = 127,
-		UpArrow = 273, DownArrow, RightArrow, LeftArrow
+		A = 97, D = 100, E, F, P = 112, Q, R, S, T, W = 119
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]

@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine's coroutines and yield instructions: a coroutine runs to its first
 // yield when started, then resumes on later frames after the object it yields is done (null: next
 // frame; WaitForSeconds: game time; WaitWhile/WaitUntil and other custom instructions: checked each
-// frame; a nested enumerator or coroutine: when it ends; an AsyncOperation: when it is done).
+// frame; a nested enumerator: when it ends; an AsyncOperation: when it is done).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -38,10 +38,7 @@ namespace UnityEngine
 		bool Ready()
 		{
 			object w = _waitingOn;
-			if (w == null) return Time.frameCount > _startFrame;
 			if (w is WaitForSeconds) return Time.time >= _resumeTime - 0.0001f;
-			if (w is Coroutine c) return c.finished;
-			if (w is CustomYieldInstruction cy) return !cy.keepWaiting;
 			if (w is AsyncOperation op) return op.isDone;
 			return Time.frameCount > _startFrame;
 		}
@@ -99,10 +96,6 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed class WaitForEndOfFrame : YieldInstruction
-	{
-	}
-
 	public abstract class CustomYieldInstruction : IEnumerator
 	{
 		public abstract bool keepWaiting { get; }
@@ -135,9 +128,5 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
-
-		public float progress { get { return isDone ? 1f : 0f; } }
-
-		public bool allowSceneActivation { get; set; } = true;
 	}
 }

@@ -34,8 +34,6 @@ namespace UnityEngine
 			_scenes[name] = builder;
 		}
 
-		public static bool HasScene(string name) { return _scenes.ContainsKey(name); }
-
 		/// <summary>Loads the first scene at once, as the player does at start.</summary>
 		public static void LoadFirstScene(string name)
 		{
@@ -170,8 +168,6 @@ namespace UnityEngine
 
 		static bool _building;
 
-		internal static bool building { get { return _building; } }
-
 		internal static void AddRoot(GameObject go)
 		{
 			if (!_roots.Contains(go)) _roots.Add(go);
@@ -192,6 +188,6 @@ namespace UnityEngine
 		}
 
 		/// <summary>The root objects of the scene, in the order they were made.</summary>
-		public static IReadOnlyList<GameObject> roots { get { return _roots; } }
+		internal static IReadOnlyList<GameObject> roots { get { return _roots; } }
 	}
 }

@@ -15,8 +15,6 @@ namespace UnityEngine
 		internal bool isAsset;
 		bool _activeSelf = true;
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name) : this(name, true, false)
 		{
 		}
@@ -43,8 +41,6 @@ namespace UnityEngine
 		internal bool suspended;
 
 		public Transform transform { get; private set; }
-
-		public GameObject gameObject { get { return this; } }
 
 		public bool activeSelf { get { return _activeSelf; } }
 
@@ -146,12 +142,6 @@ namespace UnityEngine
 			return result.ToArray();
 		}
 
-		public T GetComponentInChildren<T>(bool includeInactive = false) where T : class
-		{
-			T[] all = GetComponentsInChildren<T>(includeInactive);
-			return all.Length > 0 ? all[0] : null;
-		}
-
 		public T[] GetComponentsInChildren<T>() where T : class { return GetComponentsInChildren<T>(false); }
 
 		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : class
@@ -172,15 +162,13 @@ namespace UnityEngine
 
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			bool received = false;
 			foreach (Component c in components.ToArray())
 			{
 				if (c is MonoBehaviour mb && !c.destroyed)
-					received |= Messages.Invoke(mb, methodName, value, true);
+					received |= Messages.Invoke(mb, methodName, value);
 			}
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver on " + name);
@@ -242,7 +230,7 @@ namespace UnityEngine
 			return method;
 		}
 
-		internal static bool Invoke(MonoBehaviour target, string name, object value, bool withValue)
+		internal static bool Invoke(MonoBehaviour target, string name, object value)
 		{
 			MethodInfo m = Find(target.GetType(), name);
 			if (m == null) return false;

@@ -18,8 +18,6 @@ namespace UnityEngine
 
 		public virtual string name { get { return _name; } set { _name = value; } }
 
-		public int GetInstanceID() { return _id; }
-
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
 		public static implicit operator bool(Object o) { return !ReferenceEquals(o, null) && !o.destroyed; }
@@ -62,19 +60,8 @@ namespace UnityEngine
 
 		public static T Instantiate<T>(T original) where T : Object
 		{
-			if (original is GameObject go) return Cloner.Clone(go, null) as T;
-			if (original is Component c)
-			{
-				GameObject clone = Cloner.Clone(c.gameObject, null);
-				return clone.GetComponent(c.GetType()) as T;
-			}
-			return Cloner.CloneAsset(original);
-		}
-
-		public static T Instantiate<T>(T original, Transform parent) where T : Object
-		{
 			GameObject source = original as GameObject ?? (original as Component)?.gameObject;
-			GameObject clone = Cloner.Clone(source, parent);
+			GameObject clone = Cloner.Clone(source);
 			if (original is Component c) return clone.GetComponent(c.GetType()) as T;
 			return clone as T;
 		}
@@ -101,11 +88,11 @@ namespace UnityEngine
 	/// copied, and references into the copied hierarchy point at the copies.</summary>
 	internal static class Cloner
 	{
-		internal static GameObject Clone(GameObject source, Transform parent)
+		internal static GameObject Clone(GameObject source)
 		{
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>();
 			List<(Component from, Component to)> pairs = new List<(Component, Component)>();
-			GameObject root = CloneTree(source, parent, map, pairs, true);
+			GameObject root = CloneTree(source, null, map, pairs, true);
 			foreach ((Component from, Component to) in pairs)
 				CopyFields(from, to, map);
 			root.AfterInstantiate();
@@ -167,14 +154,6 @@ namespace UnityEngine
 				return copy;
 			}
 			return value;
-		}
-
-		internal static T CloneAsset<T>(T original) where T : Object
-		{
-			T copy = (T)Activator.CreateInstance(original.GetType(), true);
-			CopyFields(original, copy, new Dictionary<Object, Object>());
-			copy.name = original.name + "(Clone)";
-			return copy;
 		}
 	}
 }

@@ -14,18 +14,13 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float time { get; private set; }
-		public static float unscaledTime { get; private set; }
 		public static float deltaTime { get; private set; }
-		public static float unscaledDeltaTime { get; private set; }
 		public static int frameCount { get; private set; }
 		public static float timeScale { get; set; } = 1f;
-		public static float realtimeSinceStartup { get { return unscaledTime; } }
 
 		internal static void Advance(float step)
 		{
 			frameCount++;
-			unscaledDeltaTime = step;
-			unscaledTime += step;
 			deltaTime = step * timeScale;
 			time += deltaTime;
 		}
@@ -40,8 +35,6 @@ namespace UnityEngine
 
 		public static bool GetKeyDown(KeyCode key) { return _down.Contains(key); }
 
-		public static Vector3 mousePosition { get; set; }
-
 		internal static void EndFrame()
 		{
 			_down.Clear();
@@ -51,21 +44,12 @@ namespace UnityEngine
 	public enum NetworkReachability
 	{
 		NotReachable,
-		ReachableViaCarrierDataNetwork,
 		ReachableViaLocalAreaNetwork
-	}
-
-	public enum RuntimePlatform
-	{
-		LinuxPlayer = 13,
-		Android = 11,
-		IPhonePlayer = 8
 	}
 
 	public enum LogType
 	{
 		Error,
-		Assert,
 		Warning,
 		Log,
 		Exception
@@ -78,14 +62,11 @@ namespace UnityEngine
 		/// <summary>Everything the game logs, for the host to show or keep.</summary>
 		public static event LogCallback logMessageReceived;
 
-		public static string identifier { get; set; } = "com.lorvotix.game";
-		public static string version { get; set; } = "1.0";
+		public static string identifier { get; } = "com.lorvotix.game";
+		public static string version { get; } = "1.0";
 		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
-		public static bool isMobilePlatform { get { return false; } }
-		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-		public static string persistentDataPath { get { return PlayerPrefs.folder; } }
 
 		/// <summary>Set once the game asked to quit; the host stops running frames.</summary>
 		public static bool quitRequested { get; private set; }
@@ -126,8 +107,6 @@ namespace UnityEngine
 		/// <summary>When false the console stays quiet; listeners of Application.logMessageReceived still hear everything.</summary>
 		public static bool writeToConsole = true;
 
-		public static bool isDebugBuild { get { return false; } }
-
 		static void Write(string text, LogType type)
 		{
 			if (writeToConsole)
@@ -142,8 +121,6 @@ namespace UnityEngine
 		public static void LogWarning(object message) { Write(message?.ToString() ?? "Null", LogType.Warning); }
 
 		public static void LogError(object message) { Write(message?.ToString() ?? "Null", LogType.Error); }
-
-		public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
 
 		public static void LogException(Exception exception)
 		{
