@@ -144,10 +144,11 @@ namespace Tests
 			Touches.Tap(240f, 0f);
 			Play.Seconds(15f);
 			Assert.Equal(Layout_Name.Gameplay_Victory, Command_SwitchLayout.instance.currLayout);
-			Assert.Equal(100, Model_Wallet.instance.CashCoins);
+			// The mission's 100 and the first award tier's 500; doubling adds the mission's 100 again.
+			Assert.Equal(600, Model_Wallet.instance.CashCoins);
 			Tap("ViewPanel_LevelEnd.buttonDoubleReward");
 			Tap(Accept);
-			Assert.Equal(200, Model_Wallet.instance.CashCoins);
+			Assert.Equal(700, Model_Wallet.instance.CashCoins);
 			Assert.Equal("hidden: not clicked", Panels.Click("ViewPanel_LevelEnd.buttonDoubleReward"));
 			Play.NoExceptions();
 		}

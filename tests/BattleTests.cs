@@ -192,8 +192,9 @@ namespace Tests
 			Assert.Equal("1", end.itemCapturedBuildings.labelGreen.text);
 			Assert.Equal(score.ToString(), end.itemLevelEndScore.labelScore.text);
 			Assert.Equal(score, mission.sidPlayerScore.value);
-			Assert.Equal(100, Model_Wallet.instance.CashCoins);
-			Assert.Equal(1, Model_Wallet.instance.CashStars);
+			// The mission's reward, and the first tier of the award for Simple missions passed.
+			Assert.Equal(100 + 500, Model_Wallet.instance.CashCoins);
+			Assert.Equal(1 + 1, Model_Wallet.instance.CashStars);
 			Assert.Equal(0, mission.sidDifficulty.value);
 			Assert.Equal(2, ModelHost_Missions.instance.currMissionNum);
 			Panels.Click("ViewPanel_LevelEnd.buttonNext");
@@ -216,7 +217,8 @@ namespace Tests
 			Assert.Equal("Simple : Defeat", Play.View<ViewPanel_LevelEnd>().labelStatus.text);
 			Assert.Equal(2, Model_Player.instance.sidEventSpecialPackHelp.value);
 			Assert.Equal(1, ModelHost_Awards.instance.GetItem("LevelFailed").sidCounter.value);
-			Assert.Equal(0, Model_Wallet.instance.CashCoins);
+			// A defeat pays no reward, only the first tier of the award for defeats.
+			Assert.Equal(500, Model_Wallet.instance.CashCoins);
 			Assert.Equal(-1, Level.mission.sidDifficulty.value);
 			Panels.Click("ViewPanel_LevelEnd.buttonReplayR");
 			Play.Seconds(1f);
@@ -304,8 +306,9 @@ namespace Tests
 			Play.Seconds(12f);
 			Assert.Equal(Layout_Name.Gameplay_Victory, Layout);
 			kills += Level.humanPlayer.GetCounter(Counters.KilledUnits_All);
-			Assert.Equal(100 + 200, Model_Wallet.instance.CashCoins);
-			Assert.Equal(1 + 1, Model_Wallet.instance.CashStars);
+			// Each tier's reward, and the first tier of the awards for Simple and for Normal missions passed.
+			Assert.Equal(100 + 200 + 500 + 500, Model_Wallet.instance.CashCoins);
+			Assert.Equal(1 + 1 + 1 + 1, Model_Wallet.instance.CashStars);
 			Assert.Equal(1, Level.mission.sidDifficulty.value);
 			Assert.Equal(1, ModelHost_Missions.instance.currMissionNum);
 			Assert.Equal(2, ModelHost_Awards.instance.GetItem("LevelPassed").sidCounter.value);

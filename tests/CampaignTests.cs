@@ -17,6 +17,9 @@ namespace Tests
 	{
 		const string Later = "\"Player.Event_FirstLaunch\": 1", Nav = "ViewPanel_Navigator.button", Box = "ViewPanel_DialogBox.";
 
+		/// <summary>The coin collector's award past its top tier, so that a prize is all that a spin pays.</summary>
+		const string CoinTiersDone = ", \"Award_PlayerGotCoins.Counter\": 2000000";
+
 		/// <summary>Each body in a fresh start of the game, one after the other, on the same prefs.</summary>
 		static string Run(string prefsJson, params string[] bodies)
 		{
@@ -147,7 +150,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void AwardRowFollowsItsCounter() { Run(", \"Wallet.CreditCoins\": 1000, \"Award_PlayerGotSkillUps_All.Counter\": 9", nameof(AwardsBody)); }
+		public void AwardRowFollowsItsCounterAndPaysTheTierOnce() { Run(", \"Wallet.CreditCoins\": 1000, \"Award_PlayerGotSkillUps_All.Counter\": 9", nameof(AwardsBody), nameof(AwardsAfterRestart)); }
 
 		static void AwardsBody(string prefs)
 		{
@@ -159,16 +162,28 @@ namespace Tests
 			Assert.Equal(0.9f, row.progressBar.value, 3);
 			Tap("ViewPanel_Awards.buttonClose");
 
-			// The tenth upgrade reaches the first tier: the row aims at the second.
+			// The tenth upgrade reaches the first tier, which pays 500 coins and a star: the row aims at the second.
 			Tap(Nav + "Heroes");
 			Tap(SkillUp);
 			Tap(Box + "buttonAccept");
+			Assert.Equal((1000 - 250 + 500, 1), (Model_Wallet.instance.CashCoins, Model_Wallet.instance.CashStars));
 			Tap(Nav + "Awards");
 			Assert.Equal("Upgrade any hero skill: 10/50", row.labelDescription.text);
 			Assert.Equal(0.2f, row.progressBar.value, 3);
 			Assert.Equal("Icon_White_Difficulty_2", row.spriteDifficulty.spriteName);
 			// Progress goes to the server when an award's whole share rises: 1 of the Army Armor skill's 50.
 			Assert.Contains(GSServer.Events("Achievements_ReportProgress"), e => e.GetString("AchievementID") == "PlayerGotSkillUps_AA");
+			Play.NoExceptions();
+		}
+
+		/// <summary>The paid tier stays paid: the next upgrade only costs its price.</summary>
+		static void AwardsAfterRestart(string prefs)
+		{
+			Launch(prefs);
+			Tap(Nav + "Heroes");
+			Tap(SkillUp);
+			Tap(Box + "buttonAccept");
+			Assert.Equal((1250 - 500, 1), (Model_Wallet.instance.CashCoins, Model_Wallet.instance.CashStars));
 			Play.NoExceptions();
 		}
 
@@ -244,7 +259,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void SlotsSpinOnOpeningAndForCoins() { Run(", \"Wallet.CreditCoins\": 1000", nameof(SlotsBody)); }
+		public void SlotsSpinOnOpeningAndForCoins() { Run(", \"Wallet.CreditCoins\": 1000" + CoinTiersDone, nameof(SlotsBody)); }
 
 		static void SlotsBody(string prefs)
 		{
@@ -264,7 +279,7 @@ namespace Tests
 			Assert.Equal(1000 + first - slots.costToPlay, Model_Wallet.instance.CashCoins);
 			int second = NextPrize(Model_Wallet.instance.CashCoins);
 			Assert.Equal(1000 + first - slots.costToPlay + second, Model_Wallet.instance.CashCoins);
-			Assert.Equal(first + second, ModelHost_Awards.instance.GetItem("PlayerGotCoins").sidCounter.value);
+			Assert.Equal(2000000 + first + second, ModelHost_Awards.instance.GetItem("PlayerGotCoins").sidCounter.value);
 			Play.Seconds(2.5f);
 			Assert.Equal(L.Campaign_Map, Layout);
 			Play.NoExceptions();
@@ -387,7 +402,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void SlotsPayTheRuleOfTheMiddleRow() { Run(string.Empty, nameof(PrizeBody)); }
+		public void SlotsPayTheRuleOfTheMiddleRow() { Run(CoinTiersDone, nameof(PrizeBody)); }
 
 		static void PrizeBody(string prefs)
 		{

@@ -40,7 +40,8 @@ namespace Tests
 			StandInStore.AnswerPaidOnce();
 			Panels.Click(Row("CoinsPack_1"));
 			Play.Seconds(0.5f);
-			Assert.Equal(50000, Model_Wallet.instance.CashCoins);
+			// The pack, and the coin collector's first two tiers that it crosses.
+			Assert.Equal(50000 + 500 + 1000, Model_Wallet.instance.CashCoins);
 
 			StandInStore.AnswerPaidOnce();
 			Panels.Click(Row("LevelPack_1"));

@@ -17,6 +17,11 @@ namespace LorvoTix.BattleTime
 			
 			IService_Unity.instance.onPurchaseProduct += Execute;
 			IService_Unity.instance.onPurchaseProcessingComplete += Execute;
+
+			// A crossed award tier pays its coins (1) and stars (2) here.
+			foreach (ModelItem_Award award in ModelHost_Awards.instance.valueCollection) {
+				award.onRewardProgressComplete += Execute;
+			}
 		}
 		
 		public	void	Execute(string type, int amount)
