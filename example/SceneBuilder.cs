@@ -74,6 +74,9 @@ namespace Example
 			["ViewPanel_LevelField.itemBuildingPrefab"] = Common + "Gameplay.Item_Building",
 		};
 
+		/// <summary>The toggles that are one radio group in their prefab: the briefing's difficulties, the map's missions.</summary>
+		static readonly Dictionary<string, int> ToggleGroups = new Dictionary<string, int> { ["ViewPanel_LevelStart"] = 1, ["ViewPanel_Map.itemPrefab"] = 2 };
+
 		/// <summary>The panels whose list scrolls round and centres on a row.</summary>
 		static readonly HashSet<string> Carousels = new HashSet<string> { "ViewPanel_Map", "ViewPanel_Heroes", "ViewPanel_Awards" };
 
@@ -265,6 +268,11 @@ namespace Example
 				GameObject child = Child(owner, name);
 				Component c = child.AddComponent(type);
 				Fill(c, viewName, depth + 1);
+				int group;
+				if (c is UIToggle toggle && ToggleGroups.TryGetValue(viewName, out group))
+				{
+					toggle.group = group;
+				}
 				FieldInfo boost = type.GetField("boost");
 				if (boost != null && name.StartsWith("buttonBoost"))
 				{

@@ -42,6 +42,9 @@ public class UIToggle : MonoBehaviour
 	/// <summary>The tween NGUI plays when the toggle changes; here only kept.</summary>
 	public UITweener tween;
 
+	/// <summary>A radio group (0: none): turning a toggle on turns the others of its group off.</summary>
+	public int group;
+
 	[SerializeField] bool mIsActive;
 
 	public bool value
@@ -61,12 +64,17 @@ public class UIToggle : MonoBehaviour
 			{
 				current = previous;
 			}
+			if (!value || group == 0) return;
+			foreach (GameObject go in Engine.AllSceneObjects())
+				foreach (UIToggle other in go.GetComponents<UIToggle>())
+					if (other != this && other.group == group) other.value = false;
 		}
 	}
 
+	/// <summary>A click on the toggle of a group that is on leaves it on.</summary>
 	void OnClick()
 	{
-		if (enabled && gameObject.activeInHierarchy) value = !value;
+		if (enabled && gameObject.activeInHierarchy && !(value && group != 0)) value = !value;
 	}
 }
 
