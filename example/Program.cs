@@ -86,6 +86,12 @@ namespace Example
 				case "load":
 					Engine.LoadFirstScene(words[1]);
 					break;
+				case "focus":
+					Engine.SendToAll("OnApplicationFocus", words[1] == "on");
+					break;
+				case "pause":
+					Engine.SendToAll("OnApplicationPause", words[1] == "on");
+					break;
 				case "net":
 					Application.internetReachability = words[1] == "off" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
 					break;

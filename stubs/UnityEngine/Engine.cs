@@ -80,6 +80,13 @@ namespace UnityEngine
 			EndOfFrame();
 		}
 
+		/// <summary>Sends OnApplicationFocus or OnApplicationPause to every active behaviour, as the player does.</summary>
+		public static void SendToAll(string message, bool value)
+		{
+			foreach (MonoBehaviour mb in _behaviours.ToArray())
+				if (!mb.destroyed && mb.isActiveAndEnabled) Messages.Invoke(mb, message, value);
+		}
+
 		/// <summary>
 		/// For the SDK stand-ins: runs the action on the main loop from the next frame on, once
 		/// ready (if given) answers true, as an SDK hands its answers back to the game.
