@@ -59,9 +59,8 @@ namespace Tests
 			Play.Seconds(3.5f);
 			Tap(Nav + "buttonOfferwallAd");
 			Assert.Equal(1, IronSource.Agent.OfferwallsShown);
-			IronSource.Agent.AddOfferwallCredits(30);
 			Play.Seconds(25f);
-			Assert.Equal(30, Model_Wallet.instance.CashCoins);
+			Assert.Equal(100, Model_Wallet.instance.CashCoins);
 			Play.NoExceptions();
 		}
 

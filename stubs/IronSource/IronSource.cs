@@ -8,9 +8,10 @@
 // AfterDefeat_SkipLevel, AfterVictory_GetBonus and AfterRestart_SkipLevel give a reward of their
 // own name, amount 1; an unknown placement falls back to the default one. The setting
 // IRONSOURCE_PLACEMENTS changes the table, e.g. "DefaultRewardedVideo=Chance:1" (the navigator's
-// video then gives a spin of the slots). Interstitials load and show at once. The offerwall only
-// records that it was shown: credits come only from a test (IronSource.Agent.AddOfferwallCredits)
-// and getOfferwallCredits pays them out once, on a later frame, through onOfferwallAdCreditedEvent.
+// video then gives a spin of the slots). Interstitials load and show at once. A shown offerwall
+// counts as completed: it earns the amount of the table's DefaultOfferwall entry (100 credits
+// unless the setting changes it), which the next getOfferwallCredits pays out once, on a later
+// frame, through onOfferwallAdCreditedEvent.
 // The game checks availability before each show, so the show calls raise no failure events.
 // Tests read what was shown from IronSource.Agent.
 using System;
@@ -122,6 +123,7 @@ public class IronSourceEvents : MonoBehaviour
 public class IronSource
 {
 	const string DefaultPlacement = "DefaultRewardedVideo";
+	const string OfferwallPlacement = "DefaultOfferwall";
 
 	static IronSource _agent;
 
@@ -141,6 +143,7 @@ public class IronSource
 		SetPlacement("AfterDefeat_SkipLevel", "AfterDefeat_SkipLevel", 1);
 		SetPlacement("AfterVictory_GetBonus", "AfterVictory_GetBonus", 1);
 		SetPlacement("AfterRestart_SkipLevel", "AfterRestart_SkipLevel", 1);
+		SetPlacement(OfferwallPlacement, "Credits", 100);
 		foreach (string entry in (Environment.GetEnvironmentVariable("IRONSOURCE_PLACEMENTS") ?? string.Empty).Split(',', StringSplitOptions.RemoveEmptyEntries))
 		{
 			string[] parts = entry.Split('=', ':');
@@ -244,6 +247,7 @@ public class IronSource
 	public void showOfferwall()
 	{
 		OfferwallsShown++;
+		_unpaidCredits += _placements[OfferwallPlacement].getRewardAmount();
 	}
 
 	public void getOfferwallCredits()
@@ -259,12 +263,6 @@ public class IronSource
 	#endregion
 
 	#region Test-facing -/
-	/// <summary>The player earns offerwall credits; the next getOfferwallCredits pays them out once.</summary>
-	public void AddOfferwallCredits(int credits)
-	{
-		_unpaidCredits += credits;
-	}
-
 	/// <summary>Sets a placement's reward in the stand-in's placement table.</summary>
 	public void SetPlacement(string placementName, string rewardName, int rewardAmount)
 	{
