@@ -4,15 +4,17 @@
 // what a test or the setting below puts there (players, scores, gifts, challenges, messages), and
 // answers every request from that alone. Real-time matches are not rebuilt: matchmaking finds nobody.
 // It keeps no display names for its leaderboards, so its score messages carry the board's short code
-// only, and no properties, so GetPropertyRequest answers an empty one.
+// only. Properties come from the file below alone; GetPropertyRequest answers an unknown one empty.
 // The setting GAMESPARKS_SERVER_FILE names a JSON file of things to put on the server, read when the
 // server handles a request and read again whenever the file's write time changes; each entry is put
 // there once, after a player has signed in ("me" is that player; an edited entry counts as new):
 //   {"players":    [{"id": "rival", "name": "Rival", "friend": true, "scores": {"Player_MissionScore.Partition.1": 900, "Player_CampaignScore": 900}}],
 //    "gifts":      [{"to": "me", "coins": 100, "stars": 2}],
 //    "challenges": [{"shortCode": "Player_MissionScore", "challenger": "rival", "challenged": "me", "partition": "1"}],
-//    "messages":   [{"to": "me", "@class": ".FriendMessage", "fromId": "rival", "who": "Rival", "message": "Hi"}]}
-// ("friend": the player is a friend of "me"; a challenge's "state" is RUNNING unless given.)
+//    "messages":   [{"to": "me", "@class": ".FriendMessage", "fromId": "rival", "who": "Rival", "message": "Hi"}],
+//    "properties": {"Settings": {"PromoBattleTime1": 1}}}
+// ("friend": the player is a friend of "me"; a challenge's "state" is RUNNING unless given; a property,
+// by its short code, is answered as it is written, for as long as the file holds it.)
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -266,7 +268,7 @@ namespace GameSparks.Core
 					return res;
 				}
 				case ".GetPropertyRequest":
-					res.BaseData["property"] = new GSData();
+					res.BaseData["property"] = GSJson.Copy(_fileProperties.GetGSData(req.GetString("propertyShortCode") ?? string.Empty) ?? new GSData());
 					return res;
 				case ".MatchmakingRequest":
 				{
@@ -373,6 +375,7 @@ namespace GameSparks.Core
 		static DateTime _fileTime;
 		static readonly List<(string Section, GSData Entry)> _fileEntries = new List<(string, GSData)>();
 		static readonly HashSet<string> _fileApplied = new HashSet<string>();
+		static GSData _fileProperties = new GSData();
 
 		/// <summary>Reads the file again when its write time changed, then puts its new entries on the
 		/// server once a player is signed in.</summary>
@@ -388,6 +391,7 @@ namespace GameSparks.Core
 				try
 				{
 					GSData file = (GSData)GSJson.From(File.ReadAllText(path));
+					_fileProperties = file.GetGSData("properties") ?? new GSData();
 					foreach (string section in new[] { "players", "gifts", "challenges", "messages" })
 						foreach (GSData entry in file.GetGSDataList(section) ?? new List<GSData>())
 							if (entry != null) _fileEntries.Add((section, entry));
