@@ -5,13 +5,12 @@
 // Catalogue: the store knows every product the game configures; the title is the product id with
 // "_" read as a space, the description is empty and the price comes from this stand-in's own table
 // keyed by the id's suffix after the last "_" ("1" 0.99, "2" 4.99, "3" 9.99 USD; any other 0.99 USD).
-// Receipts of owned non-consumables are the account's purchases: kept in memory and in PlayerPrefs
-// under "UnityPurchasing.StandInStore.Receipts", so they come back as hasReceipt on the next start.
+// Receipts of owned non-consumables are kept in memory only, for the life of the process: nothing
+// stored on the device makes a product owned.
 // The store answers on a later frame; initialization waits while the engine reports no network (as
 // Unity IAP retries), and a purchase started without network fails as PurchasingUnavailable.
 using System.Collections.Generic;
 using System.Globalization;
-using System.Text.Json;
 
 namespace UnityEngine.Purchasing
 {
@@ -24,8 +23,6 @@ namespace UnityEngine.Purchasing
 			public PurchaseFailureReason? FailureReason { get; internal set; }
 		}
 
-		const string ReceiptsKey = "UnityPurchasing.StandInStore.Receipts";
-
 		static readonly Dictionary<string, decimal> _prices = new Dictionary<string, decimal>
 		{
 			{ "1", 0.99m },
@@ -36,7 +33,7 @@ namespace UnityEngine.Purchasing
 		const string Currency = "USD";
 
 		static readonly List<Purchase> _purchases = new List<Purchase>();
-		static Dictionary<string, string> _receipts;
+		static readonly Dictionary<string, string> _receipts = new Dictionary<string, string>();
 		static bool _paidNext;
 		static int _nextTransaction = 1;
 
@@ -55,19 +52,6 @@ namespace UnityEngine.Purchasing
 
 		#endregion
 
-		static Dictionary<string, string> Receipts
-		{
-			get
-			{
-				if (_receipts == null)
-				{
-					string stored = PlayerPrefs.GetString(ReceiptsKey, string.Empty);
-					_receipts = stored.Length > 0 ? JsonSerializer.Deserialize<Dictionary<string, string>>(stored) : new Dictionary<string, string>();
-				}
-				return _receipts;
-			}
-		}
-
 		internal static void Initialize(IStoreListener listener, List<ProductDefinition> definitions)
 		{
 			// The store starts once the network is up.
@@ -82,7 +66,7 @@ namespace UnityEngine.Purchasing
 				foreach (ProductDefinition definition in definitions)
 				{
 					Product product = new Product(definition, Metadata(definition));
-					if (definition.type == ProductType.NonConsumable && Receipts.TryGetValue(definition.storeSpecificId, out string receipt))
+					if (definition.type == ProductType.NonConsumable && _receipts.TryGetValue(definition.storeSpecificId, out string receipt))
 					{
 						product.receipt = receipt;
 					}
@@ -142,7 +126,7 @@ namespace UnityEngine.Purchasing
 						Answer(product, PurchaseFailureReason.PurchasingUnavailable);
 						return;
 					}
-					if (product.definition.type == ProductType.NonConsumable && Receipts.ContainsKey(product.definition.storeSpecificId))
+					if (product.definition.type == ProductType.NonConsumable && _receipts.ContainsKey(product.definition.storeSpecificId))
 					{
 						Answer(product, PurchaseFailureReason.DuplicateTransaction);
 						return;
@@ -160,9 +144,7 @@ namespace UnityEngine.Purchasing
 					_listener.ProcessPurchase(new PurchaseEventArgs(product));
 					if (product.definition.type == ProductType.NonConsumable)
 					{
-						Receipts[product.definition.storeSpecificId] = product.receipt;
-						PlayerPrefs.SetString(ReceiptsKey, JsonSerializer.Serialize(Receipts));
-						PlayerPrefs.Save();
+						_receipts[product.definition.storeSpecificId] = product.receipt;
 					}
 					else
 					{
