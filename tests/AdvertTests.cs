@@ -23,9 +23,7 @@ namespace Tests
 
 		static void Run(string body, string prefsJson)
 		{
-			string prefs = Fresh.NewPrefsFolder();
-			File.WriteAllText(Path.Combine(prefs, "PlayerPrefs.json"), prefsJson);
-			Fresh.Run(typeof(AdvertTests), body, prefs);
+			Fresh.Run(typeof(AdvertTests), prefsJson, body);
 		}
 
 		const string FirstLaunchDone = "{\"Player.Event_FirstLaunch\": 1}";

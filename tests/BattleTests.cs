@@ -40,12 +40,7 @@ namespace Tests
 
 		static void Run(string body, string prefsJson = null)
 		{
-			string prefs = Fresh.NewPrefsFolder();
-			if (prefsJson != null)
-			{
-				System.IO.File.WriteAllText(System.IO.Path.Combine(prefs, "PlayerPrefs.json"), prefsJson);
-			}
-			Fresh.Run(typeof(BattleTests), body, prefs);
+			Fresh.Run(typeof(BattleTests), prefsJson, body);
 		}
 
 		[Fact]

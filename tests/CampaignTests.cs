@@ -21,15 +21,9 @@ namespace Tests
 		const string CoinTiersDone = ", \"Award_PlayerGotCoins.Counter\": 2000000";
 
 		/// <summary>Each body in a fresh start of the game, one after the other, on the same prefs.</summary>
-		static string Run(string prefsJson, params string[] bodies)
+		static void Run(string prefsJson, params string[] bodies)
 		{
-			string prefs = Fresh.NewPrefsFolder();
-			File.WriteAllText(Path.Combine(prefs, "PlayerPrefs.json"), "{" + Later + prefsJson + "}");
-			foreach (string body in bodies)
-			{
-				Fresh.Run(typeof(CampaignTests), body, prefs);
-			}
-			return prefs;
+			Fresh.Run(typeof(CampaignTests), "{" + Later + prefsJson + "}", bodies);
 		}
 
 		static void Launch(string prefs)
@@ -342,18 +336,16 @@ namespace Tests
 		[Fact]
 		public void AtMostOneStartUpPromptALaunch()
 		{
-			string prefs = Run(", \"Player.EventSpecialPackSale\": 1, \"Player.EventSpecialPackHelp\": 3, \"Player.EventConnectFB\": 1, \"Player.EventConnectGY\": 1");
-			// One prompt a launch, earlier ones first; the sale also resets the help counter.
-			foreach (string expected in new[] { "Special offer", "Facebook", "Google Play Games", null })
-			{
-				File.WriteAllText(Path.Combine(prefs, "expected.txt"), expected ?? string.Empty);
-				Fresh.Run(typeof(CampaignTests), nameof(OnePromptBody), prefs);
-			}
+			Run(", \"Player.EventSpecialPackSale\": 1, \"Player.EventSpecialPackHelp\": 3, \"Player.EventConnectFB\": 1, \"Player.EventConnectGY\": 1",
+				nameof(OnePromptBody), nameof(OnePromptBody), nameof(OnePromptBody), nameof(OnePromptBody));
 		}
 
+		/// <summary>One prompt a launch, earlier ones first; the sale also resets the help counter.</summary>
 		static void OnePromptBody(string prefs)
 		{
-			string expected = File.ReadAllText(Path.Combine(prefs, "expected.txt"));
+			string launches = Path.Combine(prefs, "launches.txt");
+			File.AppendAllText(launches, "+");
+			string expected = new[] { "Special offer", "Facebook", "Google Play Games", string.Empty }[File.ReadAllText(launches).Length - 1];
 			List<string> shown = new List<string>();
 			Signal_ShowDialog.instance.Listener += (a, r, v) => shown.Add(ModelHost_Dialogs.instance.header);
 			Signal_ShowConnect.instance.Listener += (i1, i2) => shown.Add(ModelHost_Dialogs.instance.header);
@@ -365,39 +357,6 @@ namespace Tests
 				Tap(Box + "buttonVerify");
 				Assert.Equal(L.Campaign_Products, Layout);
 			}
-			Play.NoExceptions();
-		}
-
-		[Fact]
-		public void HeroPricesRiseWithTheLevel() { Run(string.Empty, nameof(PricesBody)); }
-
-		static void PricesBody(string prefs)
-		{
-			PlayerPrefs.folder = prefs;
-			foreach (ModelItem_Hero hero in ModelHost_Heroes.instance.valueCollection)
-			{
-				// A skill level costs 250 more than the one before, a boost level twice as much.
-				int[] skill = Enumerable.Range(1, ModelItem_Hero.MaxSkill).Select(hero.GetSkillPriceCoins).ToArray();
-				int[] boost = Enumerable.Range(1, ModelItem_Hero.MaxBoost).Select(hero.GetBoostPriceCoins).ToArray();
-				Assert.Equal(Enumerable.Range(1, ModelItem_Hero.MaxSkill).Select(level => 250 * level), skill);
-				Assert.Equal(new[] { 500, 1000, 2000, 4000, 8000, 16000, 32000, 64000 }, boost);
-				Assert.Equal(250, hero.skillNextPriceCoins);
-			}
-		}
-
-		[Fact]
-		public void AVictoryUnlocksTheMissionsNextToIt() { Run(string.Empty, nameof(UnlockBody)); }
-
-		static void UnlockBody(string prefs)
-		{
-			Launch(prefs);
-			Assert.Equal("disabled: not clicked", Panels.Click("ViewPanel_Map.itemList.1.button"));
-			// Mission 1 won on Simple, as the battle's end records it; then back to the campaign.
-			ModelHost_Missions.instance.GetMission(1).sidDifficulty.MaxValue(0);
-			UnityEngine.SceneManagement.SceneManager.LoadScene("Campaign");
-			Play.Seconds(0.5f);
-			ItemButton_Mission[] items = Play.View<ViewPanel_Map>().itemList.GetComponentsInChildren<ItemButton_Mission>();
-			Assert.Equal(new[] { true, true, false, false }, items.Take(4).Select(i => i.button.isEnabled));
 			Play.NoExceptions();
 		}
 

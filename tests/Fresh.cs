@@ -16,7 +16,31 @@ namespace Tests
 	/// </summary>
 	public static class Fresh
 	{
-		public static void Run(Type type, string method, string prefsFolder)
+		/// <summary>
+		/// Runs the bodies one after the other, each in a fresh start, on one prefs folder of the
+		/// test's own: it holds prefsJson (when given) at first and goes when the test ends.
+		/// </summary>
+		public static void Run(Type type, string prefsJson, params string[] bodies)
+		{
+			string folder = Directory.CreateTempSubdirectory("game-tests-").FullName;
+			try
+			{
+				if (prefsJson != null)
+				{
+					File.WriteAllText(Path.Combine(folder, "PlayerPrefs.json"), prefsJson);
+				}
+				foreach (string body in bodies)
+				{
+					RunBody(type, body, folder);
+				}
+			}
+			finally
+			{
+				Directory.Delete(folder, true);
+			}
+		}
+
+		static void RunBody(Type type, string method, string prefsFolder)
 		{
 			string dir = Path.GetDirectoryName(typeof(Fresh).Assembly.Location);
 			GameContext context = new GameContext(dir);
@@ -30,14 +54,6 @@ namespace Tests
 			{
 				ExceptionDispatchInfo.Capture(e.InnerException).Throw();
 			}
-		}
-
-		/// <summary>An empty prefs folder of its own for a test.</summary>
-		public static string NewPrefsFolder()
-		{
-			string folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(folder);
-			return folder;
 		}
 
 		class GameContext : AssemblyLoadContext

@@ -14,12 +14,11 @@ namespace Tests
 		[Fact]
 		public void HubOpensItsPanelsAndSetsTheBattleSize()
 		{
-			Fresh.Run(typeof(MultiplayerTests), nameof(HubBody), Fresh.NewPrefsFolder());
+			Fresh.Run(typeof(MultiplayerTests), "{\"Player.Event_FirstLaunch\": 1, \"Wallet.CreditStars\": 7}", nameof(HubBody));
 		}
 
 		static void HubBody(string prefs)
 		{
-			File.WriteAllText(Path.Combine(prefs, "PlayerPrefs.json"), "{\"Player.Event_FirstLaunch\": 1, \"Wallet.CreditStars\": 7}");
 			Play.Start(prefs, "Multiplayer");
 			Play.Seconds(1f);
 			Assert.Equal(Layout_Name.Multiplayer_Navigator, Command_SwitchLayout.instance.currLayout);

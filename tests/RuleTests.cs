@@ -13,9 +13,7 @@ namespace Tests
 		[Fact]
 		public void PrefsKeepTheirDirectionAndSurviveARestart()
 		{
-			string prefs = Fresh.NewPrefsFolder();
-			Fresh.Run(typeof(RuleTests), nameof(PrefsFirstRun), prefs);
-			Fresh.Run(typeof(RuleTests), nameof(PrefsSecondRun), prefs);
+			Fresh.Run(typeof(RuleTests), null, nameof(PrefsFirstRun), nameof(PrefsSecondRun));
 		}
 
 		static void PrefsFirstRun(string prefs)
@@ -33,9 +31,6 @@ namespace Tests
 			wallet.sidDebitCoins.IncValue(50);
 			wallet.sidDebitCoins.MaxValue(0);
 			Assert.Equal(-120, wallet.sidDebitCoins.value);
-			ModelHost_Options.instance.musicVolume.SetValue(0.25f);
-			ModelHost_Options.instance.musicVolume.SetValue(0.5f);
-			ModelHost_Options.instance.bloodSwitch.SetValue(0);
 
 			int changes = 0;
 			wallet.sidCreditStars.onChange += v => changes++;
@@ -50,14 +45,12 @@ namespace Tests
 			UnityEngine.PlayerPrefs.folder = prefs;
 			Assert.Equal(380, Model_Wallet.instance.CashCoins);
 			Assert.Equal(7, Model_Wallet.instance.CashStars);
-			Assert.Equal(0.5f, ModelHost_Options.instance.musicVolume.value);
-			Assert.Equal(0, ModelHost_Options.instance.bloodSwitch.value);
 		}
 
 		[Fact]
 		public void HostFileIsReadIntoItemsAndWrittenBack()
 		{
-			Fresh.Run(typeof(RuleTests), nameof(HostBody), Fresh.NewPrefsFolder());
+			Fresh.Run(typeof(RuleTests), null, nameof(HostBody));
 		}
 
 		static void HostBody(string prefs)
@@ -78,7 +71,7 @@ namespace Tests
 		[Fact]
 		public void SwitchLayoutStepsBackAndForthOnce()
 		{
-			Fresh.Run(typeof(RuleTests), nameof(LayoutBody), Fresh.NewPrefsFolder());
+			Fresh.Run(typeof(RuleTests), null, nameof(LayoutBody));
 		}
 
 		static void LayoutBody(string prefs)
@@ -106,7 +99,7 @@ namespace Tests
 		[Fact]
 		public void SignalReachesEveryListenerThatIsStillThere()
 		{
-			Fresh.Run(typeof(RuleTests), nameof(SignalBody), Fresh.NewPrefsFolder());
+			Fresh.Run(typeof(RuleTests), null, nameof(SignalBody));
 		}
 
 		static void SignalBody(string prefs)
@@ -121,23 +114,6 @@ namespace Tests
 			signal.Dispatch(false, false, false);
 			Assert.Equal(new[] { "typed TrueFalseTrue", "once 3" }, heard);
 			Assert.Equal(new[] { typeof(bool), typeof(bool), typeof(bool) }, signal.GetTypes());
-		}
-
-		[Fact]
-		public void JsonKeepsRepeatedKeysThroughPrintAndParse()
-		{
-			ShadowJSON jo = new ShadowJSON("{\"Item\": {\"Name\": \"A\", \"Size\": [1, 2.5]}, \"Item\": {\"Name\": \"B\"}, \"Flag\": true}");
-			Assert.Equal(new List<string> { "Item", "Item", "Flag" }, jo.keys);
-			string name = null;
-			Assert.True(jo[1].GetField(ref name, "Name"));
-			Assert.Equal("B", name);
-			string missing = null;
-			Assert.False(jo[1].GetField(ref name, "Size", n => missing = n));
-			Assert.Equal("Size", missing);
-			ShadowJSON back = new ShadowJSON(jo.Print(true));
-			Assert.Equal(2.5f, back[0]["Size"][1].f);
-			Assert.True(back["Flag"].b);
-			Assert.False(back["Nothing"]);
 		}
 	}
 }

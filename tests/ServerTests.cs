@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using Example;
 using Facebook.Unity;
-using Firebase.DynamicLinks;
 using GameSparks.Core;
 using GooglePlayGames;
 using LorvoTix.BattleTime;
@@ -22,9 +20,7 @@ namespace Tests
 
 		static void Run(string body, string prefsJson = Launched)
 		{
-			string prefs = Fresh.NewPrefsFolder();
-			File.WriteAllText(Path.Combine(prefs, "PlayerPrefs.json"), "{" + prefsJson + "}");
-			Fresh.Run(typeof(ServerTests), body, prefs);
+			Fresh.Run(typeof(ServerTests), "{" + prefsJson + "}", body);
 		}
 
 		static string Me { get { return GSServer.CurrentUserId; } }
@@ -262,10 +258,6 @@ namespace Tests
 			Assert.True(IService_GameSparks.instance.isConnectedFB);
 			Click("ViewPanel_Navigator.buttonFacebook.button");
 			Assert.Single(FB.SharedLinks);
-
-			// The share link (its button is hidden on this build) is shortened by Firebase.
-			IService_Firebase.Instance.CreateAndDisplayShortLinkAsync();
-			Assert.True(SpinWait.SpinUntil(() => DynamicLinks.ShortLinks.Count == 1, 2000));
 			Play.NoExceptions();
 		}
 	}

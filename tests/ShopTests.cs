@@ -31,7 +31,7 @@ namespace Tests
 		[Fact]
 		public void PaidPurchasesCreditCoinsAndOwnTheLevelPack()
 		{
-			Fresh.Run(typeof(ShopTests), nameof(PaidBody), Fresh.NewPrefsFolder());
+			Fresh.Run(typeof(ShopTests), null, nameof(PaidBody));
 		}
 
 		static void PaidBody(string prefs)
@@ -56,7 +56,7 @@ namespace Tests
 		[Fact]
 		public void RefusedOrOfflinePurchaseGrantsNothing()
 		{
-			Fresh.Run(typeof(ShopTests), nameof(RefusedBody), Fresh.NewPrefsFolder());
+			Fresh.Run(typeof(ShopTests), null, nameof(RefusedBody));
 		}
 
 		static void RefusedBody(string prefs)

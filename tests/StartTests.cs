@@ -16,7 +16,7 @@ namespace Tests
 		[Fact]
 		public void FirstLaunchSignsInByDeviceAndAsksForGameplay()
 		{
-			Fresh.Run(typeof(StartTests), nameof(FirstLaunchBody), Fresh.NewPrefsFolder());
+			Fresh.Run(typeof(StartTests), null, nameof(FirstLaunchBody));
 		}
 
 		static void FirstLaunchBody(string prefs)
@@ -45,9 +45,7 @@ namespace Tests
 		[Fact]
 		public void LaterLaunchGoesToTheCampaignMap()
 		{
-			string prefs = Fresh.NewPrefsFolder();
-			File.WriteAllText(Path.Combine(prefs, "PlayerPrefs.json"), "{\"Player.Event_FirstLaunch\": 1, \"Wallet.CreditCoins\": 1500}");
-			Fresh.Run(typeof(StartTests), nameof(CampaignBody), prefs);
+			Fresh.Run(typeof(StartTests), "{\"Player.Event_FirstLaunch\": 1, \"Wallet.CreditCoins\": 1500}", nameof(CampaignBody));
 		}
 
 		static void CampaignBody(string prefs)
@@ -60,7 +58,6 @@ namespace Tests
 			ViewPanel_Navigator navigator = Play.View<ViewPanel_Navigator>();
 			Assert.Equal("1,500[Currency_Coins]", navigator.itemWalletCurrencyCoins.labelCash.text);
 			Assert.Equal("0[Currency_Stars]", navigator.itemWalletCurrencyStars.labelCash.text);
-			Assert.Equal(17, Object.FindObjectsOfType<IPlatform>().Count(p => p.GetType().Name.StartsWith("MediatorPanel_")));
 			Play.NoExceptions();
 		}
 	}

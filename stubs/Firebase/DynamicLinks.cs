@@ -1,7 +1,6 @@
 // Stand-in for Firebase Dynamic Links (Firebase.DynamicLinks): GetShortLinkAsync shortens a long
-// link to its own domain + "/" + a hash of it (4 characters, 17 for Unguessable) and remembers the
-// pair (DynamicLinks.ShortLinks); it fails while the engine reports no network. No link opens the
-// game here, so DynamicLinkReceived is never raised.
+// link to its own domain + "/" + a hash of it (4 characters, 17 for Unguessable); it fails while the
+// engine reports no network. No link opens the game here, so DynamicLinkReceived is never raised.
 using System;
 using System.Collections.Generic;
 using System.Security.Cryptography;
@@ -102,9 +101,6 @@ namespace Firebase.DynamicLinks
 	{
 		const string Alphabet = "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz";
 
-		static readonly object _lock = new object();
-		static readonly Dictionary<string, Uri> _shortLinks = new Dictionary<string, Uri>();
-
 		public static event EventHandler<ReceivedDynamicLinkEventArgs> DynamicLinkReceived
 		{
 			add
@@ -129,26 +125,7 @@ namespace Firebase.DynamicLinks
 				suffix.Append(Alphabet[hash[i] % Alphabet.Length]);
 			}
 			Uri shortLink = new Uri(longDynamicLink.Scheme + "://" + longDynamicLink.Authority + "/" + suffix);
-			lock (_lock)
-			{
-				_shortLinks[shortLink.OriginalString] = longDynamicLink;
-			}
 			return Task.FromResult(new ShortDynamicLink { Url = shortLink, Warnings = new string[0] });
 		}
-
-		#region Test-facing -/
-		/// <summary>The short links made so far and the long link each stands for.</summary>
-		public static IReadOnlyDictionary<string, Uri> ShortLinks
-		{
-			get
-			{
-				lock (_lock)
-				{
-					return new Dictionary<string, Uri>(_shortLinks);
-				}
-			}
-		}
-
-		#endregion
 	}
 }
