@@ -1,4 +1,3 @@
-using System.IO;
 using Example;
 using LorvoTix.BattleTime;
 using LorvoTix.BattleTime.Campaign;

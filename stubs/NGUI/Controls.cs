@@ -74,7 +74,7 @@ public class UIToggle : MonoBehaviour
 	/// <summary>A click on the toggle of a group that is on leaves it on.</summary>
 	void OnClick()
 	{
-		if (enabled && gameObject.activeInHierarchy && !(value && group != 0)) value = !value;
+		if (enabled && gameObject.activeInHierarchy && (group == 0 || !value)) value = !value;
 	}
 }
 
