@@ -26,8 +26,8 @@ namespace LorvoTix.BattleTime.Gameplay
             // step, or a freed panel keeps getting reward and layout callbacks.
             IService_IronSource.Instance.onRewarded += OnRewardedIronSource;
 
-            // Stats and scores are recomputed when the level is either passed or failed. Each call
-            // submits scores again.
+            // Stats are recomputed when the level is either passed or failed; only a pass submits
+            // scores.
             Model_LevelHost.instance.levelPassed.Listener += UpdateToolbarStats;
             Model_LevelHost.instance.levelFailed.Listener += UpdateToolbarStats;
 
@@ -159,21 +159,25 @@ namespace LorvoTix.BattleTime.Gameplay
                 // this run against the old value.
                 var missionPlayerScore = mission.sidPlayerScore.value;
 
-                mission.sidPlayerTime.MinValue(missionTime);
-                mission.sidPlayerScore.MaxValue(missionScore);
+                // Only a victory (the human still holds something) sets records and scores.
+                if (Model_LevelHost.instance.Holds(Model_LevelHost.instance.humanID))
+                {
+                    mission.sidPlayerTime.MinValue(missionTime);
+                    mission.sidPlayerScore.MaxValue(missionScore);
 
-                // Campaign totals are read after the mission values are updated, so they include
-                // this run.
-                var campaingTime = ModelHost_Missions.instance.GetCampaignTime();
-                var campaingScore = ModelHost_Missions.instance.GetCampaignScore();
+                    // Campaign totals are read after the mission values are updated, so they include
+                    // this run.
+                    var campaingTime = ModelHost_Missions.instance.GetCampaignTime();
+                    var campaingScore = ModelHost_Missions.instance.GetCampaignScore();
 
-                ModelHost_Missions.instance.sidPlayerTime.MinValue(campaingTime);
-                ModelHost_Missions.instance.sidPlayerScore.MaxValue(campaingScore);
+                    ModelHost_Missions.instance.sidPlayerTime.MinValue(campaingTime);
+                    ModelHost_Missions.instance.sidPlayerScore.MaxValue(campaingScore);
 
-                // The mission leaderboard entry is keyed by the mission number as a string.
-                IService_GameSparks.instance.LeaderboardsUpdateByName("Leaderboards_UpdateMissionScore", missionScore, mission.num.ToString());
-                IService_GameSparks.instance.LeaderboardsUpdateByName("Leaderboards_UpdateCampaignScore", campaingScore);
-                IService_GooglePlayGames.instance.ReportScore("LEADERBOARD_ID_PLACEHOLDER", campaingScore);
+                    // The mission leaderboard entry is keyed by the mission number as a string.
+                    IService_GameSparks.instance.LeaderboardsUpdateByName("Leaderboards_UpdateMissionScore", missionScore, mission.num.ToString());
+                    IService_GameSparks.instance.LeaderboardsUpdateByName("Leaderboards_UpdateCampaignScore", campaingScore);
+                    IService_GooglePlayGames.instance.ReportScore("LEADERBOARD_ID_PLACEHOLDER", campaingScore);
+                }
 
                 view.itemLevelEndScore.Play(missionScore, missionPlayerScore, 2f);
             }

@@ -752,7 +752,7 @@ namespace LorvoTix.BattleTime.Gameplay
 			}
 		}
 
-		private bool Holds(int playerID)
+		public bool Holds(int playerID)
 		{
 			return listOfBuildings.Exists(b => b.playerID == playerID) || listOfArmies.Exists(a => a.playerID == playerID);
 		}
