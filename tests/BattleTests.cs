@@ -215,6 +215,9 @@ namespace Tests
 			// A defeat pays no reward, only the first tier of the award for defeats.
 			Assert.Equal(500, Model_Wallet.instance.CashCoins);
 			Assert.Equal(-1, Level.mission.sidDifficulty.value);
+			// A defeat sets no best time or score.
+			Assert.Equal(int.MaxValue, Level.mission.sidPlayerTime.value);
+			Assert.Equal(0, Level.mission.sidPlayerScore.value);
 			Panels.Click("ViewPanel_LevelEnd.buttonReplayR");
 			Play.Seconds(1f);
 			Assert.Equal(Layout_Name.Gameplay_Start, Layout);
@@ -334,6 +337,14 @@ namespace Tests
 			Play.Seconds(1f);
 			Assert.Equal(2 * duration - 1f, timers[(int)Enum_Boosts.ArmyArmor], 1);
 			Assert.Equal(ModelHost_Heroes.instance.GetBoostValue(Enum_Boosts.ArmyArmor), Level.humanPlayer.Factor(Enum_Skills.ArmyArmor), 3);
+			// With no star and empty meters the Use buttons go off; a full meter turns its button on again.
+			UIButton energy = Panels.Find<UIButton>("ViewPanel_LevelField.widgetWarEnergy.buttonUse");
+			UIButton trophy = Panels.Find<UIButton>("ViewPanel_LevelField.widgetWarTrophy.buttonUse");
+			Assert.False(energy.isEnabled || trophy.isEnabled);
+			timers[(int)Enum_Boosts.WarEnergy] = 1f;
+			timers[(int)Enum_Boosts.WarTrophy] = 1f;
+			Play.Seconds(0.1f);
+			Assert.True(energy.isEnabled && trophy.isEnabled);
 			Play.NoExceptions();
 		}
 	}
