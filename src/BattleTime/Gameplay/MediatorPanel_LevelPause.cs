@@ -100,7 +100,11 @@ namespace LorvoTix.BattleTime.Gameplay
 		void OnSwitchLayout(Layout_Name layout)
 		{
 			if (layout == Layout_Name.Common_Options)
+			{
+				// The briefing may have changed the difficulty since the level loaded.
+				UpdateLabelMissionInfo();
 				view.Show();
+			}
 			else
 				view.Hide();
 		}

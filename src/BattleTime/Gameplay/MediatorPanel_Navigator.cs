@@ -105,7 +105,9 @@ namespace LorvoTix.BattleTime.Gameplay {
 			AudioListener.volume = value;
 		}
 		private void OnChangeOptionsMusicVolume(float value) {
-			view.audioSourceMusic.volume = value;
+			if(view.audioSourceMusic) {
+				view.audioSourceMusic.volume = value;
+			}
 		}
 		private void OnClickButtonManual() {
 			Command<Command_SwitchLayout>.instance.Show(Layout_Name.Common_Notes);

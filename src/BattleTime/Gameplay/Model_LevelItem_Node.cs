@@ -151,7 +151,7 @@ namespace LorvoTix.BattleTime.Gameplay
 					formation.Add(new Vector2((1f) * width, -0.5f * height));
 					break;
 				case FormationSet.RoundOdd:
-					formation.Add(new Vector2((-0.5f) * width, -0.5f * height));
+					formation.Add(new Vector2((0) * width, -0.5f * height));
 					formation.Add(new Vector2((-0.5f) * width, 0.5f * height));
 					formation.Add(new Vector2((0.5f) * width, 0.5f * height));
 					formation.Add(new Vector2((-1f) * width, -0.5f * height));
