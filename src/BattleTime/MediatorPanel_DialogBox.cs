@@ -52,10 +52,12 @@ namespace LorvoTix.BattleTime
 			{
 				LorvoTix.Shadow.Command<Command_SwitchLayout>.instance.Show(ModelHost_Dialogs.instance.nextLayout);
 			}
-			ModelHost_Dialogs.instance.onButton?.Invoke(ModelHost_Dialogs.Buttons.Accept);
-			// The callback is cleared after use so a later dialog never fires a previous caller's
-			// handler; the same holds for every closing button.
+			// The callback is cleared before it runs, so a later dialog never fires a previous
+			// caller's handler, and one the callback sets for a follow-up dialog stays; the same
+			// holds for every closing button.
+			var onButton = ModelHost_Dialogs.instance.onButton;
 			ModelHost_Dialogs.instance.onButton = null;
+			onButton?.Invoke(ModelHost_Dialogs.Buttons.Accept);
 		}
 		
 		private void OnClickButtonReject()
@@ -65,8 +67,9 @@ namespace LorvoTix.BattleTime
 			{
 				LorvoTix.Shadow.Command<Command_SwitchLayout>.instance.Show(ModelHost_Dialogs.instance.nextLayout);
 			}
-			ModelHost_Dialogs.instance.onButton?.Invoke(ModelHost_Dialogs.Buttons.Reject);
+			var onButton = ModelHost_Dialogs.instance.onButton;
 			ModelHost_Dialogs.instance.onButton = null;
+			onButton?.Invoke(ModelHost_Dialogs.Buttons.Reject);
 		}
 		
 		private void OnClickButtonVerify()
@@ -76,8 +79,9 @@ namespace LorvoTix.BattleTime
 			{
 				LorvoTix.Shadow.Command<Command_SwitchLayout>.instance.Show(ModelHost_Dialogs.instance.nextLayout);
 			}
-			ModelHost_Dialogs.instance.onButton?.Invoke(ModelHost_Dialogs.Buttons.Verify);
+			var onButton = ModelHost_Dialogs.instance.onButton;
 			ModelHost_Dialogs.instance.onButton = null;
+			onButton?.Invoke(ModelHost_Dialogs.Buttons.Verify);
 		}
 
 		private void OnClickButtonClose()
@@ -87,8 +91,9 @@ namespace LorvoTix.BattleTime
 			{
 				LorvoTix.Shadow.Command<Command_SwitchLayout>.instance.Show(ModelHost_Dialogs.instance.nextLayout);
 			}
-			ModelHost_Dialogs.instance.onButton?.Invoke(ModelHost_Dialogs.Buttons.Close);
+			var onButton = ModelHost_Dialogs.instance.onButton;
 			ModelHost_Dialogs.instance.onButton = null;
+			onButton?.Invoke(ModelHost_Dialogs.Buttons.Close);
 		}
 
 		private void OnClickButtonConnect()
@@ -98,8 +103,9 @@ namespace LorvoTix.BattleTime
 			{
 				LorvoTix.Shadow.Command<Command_SwitchLayout>.instance.Show(ModelHost_Dialogs.instance.nextLayout);
 			}
-			ModelHost_Dialogs.instance.onButton?.Invoke(ModelHost_Dialogs.Buttons.Connect);
+			var onButton = ModelHost_Dialogs.instance.onButton;
 			ModelHost_Dialogs.instance.onButton = null;
+			onButton?.Invoke(ModelHost_Dialogs.Buttons.Connect);
 		}
 
 		/// <summary>
