@@ -102,9 +102,9 @@ namespace LorvoTix.BattleTime
         public float skillNextValue { get { return GetSkillValue(sidCurrentSkill.value + 1); } }
 
         public int skillCurrPriceCoins { get { return GetSkillPriceCoins(sidCurrentSkill.value); } }
-        public int skillCurrPriceStars { get { return GetSkillPriceCoins(sidCurrentSkill.value); } }
+        public int skillCurrPriceStars { get { return GetSkillPriceStars(sidCurrentSkill.value); } }
         public int skillNextPriceCoins { get { return GetSkillPriceCoins(sidCurrentSkill.value + 1); } }
-        public int skillNextPriceStars { get { return GetSkillPriceCoins(sidCurrentSkill.value + 1); } }
+        public int skillNextPriceStars { get { return GetSkillPriceStars(sidCurrentSkill.value + 1); } }
 
         //boost
         public float boostCurrValue { get { return GetBoostValue(sidCurrentBoost.value); } }
@@ -114,7 +114,7 @@ namespace LorvoTix.BattleTime
         public float boostNextDuration { get { return GetBoostDuration(sidCurrentBoost.value + 1); } }
 
         public int boostNextPriceCoins { get { return GetBoostPriceCoins(sidCurrentBoost.value + 1); } }
-        public int boostNextPriceStars { get { return GetBoostPriceCoins(sidCurrentBoost.value + 1); } }
+        public int boostNextPriceStars { get { return GetBoostPriceStars(sidCurrentBoost.value + 1); } }
         #endregion
 
         #region Value / Price CALCULATORS
