@@ -97,6 +97,16 @@ namespace Tests
 			GSServer.PostScore(Me, "Player_MissionScore", "1", 1600);
 			Play.Seconds(0.5f);
 			Assert.Equal(new[] { "1600", "1500" }, Rows<Item_Leader>("ViewPanel_Navigator.itemLeaderMissionRankList").Select(r => r.labelCounter.text));
+
+			// The campaign board lists its rows while open; closed, it is emptied and its poll stops.
+			Click("ViewPanel_LeaderboardMissionScore.buttonClose");
+			Click("ViewPanel_Navigator.buttonLeaderboardCampaignRank");
+			ViewPanel_LeaderboardCampaignScore campaign = Play.View<ViewPanel_LeaderboardCampaignScore>();
+			Assert.NotEmpty(Rows<Item_LeaderDetail>("ViewPanel_LeaderboardCampaignScore.itemList"));
+			Assert.True(campaign.scrollViewSelfActive && !campaign.scrollNoticeActive);
+			Click("ViewPanel_LeaderboardCampaignScore.buttonClose", 2f);
+			Assert.Empty(Rows<Item_LeaderDetail>("ViewPanel_LeaderboardCampaignScore.itemList"));
+			Assert.True(campaign.scrollViewSelfActive && !campaign.scrollNoticeActive);
 			Play.NoExceptions();
 		}
 
