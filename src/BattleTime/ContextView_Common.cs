@@ -11,6 +11,8 @@ namespace LorvoTix.BattleTime
 	/// </summary>
 	public class ContextView_Common : ContextView<ContextView_Common>
 	{
+		private Coroutine _loaderInterstitialAd;
+
 		public ContextView_Common() : base() { }
 
 		protected override void OnInst()
@@ -53,7 +55,7 @@ namespace LorvoTix.BattleTime
 			base.OnInit();
 
 			StartCoroutine(ProcessInit());
-			StartCoroutine(IService_IronSource.Instance.LoaderInterstitialAd());
+			_loaderInterstitialAd = StartCoroutine(IService_IronSource.Instance.LoaderInterstitialAd());
 		}
 
 		/// <summary>
@@ -92,8 +94,7 @@ namespace LorvoTix.BattleTime
 
 		protected override void OnFree()
 		{
-			// This passes a new enumerator instance, not the one started in OnInit.
-			StopCoroutine(IService_IronSource.Instance.LoaderInterstitialAd());
+			StopCoroutine(_loaderInterstitialAd);
 
 			base.OnFree();
 		}

@@ -109,7 +109,7 @@ namespace LorvoTix.BattleTime
 			}
 			else
 			{
-				Debug.LogWarning(view.tweenOverlay.direction.ToString());
+				if (view.tweenOverlay) Debug.LogWarning(view.tweenOverlay.direction.ToString());
 				// When not authenticated, the overlay is shown instead of requesting a list.
 				if (view.tweenOverlay && view.tweenOverlay.direction==AnimationOrTween.Direction.Forward)
 				view.tweenOverlay.PlayForward();
@@ -118,7 +118,7 @@ namespace LorvoTix.BattleTime
 
 		private void OnClickInviteToGame()
 		{
-			Debug.LogWarning(view.tweenOverlay.direction.ToString());
+			if (view.tweenOverlay) Debug.LogWarning(view.tweenOverlay.direction.ToString());
 			if (view.tweenOverlay && view.tweenOverlay.direction==AnimationOrTween.Direction.Reverse)
 			view.tweenOverlay.PlayReverse();
 		}

@@ -79,11 +79,12 @@ namespace LorvoTix.BattleTime
 		}
 		
 		/// <summary>
-		/// Used both as the request failure callback and on close; it frees and destroys rows but
-		/// leaves _leadersCount unchanged.
+		/// Used both as the request failure callback and on close; it frees and destroys rows and
+		/// sets _leadersCount to 0.
 		/// </summary>
 		private void OnFailedItems()
 		{
+			_leadersCount = 0;
 			if (view.itemList)
 			{
 				Item_LeaderDetail[] items = view.itemList.GetComponentsInChildren<Item_LeaderDetail>(true);

@@ -93,6 +93,7 @@ namespace LorvoTix.BattleTime {
 		/// is emptied in either case.
 		/// </summary>
 		private void OnFailedItems() {
+			_leadersCount = 0;
 			if (view.itemList) {
 				var items = view.itemList.GetComponentsInChildren<Item_LeaderDetail>(true);
 				foreach (var item in items) {

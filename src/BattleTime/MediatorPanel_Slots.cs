@@ -108,8 +108,9 @@ namespace LorvoTix.BattleTime
 
         void Update()
         {
-            // Keyboard shortcuts: P starts a spin for free, T logs a probability sample.
-            if(Input.GetKeyDown(KeyCode.P))
+            // Keyboard shortcuts: P starts a spin for free (in the editor only, as the other test
+            // keys), T logs a probability sample.
+            if(Application.isEditor && Input.GetKeyDown(KeyCode.P))
             {
                 PlayGame();
             }

@@ -162,7 +162,7 @@ where TVIEWSCROLLPANEL : View_ScrollPanel<TVIEWSCROLLPANEL>
 
 		protected virtual void Update()
 		{
-			if(view.scrollView && view.scrollBar && _wrapContent)
+			if(view.scrollView && view.scrollBar && _wrapContent && _itemListCount > 0)
 			{
 				// Position is turned into a 0 to 1 fraction of one full loop; for example itemSize
 				// 200 and 5 items give size 1000, so x = -1250 gives 0.25 and x = 250 gives 1 -
