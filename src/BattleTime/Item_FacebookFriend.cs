@@ -83,6 +83,7 @@ namespace LorvoTix.BattleTime
 			// row.
 			if (_picture != null) {
 				Destroy(_picture);
+				if (spriteIcon) Destroy(spriteIcon.sprite2D);
 			}
 			
 			if (buttonInvite) {
@@ -136,12 +137,14 @@ namespace LorvoTix.BattleTime
 				// Any earlier picture is destroyed so a reload does not leak textures.
 				if (_picture != null) {
 					Destroy(_picture);
+					if (spriteIcon) Destroy(spriteIcon.sprite2D);
 				}
 				
 				// The 2x2 size is only a start; loading the image resizes the texture.
 				_picture = new Texture2D (2, 2, TextureFormat.RGB24, false);
 				
 				url.LoadImageIntoTexture(_picture);
+				url.Dispose();
 				
 				// Scales the image down to 128x128 from the 200x200 that was requested.
 				TextureScale.Bilinear(_picture, 128, 128);

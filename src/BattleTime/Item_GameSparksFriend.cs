@@ -84,6 +84,7 @@ namespace LorvoTix.BattleTime
 			// The texture made in LoadUserPicture belongs to this row, so it is destroyed here.
 			if (_picture != null) {
 				Destroy(_picture);
+				if (spriteIcon) Destroy(spriteIcon.sprite2D);
 			}
 			
 			if (buttonDetail) {
@@ -143,12 +144,14 @@ namespace LorvoTix.BattleTime
 				// Destroys any earlier texture so reloads do not leak.
 				if (_picture != null) {
 					Destroy(_picture);
+					if (spriteIcon) Destroy(spriteIcon.sprite2D);
 				}
 				
 				// Loading the image resizes this 2x2 placeholder texture.
 				_picture = new Texture2D (2, 2, TextureFormat.RGB24, false);
 				
 				url.LoadImageIntoTexture(_picture);
+				url.Dispose();
 				
 				// The image is requested at 200x200 and resized to 128x128.
 				TextureScale.Bilinear(_picture, 128, 128);

@@ -67,6 +67,7 @@ namespace LorvoTix.BattleTime
 			// This row owns the downloaded texture.
 			if (_picture != null) {
 				Destroy(_picture);
+				if (spriteIcon) Destroy(spriteIcon.sprite2D);
 			}
 			
 			if (_model != null) {
@@ -100,11 +101,13 @@ namespace LorvoTix.BattleTime
 				// Destroys the older texture before making a new one.
 				if (_picture != null) {
 					Destroy(_picture);
+					if (spriteIcon) Destroy(spriteIcon.sprite2D);
 				}
 				
 				_picture = new Texture2D (2, 2, TextureFormat.RGB24, false);
 				
 				url.LoadImageIntoTexture(_picture);
+				url.Dispose();
 				
 				// 200x200 is requested, then resized to 128x128.
 				TextureScale.Bilinear(_picture, 128, 128);

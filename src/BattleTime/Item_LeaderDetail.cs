@@ -58,6 +58,7 @@ namespace LorvoTix.BattleTime
 			// The downloaded texture belongs to this row, so it is destroyed here along with the
 			// model subscription.
 			if (_picture != null) UnityEngine.Object.Destroy(_picture);
+			if (_picture != null && spriteIcon) UnityEngine.Object.Destroy(spriteIcon.sprite2D);
 			if (_model != null) _model.onChange -= OnChange;
 		}
 
@@ -84,11 +85,13 @@ namespace LorvoTix.BattleTime
 				yield return url;
 
 				//-- resize texture
+				if (_picture != null && spriteIcon) UnityEngine.Object.Destroy(spriteIcon.sprite2D);
 				if (_picture != null) UnityEngine.Object.Destroy(_picture);
 				// A 2x2 placeholder is enough because LoadImageIntoTexture resizes it to the
 				// downloaded image.
 				_picture = new Texture2D(2, 2, TextureFormat.RGB24, false);
 				url.LoadImageIntoTexture(_picture);
+				url.Dispose();
 				TextureScale.Bilinear(_picture, 128, 128);
 				iconTexture = _picture;
 

@@ -103,9 +103,11 @@ namespace UnityEngine
 	}
 
 	/// <summary>No network is reached: the request ends at once and loads no image.</summary>
-	public class WWW : CustomYieldInstruction
+	public class WWW : CustomYieldInstruction, IDisposable
 	{
 		public WWW(string url) { }
+
+		public void Dispose() { }
 
 		public override bool keepWaiting { get { return false; } }
 
