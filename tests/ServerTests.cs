@@ -171,6 +171,12 @@ namespace Tests
 			Assert.Single(GSServer.Players[Me].Inbox);
 			Assert.Equal("1", Label("ViewPanel_Navigator.buttonMessages.labelWarning"));
 
+			// A challenge message that names no challenged player yet is listed too.
+			GSServer.AddMessage(Me, new GSData(new Dictionary<string, object> { { "@class", ".ChallengeIssuedMessage" },
+				{ "challenge", new Dictionary<string, object> { { "challengeId", "c1" }, { "shortCode", "Player_MissionScore" }, { "challenged", new List<object>() } } } }));
+			Play.Seconds(0.5f);
+			Assert.Equal("2", Label("ViewPanel_Navigator.buttonMessages.labelWarning"));
+
 			Click("ViewPanel_Messages.buttonClear");
 			Click("ViewPanel_Messages.buttonRefresh");
 			Assert.Empty(Rows<Item_Message>("ViewPanel_Messages.itemList"));

@@ -81,7 +81,7 @@ namespace LorvoTix.Shadow
 			}
 			// Only the first challenged player is read.
 			ShadowJSON field2 = jo.GetField("challenged");
-			if (field2 != null)
+			if (field2 != null && field2.list.Count > 0)
 			{
 				field2.list[0].GetField(ref this.challengedID, "id", null);
 				field2.list[0].GetField(ref this.challengedName, "name", null);

@@ -39,7 +39,7 @@ namespace LorvoTix.Shadow
 					field2.GetField(ref this.challengerName, "name", null);
 				}
 				ShadowJSON field3 = field.GetField("challenged");
-				if (field3 != null)
+				if (field3 != null && field3.list.Count > 0)
 				{
 					// Only the first challenged player is read.
 					field3.list[0].GetField(ref this.challengedID, "id", null);
