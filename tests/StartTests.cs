@@ -35,6 +35,8 @@ namespace Tests
 			int[] at = order.Select(o => Play.log.FindIndex(l => l.StartsWith(o))).ToArray();
 			Assert.DoesNotContain(-1, at);
 			Assert.Equal(at.OrderBy(i => i), at);
+			// Firebase registers the device for its cloud messages.
+			Assert.NotEmpty(IService_Firebase.Instance.Token);
 
 			Play.Seconds(2f);
 			Assert.Contains("SceneManager.LoadScene Gameplay", Play.log);

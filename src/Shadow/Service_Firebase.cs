@@ -94,12 +94,13 @@ namespace LorvoTix.Shadow
 
 
                     // Automatic token registration is turned off before the token handler is
-                    // attached.
+                    // attached, and on again once it listens.
                     FirebaseMessaging.TokenRegistrationOnInitEnabled = false;
                     // Handler that will be called when a message is received.
                     FirebaseMessaging.MessageReceived += OnReceivedMessage;
                     // Handler that will be called whenever a new token is generated.
                     FirebaseMessaging.TokenReceived += OnReceivedToken;
+                    FirebaseMessaging.TokenRegistrationOnInitEnabled = true;
 
                     // Every device subscribes to the "Common" topic; the result is ignored.
                     FirebaseMessaging.SubscribeAsync("Common").ContinueWith(taskSubscribeAsync =>

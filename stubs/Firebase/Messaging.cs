@@ -1,6 +1,7 @@
 // Stand-in for Firebase Cloud Messaging (Firebase.Messaging): subscribing to a topic and asking for
-// permission succeed at once. No message reaches the device here, and the game turns token
-// registration off before it listens for a token, so MessageReceived and TokenReceived are never raised.
+// permission succeed at once. No message reaches the device here, so MessageReceived is never raised.
+// While token registration is on (as by default), a TokenReceived listener gets the device's
+// registration token, made once per run.
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -35,12 +36,20 @@ namespace Firebase.Messaging
 
 	public sealed class TokenReceivedEventArgs : EventArgs
 	{
-		public string Token { get; private set; }
+		public string Token { get; internal set; }
 	}
 
 	public static class FirebaseMessaging
 	{
-		public static bool TokenRegistrationOnInitEnabled { get; set; }
+		static bool _tokenRegistration = true;
+		static EventHandler<TokenReceivedEventArgs> _tokenReceived;
+		static string _token;
+
+		public static bool TokenRegistrationOnInitEnabled
+		{
+			get { return _tokenRegistration; }
+			set { _tokenRegistration = value; Register(); }
+		}
 
 		public static event EventHandler<MessageReceivedEventArgs> MessageReceived
 		{
@@ -56,10 +65,26 @@ namespace Firebase.Messaging
 		{
 			add
 			{
+				_tokenReceived += value;
+				Register();
 			}
 			remove
 			{
+				_tokenReceived -= value;
 			}
+		}
+
+		static void Register()
+		{
+			if (!_tokenRegistration || _tokenReceived == null)
+			{
+				return;
+			}
+			if (_token == null)
+			{
+				_token = Guid.NewGuid().ToString("N");
+			}
+			_tokenReceived(null, new TokenReceivedEventArgs { Token = _token });
 		}
 
 		public static Task SubscribeAsync(string topic)
