@@ -180,7 +180,8 @@ namespace LorvoTix.Shadow
                     {
                         IDictionary jsonRoot = Facebook.MiniJSON.Json.Deserialize(result.RawResult) as IDictionary;
                         IDictionary jsonFriends = jsonRoot["friends"] as IDictionary;
-                        // A response without a "friends" object calls neither callback.
+                        // A response without a "friends" object (user_friends declined) calls
+                        // onFailed.
                         if (jsonFriends != null)
                         {
                             // Replaced, not merged, on each successful call so removed friends
@@ -202,6 +203,10 @@ namespace LorvoTix.Shadow
                             }
 
                             onSuccessed(_friends);
+                        }
+                        else
+                        {
+                            onFailed?.Invoke();
                         }
                     }
 
