@@ -25,8 +25,8 @@ namespace LorvoTix
 			public void EnqueueMessage(ModelItem_Message message)
 			{
                 _queue.Enqueue(message);
-                // Keeps only the five newest messages. The oldest are dropped first.
-                while (_queue.Count > 5)
+                // Keeps only the MaxQueue newest messages. The oldest are dropped first.
+                while (_queue.Count > MaxQueue)
                 {
                     _queue.Dequeue ();
                 }

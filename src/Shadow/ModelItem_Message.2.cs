@@ -137,7 +137,8 @@ namespace LorvoTix.Shadow
                 {
                     return ShadowTools.TryFormat
                     (
-                        IServiceLocalization_Local.instance.Get("Message_Header_NewTeamScore_" + leaderboardShortCode)
+                        IServiceLocalization_Local.instance.Get("Message_Header_NewTeamScore_" + leaderboardShortCode),
+                        partition
                     );
                 }
             }
@@ -179,7 +180,7 @@ namespace LorvoTix.Shadow
             {
                 return ShadowTools.TryFormat
                 (
-                    IServiceLocalization_Local.instance.Get("Message_Header_Script_" + extCode),
+                    IServiceLocalization_Local.instance.Get("Message_Description_Script_" + extCode),
                     summary
                 );
             }

@@ -18,7 +18,7 @@ namespace LorvoTix.Shadow
 		} }
 		public override string descriptionText { get
 		{
-			return ShadowTools.TryFormat(IServiceLocalization_Local.instance.Get("Message_Header_MatchNotFound"), new object[]
+			return ShadowTools.TryFormat(IServiceLocalization_Local.instance.Get("Message_Description_MatchNotFound"), new object[]
 			{
 				this.matchShortCode
 			});

@@ -341,7 +341,7 @@ namespace LorvoTix.Shadow
                     isAuthenticationProcess = false;
                     if (response.HasErrors)
                     {
-
+                        onAuthenticated(false);
                     }
                 });
         }
@@ -1411,6 +1411,10 @@ namespace LorvoTix.Shadow
                     FriendsGetList();
                     ChallengesGetList();
                     MessagesGetList();
+                }
+                else
+                {
+                    onAuthenticated(false);
                 }
             });
         }
