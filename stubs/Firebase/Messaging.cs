@@ -47,7 +47,6 @@ namespace Firebase.Messaging
 
 		public static bool TokenRegistrationOnInitEnabled
 		{
-			get { return _tokenRegistration; }
 			set { _tokenRegistration = value; Register(); }
 		}
 
