@@ -269,8 +269,7 @@ namespace LorvoTix.Shadow
 			this.iconName = "Award_" + this.name;
 			this.headerKey = "Award_Header_" + this.name;
 			this.descriptionKey = "Award_Description_" + this.name;
-			ShadowJSON.Type type = jo.type;
-			if (type == ShadowJSON.Type.OBJECT)
+			if (jo.type == ShadowJSON.Type.OBJECT)
 			{
 				// Each "Level" entry is an array in the order [num, target, coins, stars].
 				// Dictionary.Add throws if the same num appears twice.
@@ -279,14 +278,14 @@ namespace LorvoTix.Shadow
 				while (i < count)
 				{
 					string key = jo.keys[i];
-					ShadowJSON shadowJSON = jo.list[i];
+					ShadowJSON entry = jo.list[i];
 					if (key == "Level")
 					{
 						ModelItem_Award.Level level = new ModelItem_Award.Level();
-						level.num = (int)shadowJSON[0].f;
-						level.target = (int)shadowJSON[1].f;
-						level.rewardCoins = (int)shadowJSON[2].f;
-						level.rewardStars = (int)shadowJSON[3].f;
+						level.num = (int)entry[0].f;
+						level.target = (int)entry[1].f;
+						level.rewardCoins = (int)entry[2].f;
+						level.rewardStars = (int)entry[3].f;
 						this._levels.Add(level.num, level);
 					}
 					i++;

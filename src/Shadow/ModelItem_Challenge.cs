@@ -42,7 +42,7 @@ namespace LorvoTix.Shadow
 			return (!string.IsNullOrEmpty(this.partition)) ? ShadowTools.TryFormat(IServiceLocalization_Local.instance.Get("Challenge_Header_" + this.challengeShortCode), new object[]
 			{
 				this.partition
-			}) : ShadowTools.TryFormat(IServiceLocalization_Local.instance.Get("Challenge_Header_" + this.challengeShortCode), new object[0x0]);
+			}) : ShadowTools.TryFormat(IServiceLocalization_Local.instance.Get("Challenge_Header_" + this.challengeShortCode), new object[0]);
 		} }
 		/// <summary>
 		/// The arguments are, in order, the challenger name, the challenged name, and then both
@@ -73,25 +73,25 @@ namespace LorvoTix.Shadow
 			jo.GetField(ref this.challengeShortCode, "shortCode", null);
 			jo.GetField(ref this.state, "state", null);
 			jo.GetField(ref this.endDate, "endDate", null);
-			ShadowJSON field = jo.GetField("challenger");
-			if (field != null)
+			ShadowJSON challenger = jo.GetField("challenger");
+			if (challenger != null)
 			{
-				field.GetField(ref this.challengerID, "id", null);
-				field.GetField(ref this.challengerName, "name", null);
+				challenger.GetField(ref this.challengerID, "id", null);
+				challenger.GetField(ref this.challengerName, "name", null);
 			}
 			// Only the first challenged player is read.
-			ShadowJSON field2 = jo.GetField("challenged");
-			if (field2 != null && field2.list.Count > 0)
+			ShadowJSON challenged = jo.GetField("challenged");
+			if (challenged != null && challenged.list.Count > 0)
 			{
-				field2.list[0].GetField(ref this.challengedID, "id", null);
-				field2.list[0].GetField(ref this.challengedName, "name", null);
+				challenged.list[0].GetField(ref this.challengedID, "id", null);
+				challenged.list[0].GetField(ref this.challengedName, "name", null);
 			}
-			ShadowJSON field3 = jo.GetField("scriptData");
-			if (field3 != null)
+			ShadowJSON scriptData = jo.GetField("scriptData");
+			if (scriptData != null)
 			{
-				field3.GetField(ref this.challengerValue, "ChallengerValue", null);
-				field3.GetField(ref this.challengedValue, "ChallengedValue", null);
-				field3.GetField(ref this.partition, "Partition", null);
+				scriptData.GetField(ref this.challengerValue, "ChallengerValue", null);
+				scriptData.GetField(ref this.challengedValue, "ChallengedValue", null);
+				scriptData.GetField(ref this.partition, "Partition", null);
 			}
 			// Short names are derived after parsing, so they follow whatever names were read.
 			this.challengerShortName = ShadowTools.PlayerFullNameToShortName(this.challengerName);

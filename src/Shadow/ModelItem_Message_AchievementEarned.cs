@@ -12,7 +12,7 @@ namespace LorvoTix.Shadow
 		public string achievementShortCode;
 		public override string headerText { get
 		{
-			return ShadowTools.TryFormat(IServiceLocalization_Local.instance.Get("Message_Header_AchievementEarned"), new object[0x0]);
+			return ShadowTools.TryFormat(IServiceLocalization_Local.instance.Get("Message_Header_AchievementEarned"), new object[0]);
 		} }
 		public override string descriptionText { get
 		{

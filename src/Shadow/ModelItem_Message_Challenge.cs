@@ -28,29 +28,29 @@ namespace LorvoTix.Shadow
 		public override void FromJSON(ShadowJSON jo)
 		{
 			base.FromJSON(jo);
-			ShadowJSON field = jo.GetField("challenge");
-			if (field != null)
+			ShadowJSON challenge = jo.GetField("challenge");
+			if (challenge != null)
 			{
-				field.GetField(ref this.challengeShortCode, "shortCode", null);
-				ShadowJSON field2 = field.GetField("challenger");
-				if (field2 != null)
+				challenge.GetField(ref this.challengeShortCode, "shortCode", null);
+				ShadowJSON challenger = challenge.GetField("challenger");
+				if (challenger != null)
 				{
-					field2.GetField(ref this.challengerID, "id", null);
-					field2.GetField(ref this.challengerName, "name", null);
+					challenger.GetField(ref this.challengerID, "id", null);
+					challenger.GetField(ref this.challengerName, "name", null);
 				}
-				ShadowJSON field3 = field.GetField("challenged");
-				if (field3 != null && field3.list.Count > 0)
+				ShadowJSON challenged = challenge.GetField("challenged");
+				if (challenged != null && challenged.list.Count > 0)
 				{
 					// Only the first challenged player is read.
-					field3.list[0].GetField(ref this.challengedID, "id", null);
-					field3.list[0].GetField(ref this.challengedName, "name", null);
+					challenged.list[0].GetField(ref this.challengedID, "id", null);
+					challenged.list[0].GetField(ref this.challengedName, "name", null);
 				}
-				ShadowJSON field4 = field.GetField("scriptData");
-				if (field4 != null)
+				ShadowJSON scriptData = challenge.GetField("scriptData");
+				if (scriptData != null)
 				{
-					field4.GetField(ref this.challengerValue, "ChallengerValue", null);
-					field4.GetField(ref this.challengedValue, "ChallengedValue", null);
-					field4.GetField(ref this.partition, "Partition", null);
+					scriptData.GetField(ref this.challengerValue, "ChallengerValue", null);
+					scriptData.GetField(ref this.challengedValue, "ChallengedValue", null);
+					scriptData.GetField(ref this.partition, "Partition", null);
 				}
 			}
 			// Short names are derived after parsing and stay null-derived when the challenge block

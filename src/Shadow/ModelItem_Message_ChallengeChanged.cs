@@ -17,7 +17,7 @@ namespace LorvoTix.Shadow
 			return (!string.IsNullOrEmpty(this.partition)) ? ShadowTools.TryFormat(IServiceLocalization_Local.instance.Get("Message_Header_ChallengeChanged_" + this.challengeShortCode), new object[]
 			{
 				this.partition
-			}) : ShadowTools.TryFormat(IServiceLocalization_Local.instance.Get("Message_Header_ChallengeChanged_" + this.challengeShortCode), new object[0x0]);
+			}) : ShadowTools.TryFormat(IServiceLocalization_Local.instance.Get("Message_Header_ChallengeChanged_" + this.challengeShortCode), new object[0]);
 		} }
 		/// <summary>
 		/// The arguments are the challenger name, the challenged name, and both values, in that

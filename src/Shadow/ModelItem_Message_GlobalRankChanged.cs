@@ -20,14 +20,14 @@ namespace LorvoTix.Shadow
 			return this._leaderboardShortCode;
 		} set
 		{
-			string[] array = value.Split(new char[]
+			string[] parts = value.Split(new char[]
 			{
 				'.'
 			});
-			if (array.Length == 0x3)
+			if (parts.Length == 3)
 			{
-				this._leaderboardShortCode = array[0x0];
-				this.partition = array[0x2];
+				this._leaderboardShortCode = parts[0];
+				this.partition = parts[2];
 			}
 			else
 			{
@@ -53,7 +53,7 @@ namespace LorvoTix.Shadow
 			return (!string.IsNullOrEmpty(this.partition)) ? ShadowTools.TryFormat(IServiceLocalization_Local.instance.Get("Message_Header_GlobalRankChanged_" + this.leaderboardShortCode), new object[]
 			{
 				this.partition
-			}) : ShadowTools.TryFormat(IServiceLocalization_Local.instance.Get("Message_Header_GlobalRankChanged_" + this.leaderboardShortCode), new object[0x0]);
+			}) : ShadowTools.TryFormat(IServiceLocalization_Local.instance.Get("Message_Header_GlobalRankChanged_" + this.leaderboardShortCode), new object[0]);
 		} }
 		/// <summary>
 		/// The arguments are, in order, your short name, their short name, your value and their
