@@ -138,7 +138,7 @@ namespace LorvoTix.BattleTime
 				if(!hasLogged)
 				{
 					if(IService_GooglePlayGames.instance.isAuthenticated)
-						IService_GameSparks.instance.ConnectGooglePlayGames(connect:false);
+						IService_GameSparks.instance.ConnectGooglePlayGames(switchIfPossible:false);
 					else
 						IService_GameSparks.instance.AuthenticateByDeviceID();
 				}
@@ -158,10 +158,10 @@ namespace LorvoTix.BattleTime
 				IService_Unity.instance.Initialize(ModelHost<ModelHost_Products, ModelItem_Product>.instance.valueCollection);
 
 				if(IService_Facebook.instance.isAuthenticated  && !IService_GameSparks.instance.isConnectedFB)
-					IService_GameSparks.instance.ConnectFacebook    (connect:false);
+					IService_GameSparks.instance.ConnectFacebook    (switchIfPossible:false);
 
 				if(IService_GooglePlayGames.instance.isAuthenticated && !IService_GameSparks.instance.isConnectedGY)
-					IService_GameSparks.instance.ConnectGooglePlayGames(connect:false);
+					IService_GameSparks.instance.ConnectGooglePlayGames(switchIfPossible:false);
 
 				int score = ModelHost<ModelHost_Missions, ModelItem_Mission>.instance.GetCampaignScore();
 
@@ -212,7 +212,7 @@ namespace LorvoTix.BattleTime
 				// branch runs only when GameSparks is already up, and OnAuthenticatedGameSparks
 				// covers the other order for Facebook and Google Play Games.
 				if(IService_GameSparks.instance.isInitialized && !IService_GameSparks.instance.isConnectedGC)
-					IService_GameSparks.instance.ConnectGameCenter(connect:false);
+					IService_GameSparks.instance.ConnectGameCenter(switchIfPossible:false);
 			}
 
 			base.OnAuthenticatedGameCenter(result);
@@ -242,7 +242,7 @@ namespace LorvoTix.BattleTime
 				}
 
 				if(IService_GameSparks.instance.isInitialized && !IService_GameSparks.instance.isConnectedGY)
-					IService_GameSparks.instance.ConnectGooglePlayGames(connect:false);
+					IService_GameSparks.instance.ConnectGooglePlayGames(switchIfPossible:false);
 			}
 
 			base.OnAuthenticatedGooglePlayGames(result);
@@ -270,7 +270,7 @@ namespace LorvoTix.BattleTime
 				}
 
 				if(IService_GameSparks.instance.isInitialized && !IService_GameSparks.instance.isConnectedAM)
-					IService_GameSparks.instance.ConnectAmazon(connect:false);
+					IService_GameSparks.instance.ConnectAmazon(switchIfPossible:false);
 			}
 
 			base.OnAuthenticatedAmazonGameCircle(result);
@@ -293,7 +293,7 @@ namespace LorvoTix.BattleTime
 			if(result)
 			{
 				if(IService_GameSparks.instance.isInitialized && !IService_GameSparks.instance.isConnectedFB)
-					IService_GameSparks.instance.ConnectFacebook(connect:false);
+					IService_GameSparks.instance.ConnectFacebook(switchIfPossible:false);
 			}
 
 			base.OnAuthenticatedFacebook(result);
@@ -319,7 +319,7 @@ namespace LorvoTix.BattleTime
 				{
 					Debug.Log("ConnectKongregate - OnAuthenticatedKongregate");
 					
-					IService_GameSparks.instance.ConnectKongregate(connect:false);
+					IService_GameSparks.instance.ConnectKongregate(switchIfPossible:false);
 				}
 			}
 

@@ -165,7 +165,7 @@ namespace LorvoTix.BattleTime
 			}else
 			if(IService_Facebook.instance.isAuthenticated && !IService_GameSparks.instance.isConnectedFB)
 			{
-				IService_GameSparks.instance.ConnectFacebook(connect:false);
+				IService_GameSparks.instance.ConnectFacebook(switchIfPossible:false);
 			}else
 			if(IService_GameSparks.instance.isConnectedFB)
 			{

@@ -607,22 +607,22 @@ namespace LorvoTix.Shadow
                         {
                             Dictionary<string, object> values = new Dictionary<string, object>();
 
-                            foreach (KeyValuePair<string, object> pair1 in data.BaseData)
+                            foreach (KeyValuePair<string, object> outerPair in data.BaseData)
                             {
-                                string key1 = pair1.Key;
+                                string outerKey = outerPair.Key;
 
-                                GSData bd1 = pair1.Value as GSData;
-                                if (bd1 != null)
+                                GSData innerData = outerPair.Value as GSData;
+                                if (innerData != null)
                                 {
-                                    foreach (KeyValuePair<string, object> pair2 in bd1.BaseData)
+                                    foreach (KeyValuePair<string, object> innerPair in innerData.BaseData)
                                     {
-                                        string key2 = pair2.Key;
+                                        string innerKey = innerPair.Key;
 
-                                        string key = key1 + "." + key2;
+                                        string key = outerKey + "." + innerKey;
                                         // Add throws on a duplicate key. Distinct outer keys only
                                         // collide when they produce the same dotted string, for
                                         // example "a.b" plus "c" against "a" plus "b.c".
-                                        values.Add(key, pair2.Value);
+                                        values.Add(key, innerPair.Value);
                                     }
                                 }
                             }
@@ -678,19 +678,19 @@ namespace LorvoTix.Shadow
                         {
                             Dictionary<string, object> values = new Dictionary<string, object>();
 
-                            foreach (KeyValuePair<string, object> pair1 in data.BaseData)
+                            foreach (KeyValuePair<string, object> outerPair in data.BaseData)
                             {
-                                string key1 = pair1.Key;
+                                string outerKey = outerPair.Key;
 
-                                GSData bd1 = pair1.Value as GSData;
-                                if (bd1 != null)
+                                GSData innerData = outerPair.Value as GSData;
+                                if (innerData != null)
                                 {
-                                    foreach (KeyValuePair<string, object> pair2 in bd1.BaseData)
+                                    foreach (KeyValuePair<string, object> innerPair in innerData.BaseData)
                                     {
-                                        string key2 = pair2.Key;
+                                        string innerKey = innerPair.Key;
 
-                                        string key = key1 + "." + key2;
-                                        values.Add(key, pair2.Value);
+                                        string key = outerKey + "." + innerKey;
+                                        values.Add(key, innerPair.Value);
                                     }
                                 }
                             }
@@ -2103,13 +2103,13 @@ namespace LorvoTix.Shadow
             // The host, port and access token are packed under the keys the realtime SDK reads
             // from a find-match response. These key names must match the SDK's expectations for
             // Configure to pick them up.
-            GSRequestData GSData = new GSRequestData().AddNumber("port", info.PortID)
+            GSRequestData responseData = new GSRequestData().AddNumber("port", info.PortID)
                 .AddString("host", info.HostURL)
                 .AddString("accessToken", info.AccessToken);
 
             // A FindMatchResponse is built around the packed data only so that it can be handed to
             // Configure, which accepts that type.
-            FindMatchResponse response = new FindMatchResponse(GSData);
+            FindMatchResponse response = new FindMatchResponse(responseData);
             // Configure must run before Connect so the connection, disconnection, ready and packet
             // callbacks are in place before any traffic arrives.
             this.RTSession.Configure(response, onPlayerConnectedToGame, onPlayerDisconnected, onRTReady, onRecievedPacket);
@@ -2154,10 +2154,10 @@ namespace LorvoTix.Shadow
         {
             for (int i = 0; i < this.SessionInfo.PlayerList.Count; i++)
             {
-                RTSessionInfo.RTPlayer ret = this.SessionInfo.PlayerList[i];
-                if (GS.GSPlatform.UserId == ret.Id)
+                RTSessionInfo.RTPlayer player = this.SessionInfo.PlayerList[i];
+                if (GS.GSPlatform.UserId == player.Id)
                 {
-                    return ret;
+                    return player;
                 }
             }
 

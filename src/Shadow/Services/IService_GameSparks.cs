@@ -145,11 +145,11 @@ namespace LorvoTix.Shadow
 		public abstract void Authenticate(string login, string password);
 		public abstract void AuthenticateByDeviceID();
 		public abstract void Registrate(string login, string password, string displayName);
-		public abstract void ConnectKongregate(bool connect);
-		public abstract void ConnectAmazon(bool connect);
-		public abstract void ConnectFacebook(bool connect);
-		public abstract void ConnectGameCenter(bool connect);
-		public abstract void ConnectGooglePlayGames(bool connect);
+		public abstract void ConnectKongregate(bool switchIfPossible);
+		public abstract void ConnectAmazon(bool switchIfPossible);
+		public abstract void ConnectFacebook(bool switchIfPossible);
+		public abstract void ConnectGameCenter(bool switchIfPossible);
+		public abstract void ConnectGooglePlayGames(bool switchIfPossible);
 		#endregion
 
 		#region Requests -/
