@@ -170,11 +170,9 @@ namespace LorvoTix.BattleTime
 					IService_GameSparks.instance.LeaderboardsUpdateByName("Leaderboards_UpdateCampaignScore", score);
 				}
 
-				var missionModels =  ModelHost<ModelHost_Missions, ModelItem_Mission>.instance.valueCollection;
-
 				// Each mission with a positive score is reported on its own, keyed by the mission
 				// number as a string.
-				foreach(var model in missionModels)
+				foreach(var model in ModelHost<ModelHost_Missions, ModelItem_Mission>.instance.valueCollection)
 				{
 					int missionScore = model.sidPlayerScore.value;
 					if(missionScore > 0)

@@ -181,7 +181,7 @@ namespace LorvoTix.BattleTime
         {
             ModelHost_Dialogs.instance.header = IServiceLocalization_Local.instance.Get("DialogBox_Header_GameProgressReset");
             ModelHost_Dialogs.instance.message = IServiceLocalization_Local.instance.Get("DialogBox_Message_GameProgressReset");
-            ModelHost_Dialogs.instance.mainColor = (Color32)ShadowPalette.White;
+            ModelHost_Dialogs.instance.mainColor = ShadowPalette.White;
             ModelHost_Dialogs.instance.iconName = "Button_Restart";
             ModelHost_Dialogs.instance.onButton = OnCallbackDialogGameReset;
             ModelHost_Dialogs.instance.nextLayout = Layout_Name.Campaign_Map;

@@ -108,8 +108,8 @@ namespace LorvoTix.BattleTime
 
         void Update()
         {
-            // Keyboard shortcuts: P starts a spin for free (in the editor only, as the other test
-            // keys), T logs a probability sample.
+            // Keyboard shortcuts: P starts a spin for free (in the editor only), T logs a
+            // probability sample.
             if(Application.isEditor && Input.GetKeyDown(KeyCode.P))
             {
                 PlayGame();

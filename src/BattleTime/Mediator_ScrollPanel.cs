@@ -25,8 +25,8 @@ where TVIEWSCROLLPANEL : View_ScrollPanel<TVIEWSCROLLPANEL>
 			_wrapContent   = view.itemList.GetComponent<UIWrapContent  >();
 
 			// Prev and next buttons start hidden here.
-			NGUITools.SetActiveSelf((view.buttonPrev).gameObject, false);
-			NGUITools.SetActiveSelf((view.buttonNext).gameObject, false);
+			NGUITools.SetActiveSelf(view.buttonPrev.gameObject, false);
+			NGUITools.SetActiveSelf(view.buttonNext.gameObject, false);
 
 			view.scrollViewDragEffect = UIScrollView.DragEffect.MomentumAndSpring;
 

@@ -96,17 +96,17 @@ namespace LorvoTix.BattleTime
 			{
 				// Gives the number of the last completed mission in list order, or 1 when none is
 				// completed.
-				int index = 1;
+				int num = 1;
 
 				foreach (ModelItem_Mission mission in this._list)
 				{
 					if (mission.completed)
 					{
-						index = mission.num;
+						num = mission.num;
 					}
 				}
 
-				return index;
+				return num;
 			}
 		}
 

@@ -138,13 +138,13 @@ namespace LorvoTix.BattleTime
 
         #region Score Functions
         /// <summary>
-        /// Score grows with ku, cb weighted by mission number and tier, and falls with time, e.g.
-        /// ku 10, cb 2, num 5, Normal, time 20 gives 20*2*1000/20 = 2000; time 0 throws a
-        /// divide-by-zero exception.
+        /// Score grows with killedUnits, capturedBuildings weighted by mission number and tier, and
+        /// falls with time, e.g. killedUnits 10, capturedBuildings 2, num 5, Normal, time 20 gives
+        /// 20*2*1000/20 = 2000; time 0 throws a divide-by-zero exception.
         /// </summary>
-        public int GetMissionScore(int ku, int cb, int time, Difficulty difficulty)
+        public int GetMissionScore(int killedUnits, int capturedBuildings, int time, Difficulty difficulty)
         {
-            return ((ku + cb * num) * ((int)difficulty + 1) * 1000 / time);
+            return ((killedUnits + capturedBuildings * num) * ((int)difficulty + 1) * 1000 / time);
         }
 
         public string GetMissionStatus(Difficulty difficulty)
@@ -269,8 +269,7 @@ namespace LorvoTix.BattleTime
 
         public override ShadowJSON ToJSON()
         {
-            ShadowJSON jo = base.ToJSON();
-            return (jo);
+            return (base.ToJSON());
         }
         #endregion
     }
