@@ -89,7 +89,7 @@ namespace LorvoTix.BattleTime.Campaign
 
 				ModelHost_Dialogs.instance.header = IServiceLocalization_Local.instance.Get("DialogBox_Header_SpecialPack_Sale");
 				ModelHost_Dialogs.instance.message = IServiceLocalization_Local.instance.Get("DialogBox_Message_SpecialPack_Sale");
-				ModelHost_Dialogs.instance.mainColor = (Color32)ShadowPalette.White;
+				ModelHost_Dialogs.instance.mainColor = ShadowPalette.White;
 				ModelHost_Dialogs.instance.iconName = "Button_CoinsPack_5";
 				ModelHost_Dialogs.instance.onButton = null;
 				ModelHost_Dialogs.instance.nextLayout = Layout_Name.Campaign_Products;
@@ -115,7 +115,7 @@ namespace LorvoTix.BattleTime.Campaign
 
 				ModelHost_Dialogs.instance.header = IServiceLocalization_Local.instance.Get("DialogBox_Header_SpecialPack_Help");
 				ModelHost_Dialogs.instance.message = IServiceLocalization_Local.instance.Get("DialogBox_Message_SpecialPack_Help");
-				ModelHost_Dialogs.instance.mainColor = (Color32)ShadowPalette.White;
+				ModelHost_Dialogs.instance.mainColor = ShadowPalette.White;
 				ModelHost_Dialogs.instance.iconName = "Button_StarsPack_5";
 				ModelHost_Dialogs.instance.onButton = null;
 				ModelHost_Dialogs.instance.nextLayout = Layout_Name.Campaign_Products;
@@ -143,7 +143,7 @@ namespace LorvoTix.BattleTime.Campaign
 
 				ModelHost_Dialogs.instance.header = IServiceLocalization_Local.instance.Get("DialogBox_Header_FacebookAuthenticate");
 				ModelHost_Dialogs.instance.message = IServiceLocalization_Local.instance.Get("DialogBox_Message_FacebookAuthenticate");
-				ModelHost_Dialogs.instance.mainColor = (Color32)ShadowPalette.White;
+				ModelHost_Dialogs.instance.mainColor = ShadowPalette.White;
 				ModelHost_Dialogs.instance.iconName = "Button_Info";
 				ModelHost_Dialogs.instance.onButton = OnCallbackDialogFacebookAuthenticate;
 				ModelHost_Dialogs.instance.nextLayout = Layout_Name.Campaign_Map;
@@ -165,7 +165,7 @@ namespace LorvoTix.BattleTime.Campaign
 
 				ModelHost_Dialogs.instance.header = IServiceLocalization_Local.instance.Get("DialogBox_Header_GameCenterAuthenticate");
 				ModelHost_Dialogs.instance.message = IServiceLocalization_Local.instance.Get("DialogBox_Message_GameCenterAuthenticate");
-				ModelHost_Dialogs.instance.mainColor = (Color32)ShadowPalette.White;
+				ModelHost_Dialogs.instance.mainColor = ShadowPalette.White;
 				ModelHost_Dialogs.instance.iconName = "Button_Info";
 				ModelHost_Dialogs.instance.onButton = OnCallbackDialogGameCenterAuthenticate;
 				ModelHost_Dialogs.instance.nextLayout = Layout_Name.Campaign_Map;
@@ -185,7 +185,7 @@ namespace LorvoTix.BattleTime.Campaign
 
 				ModelHost_Dialogs.instance.header = IServiceLocalization_Local.instance.Get("DialogBox_Header_GooglePlayGamesAuthenticate");
 				ModelHost_Dialogs.instance.message = IServiceLocalization_Local.instance.Get("DialogBox_Message_GooglePlayGamesAuthenticate");
-				ModelHost_Dialogs.instance.mainColor = (Color32)ShadowPalette.White;
+				ModelHost_Dialogs.instance.mainColor = ShadowPalette.White;
 				ModelHost_Dialogs.instance.iconName = "Button_Info";
 				ModelHost_Dialogs.instance.onButton = OnCallbackDialogGooglePlayGamesAuthenticate;
 				ModelHost_Dialogs.instance.nextLayout = Layout_Name.Campaign_Map;
@@ -205,7 +205,7 @@ namespace LorvoTix.BattleTime.Campaign
 
 				ModelHost_Dialogs.instance.header = IServiceLocalization_Local.instance.Get("DialogBox_Header_AmazonGameCircleAuthenticate");
 				ModelHost_Dialogs.instance.message = IServiceLocalization_Local.instance.Get("DialogBox_Message_AmazonGameCircleAuthenticate");
-				ModelHost_Dialogs.instance.mainColor = (Color32)ShadowPalette.White;
+				ModelHost_Dialogs.instance.mainColor = ShadowPalette.White;
 				ModelHost_Dialogs.instance.iconName = "Button_Info";
 				ModelHost_Dialogs.instance.onButton = OnCallbackDialogAmazonGameCircleAuthenticate;
 				ModelHost_Dialogs.instance.nextLayout = Layout_Name.Campaign_Map;
@@ -432,7 +432,7 @@ namespace LorvoTix.BattleTime.Campaign
 
 					ModelHost_Dialogs.instance.header = messageHeader;
 					ModelHost_Dialogs.instance.message = messageDescription;
-					ModelHost_Dialogs.instance.mainColor = (Color32)ShadowPalette.White;
+					ModelHost_Dialogs.instance.mainColor = ShadowPalette.White;
 					ModelHost_Dialogs.instance.iconName = "Button_CoinsPack_5";
 					ModelHost_Dialogs.instance.onButton = null;
 					ModelHost_Dialogs.instance.nextLayout = Layout_Name.Campaign_Map;
@@ -502,7 +502,7 @@ namespace LorvoTix.BattleTime.Campaign
 
 							ModelHost_Dialogs.instance.header = messageHeader;
 							ModelHost_Dialogs.instance.message = messageDescription;
-							ModelHost_Dialogs.instance.mainColor = (Color32)ShadowPalette.White;
+							ModelHost_Dialogs.instance.mainColor = ShadowPalette.White;
 							ModelHost_Dialogs.instance.iconName = "Button_CoinsPack_5";
 							ModelHost_Dialogs.instance.onButton = null;
 							ModelHost_Dialogs.instance.nextLayout = Layout_Name.Campaign_Map;

@@ -80,9 +80,9 @@ namespace LorvoTix.BattleTime.Campaign
 			if ( Model_Wallet.instance.CashCoins>=price)
 			{
 				ModelHost_Dialogs.instance.header = model.skillHeader;
-				string text1 = IServiceLocalization_Local.instance.Get("NoteText_Skill" + model.skill.ToString());
-				string text2 = string.Format(IServiceLocalization_Local.instance.Get("DialogBox_Message_SkillUp"), model.skillCurrParams, model.skillNextParams, price);
-				ModelHost_Dialogs.instance.message = text1+"\n"+ text2;
+				string noteText = IServiceLocalization_Local.instance.Get("NoteText_Skill" + model.skill.ToString());
+				string upgradeText = string.Format(IServiceLocalization_Local.instance.Get("DialogBox_Message_SkillUp"), model.skillCurrParams, model.skillNextParams, price);
+				ModelHost_Dialogs.instance.message = noteText+"\n"+ upgradeText;
 				ModelHost_Dialogs.instance.mainColor = model.color;
 				ModelHost_Dialogs.instance.iconName = model.skillSpriteName;
 				ModelHost_Dialogs.instance.onButton = OnButtonDialogSkillUp;
@@ -133,9 +133,9 @@ namespace LorvoTix.BattleTime.Campaign
 			if (Model_Wallet.instance.CashCoins >= price)
 			{
 				ModelHost_Dialogs.instance.header = model.boostHeader;
-				string text1 = IServiceLocalization_Local.instance.Get("NoteText_Boost" + model.boost.ToString());
-				string text2 = string.Format(IServiceLocalization_Local.instance.Get("DialogBox_Message_BoostUp"), model.boostCurrParams, model.boostNextParams, price);
-				ModelHost_Dialogs.instance.message = text1 + "\n" + text2;
+				string noteText = IServiceLocalization_Local.instance.Get("NoteText_Boost" + model.boost.ToString());
+				string upgradeText = string.Format(IServiceLocalization_Local.instance.Get("DialogBox_Message_BoostUp"), model.boostCurrParams, model.boostNextParams, price);
+				ModelHost_Dialogs.instance.message = noteText + "\n" + upgradeText;
 				ModelHost_Dialogs.instance.mainColor = model.color;
 				ModelHost_Dialogs.instance.iconName = model.boostSpriteName;
 				ModelHost_Dialogs.instance.onButton = OnButtonDialogBoostUp;
