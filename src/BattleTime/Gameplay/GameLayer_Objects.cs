@@ -3,8 +3,7 @@ using UnityEngine;
 namespace LorvoTix.BattleTime.Gameplay
 {
 	/// <summary>
-	/// A layer the map's objects are drawn on. The stand-in engine draws nothing, so there is
-	/// nothing to build or release.
+	/// A layer the map's objects are drawn on.
 	/// </summary>
 	public class GameLayer_Objects : MonoBehaviour
 	{

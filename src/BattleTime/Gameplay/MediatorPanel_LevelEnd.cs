@@ -328,21 +328,21 @@ namespace LorvoTix.BattleTime.Gameplay
                 bool missionCurrCompleted = missionCurr.completed;
 
                 ModelItem_Mission missionNext = null;
-                ModelItem_Mission missionWarn = null;
+                ModelItem_Mission missionNeighbor = null;
 
                 // Every neighbor that exists and is not completed has its availability raised to
                 // at least 1 (available). The first such neighbor becomes the next mission. Missing
                 // neighbors are skipped.
                 foreach (var neighbor in missionCurr.neighbors)
                 {
-                    missionWarn = ModelHost_Missions.instance.GetMission(neighbor);
+                    missionNeighbor = ModelHost_Missions.instance.GetMission(neighbor);
 
-                    if (missionWarn == null) continue;
-                    if (missionWarn.completed == true) continue;
+                    if (missionNeighbor == null) continue;
+                    if (missionNeighbor.completed == true) continue;
 
-                    missionWarn.sidAvailability.MaxValue(1);
+                    missionNeighbor.sidAvailability.MaxValue(1);
 
-                    if (missionNext == null) missionNext = missionWarn;
+                    if (missionNext == null) missionNext = missionNeighbor;
                 }
 
                 // The campaign's general next mission is used only when no neighbor qualified and

@@ -184,7 +184,7 @@ namespace LorvoTix.BattleTime.Gameplay {
 			// Channels run from 0 to 8 in enum order. The child path is built from the enum name,
 			// e.g. "RootSFX.SFX_" plus the name, so renaming an enum member needs a matching child
 			// object.
-			for(ViewPanel_LevelField.ChannelsSet i = 0; (int)i < 9; i++) {
+			for(ViewPanel_LevelField.ChannelsSet i = 0; i < ViewPanel_LevelField.ChannelsSet.Count; i++) {
 				view.listOfDynamicAS[(int)i]	= ShadowTools.GetChildByPath(gameObject, "RootSFX.SFX_" + i.ToString()).GetComponent<AudioSource>();
 			}
 		}
@@ -250,13 +250,13 @@ namespace LorvoTix.BattleTime.Gameplay {
 				// does not leave duplicates.
 				ShadowTools.DestroyAllChildren(view.itemBuildingList);
 
-				foreach(var i in Model_LevelHost.instance.listOfBuildings) {
+				foreach(var building in Model_LevelHost.instance.listOfBuildings) {
 					var itemBuilding	= NGUITools.AddChild(view.itemBuildingList, view.itemBuildingPrefab).GetComponent<Item_Building>();
-					itemBuilding.Init(i);
+					itemBuilding.Init(building);
 					itemBuilding.fxBuildingSelect	= view.fxBuildingSelect;
 					itemBuilding.fxBuildingRadius	= view.fxBuildingRadius;
 					itemBuilding.fxBuildingAttack	= view.fxBuildingAttack;
-					itemBuilding.transform.localPosition	= i.position;
+					itemBuilding.transform.localPosition	= building.position;
 					itemBuilding.transform.localScale		= Vector3.one;
 				}
 			}
@@ -267,8 +267,8 @@ namespace LorvoTix.BattleTime.Gameplay {
 				// Passing true includes inactive children, so hidden building items are freed too.
 				var listOfItemBuildings	= view.itemBuildingList.GetComponentsInChildren<Item_Building>(true);
 
-				foreach(var i in listOfItemBuildings) {
-					i.Free();
+				foreach(var itemBuilding in listOfItemBuildings) {
+					itemBuilding.Free();
 				}
 			}
 		}

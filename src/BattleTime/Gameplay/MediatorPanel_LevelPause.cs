@@ -63,9 +63,9 @@ namespace LorvoTix.BattleTime.Gameplay
 
 		void UpdateLabelMissionInfo()
 		{
-			string mde = Model_LevelHost.instance.mission.GetDifficultyTitle(Model_LevelHost.instance.currDifficulty);
+			string difficultyTitle = Model_LevelHost.instance.mission.GetDifficultyTitle(Model_LevelHost.instance.currDifficulty);
 			string header = IServiceLocalization_Local.instance.Get("LevelStatus_TapToContinue");
-			view.labelMissionInfoText = string.Format(header, mde, Model_LevelHost.instance.mission.num);
+			view.labelMissionInfoText = string.Format(header, difficultyTitle, Model_LevelHost.instance.mission.num);
 		}
 
 		void OnChangeSliderSound()

@@ -68,8 +68,6 @@ namespace LorvoTix.BattleTime.Gameplay
 
 		void OnLoadedLevel()
 		{
-			ModelItem_Mission mission = Model_LevelHost.instance.mission;
-
 			// sidDifficulty holds the highest difficulty already reached, and the panel preselects
 			// the next one; e.g. 1 selects Expert, and 3 or more all select Unreal.
 			view.toggleSimple.value = Model_LevelHost.instance.mission.sidDifficulty.value + 1 == 0;
@@ -127,11 +125,11 @@ namespace LorvoTix.BattleTime.Gameplay
 			{
 				int coinsPerOne = Model_LevelHost.instance.mission.GetRewardCoins(difficulty);
 				int starsPerOne = Model_LevelHost.instance.mission.GetRewardStars(difficulty);
-				string mde = Model_LevelHost.instance.mission.GetDifficultyTitle(difficulty);
+				string difficultyTitle = Model_LevelHost.instance.mission.GetDifficultyTitle(difficulty);
 				string status = Model_LevelHost.instance.mission.GetMissionStatus(difficulty);
 				string header = IServiceLocalization_Local.instance.Get("Label_Reward");
 				// The star reward is fetched but never placed in the text; only coins are shown.
-				view.labelStatus.text = string.Format("{0} : {1}\n{2} : {3}[Currency_Coins]", mde, status, header, coinsPerOne);
+				view.labelStatus.text = string.Format("{0} : {1}\n{2} : {3}[Currency_Coins]", difficultyTitle, status, header, coinsPerOne);
 			}
 		}
 

@@ -96,7 +96,6 @@ namespace LorvoTix.BattleTime.Gameplay {
 		/// Sends LevelStart with the mission name once the level has loaded.
 		/// </summary>
 		private void OnLoadedLevel() {
-			ModelItem_Mission mission = Model_LevelHost.instance.mission;
 			IService_Unity.instance.CustomEvent(Event_Name.LevelStart.ToString(), new Dictionary<string, object>() {
 				{ "Name", Model_LevelHost.instance.mission.name },
 			});

@@ -51,27 +51,27 @@ namespace LorvoTix.BattleTime.Gameplay
 		{
 			this._level = level;
 		}
-		public void Parse(ShadowJSON obj)
+		public void Parse(ShadowJSON jo)
 		{
-			this.ID = (int)obj["ID"].f;
-			this.layer = (int)obj["Layer"].f;
-			this.safe = obj["Safe"].b;
-			this.hidden = obj["Hidden"].b;
+			this.ID = (int)jo["ID"].f;
+			this.layer = (int)jo["Layer"].f;
+			this.safe = jo["Safe"].b;
+			this.hidden = jo["Hidden"].b;
 
 			// Mirroring negates the axis and shifts y differently per case: unflipped y gets +48,
 			// flipped y becomes -y-16. Example: raw y=100 gives 148 unflipped and -116 flipped.
-			this.position = new Vector2((!_level.mission.flipH) ? (obj["Position"][0].f) : (-obj["Position"][0].f), (!_level.mission.flipV) ? (obj["Position"][1].f + 48f) : (-obj["Position"][1].f - 16f));
-			this.size = new Vector2(obj["Size"][0].f, obj["Size"][1].f);
+			this.position = new Vector2((!_level.mission.flipH) ? (jo["Position"][0].f) : (-jo["Position"][0].f), (!_level.mission.flipV) ? (jo["Position"][1].f + 48f) : (-jo["Position"][1].f - 16f));
+			this.size = new Vector2(jo["Size"][0].f, jo["Size"][1].f);
 
-			ShadowJSON list = obj["Edges"];
-			for (int i = 0; i < list.list.Count; i++)
+			ShadowJSON edges = jo["Edges"];
+			for (int i = 0; i < edges.list.Count; i++)
 			{
-				this.edgeList.Add((int)list[i].f);
+				this.edgeList.Add((int)edges[i].f);
 			}
 
-			ShadowJSON b = obj["Building"];
+			ShadowJSON buildingData = jo["Building"];
 			// When the level data has no building, building stays null.
-			if (b)
+			if (buildingData)
 			{
 				this.building = new Model_LevelItem_Building(this._level);
 				this.building.nodeID = this.ID;
@@ -79,10 +79,10 @@ namespace LorvoTix.BattleTime.Gameplay
 				// The building takes the node's already mirrored position, so this block must run
 				// after position is set.
 				this.building.position = this.position;
-				this.building.playerID = (int)b[0].f;
-				this.building.type = ShadowTools.ToEnum<Model_LevelItem_Building.Type>(b[1].str, Model_LevelItem_Building.Type.Town);
-				this.building.level = (int)b[2].f;
-				this.building.currentPopulation = (int)b[3].f;
+				this.building.playerID = (int)buildingData[0].f;
+				this.building.type = ShadowTools.ToEnum<Model_LevelItem_Building.Type>(buildingData[1].str, Model_LevelItem_Building.Type.Town);
+				this.building.level = (int)buildingData[2].f;
+				this.building.currentPopulation = (int)buildingData[3].f;
 				this.building.UpdateSpriteset();
 			}
 

@@ -134,7 +134,7 @@ namespace LorvoTix.BattleTime.Gameplay {
 				_fxWarTrophyAttractor = widgetWarTrophy.thumbPosition;
 			}
 			if(fxWarEnergy) {
-				if(_fxWarEnergyParticles == null || _fxWarEnergyParticles.Length < (int)fxWarEnergy.main.maxParticles) {
+				if(_fxWarEnergyParticles == null || _fxWarEnergyParticles.Length < fxWarEnergy.main.maxParticles) {
 					_fxWarEnergyParticles = new ParticleSystem.Particle[fxWarEnergy.main.maxParticles];
 				}
 				int particles = fxWarEnergy.GetParticles(_fxWarEnergyParticles);
@@ -153,7 +153,7 @@ namespace LorvoTix.BattleTime.Gameplay {
 				fxWarEnergy.SetParticles(_fxWarEnergyParticles, particles);
 			}
 			if(fxWarTrophy) {
-				if(_fxWarTrophyParticles == null || _fxWarTrophyParticles.Length < (int)fxWarTrophy.main.maxParticles) {
+				if(_fxWarTrophyParticles == null || _fxWarTrophyParticles.Length < fxWarTrophy.main.maxParticles) {
 					_fxWarTrophyParticles = new ParticleSystem.Particle[fxWarTrophy.main.maxParticles];
 				}
 				int particles = fxWarTrophy.GetParticles(_fxWarTrophyParticles);

@@ -31,7 +31,7 @@ namespace LorvoTix.BattleTime.Gameplay
         /// </summary>
         public void HideBoosts()
         {
-            ButtonBoostTweenerPlay(false, buttonBoostArmyArmor, 00.20f, 0f);
+            ButtonBoostTweenerPlay(false, buttonBoostArmyArmor, 0.20f, 0f);
             ButtonBoostTweenerPlay(false, buttonBoostArmyPower, 0.10f, 0.10f);
             ButtonBoostTweenerPlay(false, buttonBoostArmySpeed, 0.00f, 0.20f);
         }

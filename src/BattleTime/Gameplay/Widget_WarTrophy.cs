@@ -31,7 +31,7 @@ namespace LorvoTix.BattleTime.Gameplay
         /// </summary>
         public void HideBoosts()
         {
-            ButtonBoostTweenerPlay(false, buttonBoostBuildingArmor, 00.20f, 0f);
+            ButtonBoostTweenerPlay(false, buttonBoostBuildingArmor, 0.20f, 0f);
             ButtonBoostTweenerPlay(false, buttonBoostBuildingPower, 0.10f, 0.10f);
             ButtonBoostTweenerPlay(false, buttonBoostBuildingSpeed, 0.00f, 0.20f);
         }
