@@ -856,8 +856,8 @@ private void OnCallbackDialogAmazonGameCircleAuthenticate(ModelHost_Dialogs.Butt
                 // about five seconds after the panel opens.
                 yield return new WaitForSeconds(5.0f);
                 // The banner shows only when the server promo state is positive, the player's app
-                // state is not Installed, and the internet check passes; all three are re-read every five
-                // seconds.
+                // state is not Installed, and the internet check passes; all three are re-read every
+                // five seconds.
                 bool buttonBannerEnable = IService_GameSparks.instance.promoStateBattleTime2 > 0 && Model_Player.instance.appStateBattleTime2.value != (int)ModelItem_Player.AppState.Installed && ContextView<ContextView_Common>.internetPossiblyAvailable;
                 // Toggling and repositioning happen only on a real change, so the table is not
                 // laid out every five seconds.
